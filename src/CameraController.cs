@@ -142,7 +142,7 @@ public class CameraController :  ObjectController
         mainCamera = GetComponent<Camera>();
         // Collected before SetOrthographicSize, because that method returns without doing anything
         // while allCameras is null.
-        allCameras = GetAllComponents<Camera>(transform);
+        allCameras = ToolExpand.GetAllComponents<Camera>(transform);
         SetOrthographicSize(OrthographicSize);
         //初始化跟随目标
         if (FollowTarget)

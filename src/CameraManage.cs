@@ -40,7 +40,7 @@ public class CameraManage : BaseSingleManage<CameraManage>
         {
             // Looks for a child named "UICamera" under the camera. It returns null when that child
             // is not found.
-            Transform uiEffectTransform = FindTransformByName(cameraController.transform, "UICamera");
+            Transform uiEffectTransform = ToolExpand.FindTransformByName(cameraController.transform, "UICamera");
             if (uiEffectTransform)
                 return uiEffectTransform.GetComponent<Camera>();
 

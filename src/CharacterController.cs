@@ -461,7 +461,7 @@ public class CharacterController : ObjectController
     /// <summary>
     /// 是否面对该方向
     /// </summary>
-    public virtual void FaceToTarget(Vector3 toTargetVector, bool isChange, bool needDOTween = true)
+    public virtual void FaceToTarget(Vector3 toTargetVector, bool isChange = false, bool needDOTween = true)
     {
         // A negative dot product means the target is behind, so BodyDirection is turned 180
         // degrees about Y before the facing is applied.
@@ -880,7 +880,7 @@ public class CharacterController : ObjectController
     /// 取消附加的特效物体相关回调接口
     /// </summary>
     protected virtual void AdditionalEffectController(CharacterEffectStatusEnum characterEffectStatus, string effectPrefabPath, 
-        Transform parentTransform, string effectTransformName, float durationTime, bool isNullCharacterController = false)
+        Transform parentTransform, string effectTransformName, float durationTime = 0, bool isNullCharacterController = false)
     {
         if (string.IsNullOrEmpty(effectPrefabPath) || !parentTransform || string.IsNullOrEmpty(effectTransformName))
         {

@@ -1,7 +1,7 @@
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
-using ToolExpand.TimeExpand;
+using static ToolExpand.TimeExpand;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,8 +1,7 @@
 using System;
-using ToolExpand.TimeExpand;
+using static ToolExpand.TimeExpand;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// 敌人Boss 控制器

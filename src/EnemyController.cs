@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ToolExpand;
+using static ToolExpand;
 using DG.Tweening;
 using UnityEngine.Events;
 

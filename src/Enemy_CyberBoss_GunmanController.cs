@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
-using XboxCtrlrInput;
 using static ToolExpand;
 
 public class Enemy_CyberBoss_GunmanController : EnemyBossController
@@ -15,10 +14,10 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
         loadResourcesPrefabsPath = "Prefabs/Enemy/Cyber/Boss_Gunman/";
         soundResourcesPrefabsPath = "Enemy/Cyber/Boss_Gunman/";
 
-        leftHandPoint = FindTransformByName(transform, "LeftHandPoint");
-        rightHandPoint = FindTransformByName(transform, "RightHandPoint");
-        leftHandGunFirePoint = FindTransformByName(transform, "LeftHandGunFirePoint");
-        rightHandGunFirePoint = FindTransformByName(transform, "RightHandGunFirePoint");
+        leftHandPoint = ToolExpand.FindTransformByName(transform, "LeftHandPoint");
+        rightHandPoint = ToolExpand.FindTransformByName(transform, "RightHandPoint");
+        leftHandGunFirePoint = ToolExpand.FindTransformByName(transform, "LeftHandGunFirePoint");
+        rightHandGunFirePoint = ToolExpand.FindTransformByName(transform, "RightHandGunFirePoint");
 
         EnemyName = "感染体圣枪射手";
         FightingMoveSpeed = Speed;
@@ -215,7 +214,7 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
         {
             // Gate passed to the countdown. It is false while actions are disallowed, while the
             // hurt or death animation plays, or while stunned.
-            return AllowAction && !IsInEnumParams(CurrentAnimationStatus, CharacterAnimationStatusEnum.受伤, CharacterAnimationStatusEnum.死亡) && !IsCurrentInCharacterEffectStatus(CharacterEffectStatusEnum.晕眩);
+            return AllowAction && !ToolExpand.IsInEnumParams(CurrentAnimationStatus, CharacterAnimationStatusEnum.受伤, CharacterAnimationStatusEnum.死亡) && !IsCurrentInCharacterEffectStatus(CharacterEffectStatusEnum.晕眩);
         }, null, default, defaultAttackTime, TimeEnum.deltaTime);
     }
 

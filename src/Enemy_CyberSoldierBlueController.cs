@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using ToolExpand;
+using static ToolExpand;
 
 public class Enemy_CyberSoldierBlueController : EnemyController
 {

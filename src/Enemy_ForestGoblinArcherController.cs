@@ -8,7 +8,6 @@ using UnityEngine.Events;
 using DG.Tweening;
 using UnityEngine.EventSystems;
 using System.Security.Cryptography;
-using RandomItemData;
 
 /// <summary>
 /// 森林哥布林弓箭手

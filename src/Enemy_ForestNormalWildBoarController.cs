@@ -1,4 +1,3 @@
-using AnimatorExpand;
 using UnityEngine;
 
 /// <summary>

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Rendering.Universal;
-using ToolExpand;
-using ToolExpand.InputExpand;
+using static ToolExpand;
 using XInputDotNetPure;
 
 /// <summary>
@@ -73,7 +72,7 @@ public class Enemy_IceFieldLionController : EnemyController
     {
         // Half the time, and only while off cooldown, the skill is played instead of a normal
         // attack; clearing the flag blocks it until AttackFinish starts the cooldown.
-        if (ToolExpand.ToolExpand.RandomProbability(50) && allowSkillAttack)
+        if (ToolExpand.RandomProbability(50) && allowSkillAttack)
         {
             CharacterAnimator.CrossFadeInFixedTime("Base Layer.SkillAttack", 0.25f, 0, 0);
 
@@ -99,7 +98,7 @@ public class Enemy_IceFieldLionController : EnemyController
 
                 // AttackWayIndex picks the attack variant and is read again by the keyframe sound
                 // and effect methods, so their cases must stay at 1 and 2.
-                CharacterAnimator.SetFloat("AttackWayIndex", ToolExpand.ToolExpand.RandomProbability(50) ? 1 : 2);
+                CharacterAnimator.SetFloat("AttackWayIndex", ToolExpand.RandomProbability(50) ? 1 : 2);
                 CharacterAnimator.CrossFadeInFixedTime("Base Layer.Attack", 0.25f, 0, 0);
             }
             else
@@ -215,7 +214,7 @@ public class Enemy_IceFieldLionController : EnemyController
         effectName = loadResourcesPrefabsPath + effectName + (BodyDirection.right.x > 0 ? "_Right" : "_Left");
 
         //创建特效
-        ToolExpand.ToolExpand.CreateEffect(effectName, this, Vector3.negativeInfinity, Quaternion.identity, (effectController) =>
+        ToolExpand.CreateEffect(effectName, this, Vector3.negativeInfinity, Quaternion.identity, (effectController) =>
         {
             AddBeHurtHideEffect(effectController);
 
@@ -261,7 +260,7 @@ public class Enemy_IceFieldLionController : EnemyController
         string effectName = loadResourcesPrefabsPath + "Effect_SkillAttack" + (BodyDirection.right.x > 0 ? "_Right" : "_Left");
 
         //创建特效
-        ToolExpand.ToolExpand.CreateEffect(effectName, this, (Vector2)transform.position, Quaternion.identity, (effectController) =>
+        ToolExpand.CreateEffect(effectName, this, (Vector2)transform.position, Quaternion.identity, (effectController) =>
         {
             AddBeHurtHideEffect(effectController);
 

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Rendering.Universal;
-using ToolExpand;
-using ToolExpand.InputExpand;
+using static ToolExpand;
 using XInputDotNetPure;
 
 /// <summary>
@@ -36,8 +35,8 @@ public class Enemy_IceFieldScorpionController : EnemyController
 
         // The spawn points are looked up by name; if either is missing, its effect method returns
         // early.
-        attackEffectCreatePoint = ToolExpand.ToolExpand.FindTransformByName(transform, "AttackEffectCreatePoint");
-        skillAttackEffectCreatePoint = ToolExpand.ToolExpand.FindTransformByName(transform, "SkillAttackEffectCreatePoint");
+        attackEffectCreatePoint = ToolExpand.FindTransformByName(transform, "AttackEffectCreatePoint");
+        skillAttackEffectCreatePoint = ToolExpand.FindTransformByName(transform, "SkillAttackEffectCreatePoint");
 
         AtMapIndex = 5;
 
@@ -105,7 +104,7 @@ public class Enemy_IceFieldScorpionController : EnemyController
 
 
         //创建特效
-        ToolExpand.ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_Attack", this, Vector3.negativeInfinity, BodyDirection.rotation, (effectController) =>
+        ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_Attack", this, Vector3.negativeInfinity, BodyDirection.rotation, (effectController) =>
         {
             AddBeHurtHideEffect(effectController);
 
@@ -172,7 +171,7 @@ public class Enemy_IceFieldScorpionController : EnemyController
         string effectPreabsPath = loadResourcesPrefabsPath + "Effect_SkillAttack_StartPoint";
         // Start point, ray, end point and ice are created nested, so each exists before the next
         // one uses it.
-        ToolExpand.ToolExpand.CreateEffect(effectPreabsPath, this, Vector3.negativeInfinity, default(Quaternion), (EffectController ec_StartPoint) =>
+        ToolExpand.CreateEffect(effectPreabsPath, this, Vector3.negativeInfinity, default(Quaternion), (EffectController ec_StartPoint) =>
         {
             AddBeHurtHideEffect(ec_StartPoint);
 
@@ -190,7 +189,7 @@ public class Enemy_IceFieldScorpionController : EnemyController
             effectPreabsPath = loadResourcesPrefabsPath + "Effect_SkillAttack_Ray";
             // The ray and end point are created without parents and are placed by the update
             // callback each frame.
-            ToolExpand.ToolExpand.CreateEffect(effectPreabsPath, this, transform.position, default(Quaternion), (EffectController ec_Ray) =>
+            ToolExpand.CreateEffect(effectPreabsPath, this, transform.position, default(Quaternion), (EffectController ec_Ray) =>
             {
                 AddBeHurtHideEffect(ec_Ray);
 
@@ -202,7 +201,7 @@ public class Enemy_IceFieldScorpionController : EnemyController
 
                 //创建结束点特效
                 effectPreabsPath = loadResourcesPrefabsPath + "Effect_SkillAttack_EndPoint";
-                ToolExpand.ToolExpand.CreateEffect(effectPreabsPath, this, transform.position, default(Quaternion), (EffectController ec_EndPoint) =>
+                ToolExpand.CreateEffect(effectPreabsPath, this, transform.position, default(Quaternion), (EffectController ec_EndPoint) =>
                 {
                     AddBeHurtHideEffect(ec_EndPoint);
 
@@ -210,7 +209,7 @@ public class Enemy_IceFieldScorpionController : EnemyController
 
                     effectPreabsPath = loadResourcesPrefabsPath + "Effect_SkillAttack_RayIce";
                     //创建特效
-                    ToolExpand.ToolExpand.CreateEffect(effectPreabsPath, this, transform.position, default(Quaternion), (effectController_RayIce) =>
+                    ToolExpand.CreateEffect(effectPreabsPath, this, transform.position, default(Quaternion), (effectController_RayIce) =>
                     {
                         ec_RayIce = effectController_RayIce;
                     }, false, false, null, false);

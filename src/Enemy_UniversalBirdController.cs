@@ -1,5 +1,4 @@
 using DG.Tweening;
-using ToolSet;
 using UnityEngine;
 
 #region 普适-飞鸟

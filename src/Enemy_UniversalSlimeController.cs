@@ -1,5 +1,4 @@
 using DG.Tweening;
-using ToolSet;
 using UnityEngine;
 using UnityEngine.Events;
 

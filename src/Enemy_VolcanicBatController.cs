@@ -2,8 +2,7 @@ using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using ToolExpand;
-using UnityEngine.SocialPlatforms;
+using static ToolExpand;
 
 public class Enemy_VolcanicBatController : EnemyController
 {
@@ -342,7 +341,7 @@ public class Enemy_VolcanicBatController : EnemyController
             noForceDirection = BodyDirection.right.x;
             // Velocity is not cleared while the bat is hurt, dying or under a forced push, so
             // knockback still plays out.
-            if (!IsInEnumParams(CurrentAnimationStatus, CharacterAnimationStatusEnum.受伤, CharacterAnimationStatusEnum.死亡) && !mandatoryForce) rb.velocity = Vector3.zero;
+            if (!ToolExpand.IsInEnumParams(CurrentAnimationStatus, CharacterAnimationStatusEnum.受伤, CharacterAnimationStatusEnum.死亡) && !mandatoryForce) rb.velocity = Vector3.zero;
             if (CurrentAnimationStatus == CharacterAnimationStatusEnum.行走) ResetToIdle();
         }
         else
@@ -382,7 +381,7 @@ public class Enemy_VolcanicBatController : EnemyController
         if (other.transform.tag == "Ground" || other.transform.tag == "ThroughGround" || other.transform.tag == "GroundSlope")
         {
             // A living bat passes through ground. Only a dead one settles on it.
-            if (!IsInEnumParams(CurrentAnimationStatus, CharacterAnimationStatusEnum.死亡)) return;
+            if (!ToolExpand.IsInEnumParams(CurrentAnimationStatus, CharacterAnimationStatusEnum.死亡)) return;
             // Ground counts only within 2 units vertically, while a slope counts at any height.
             if (Mathf.Abs(transform.position.y - other.transform.position.y) <= 2 || other.transform.tag == "GroundSlope")
             {
@@ -390,7 +389,7 @@ public class Enemy_VolcanicBatController : EnemyController
 
                 rb.velocity = new Vector3(rb.velocity.x, 0);
 
-                SetTransformOnGroundWallCeiling(transform, other, characterCollider);
+                ToolExpand.SetTransformOnGroundWallCeiling(transform, other, characterCollider);
             }
         }
     }
@@ -398,7 +397,7 @@ public class Enemy_VolcanicBatController : EnemyController
     {
         if (other.transform.tag == "Ground" || other.transform.tag == "ThroughGround" || other.transform.tag == "GroundSlope")
         {
-            if (!IsInEnumParams(CurrentAnimationStatus, CharacterAnimationStatusEnum.死亡)) return;
+            if (!ToolExpand.IsInEnumParams(CurrentAnimationStatus, CharacterAnimationStatusEnum.死亡)) return;
             if (rb.velocity.y <= 0 && (Mathf.Abs(transform.position.y - other.transform.position.y) <= 2 || other.transform.tag == "GroundSlope"))
             {
                 // Once it has stopped falling the body turns into a trigger and stays put. While

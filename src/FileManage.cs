@@ -1065,7 +1065,7 @@ public class FileManage : BaseSingleManage<FileManage>
     /// <param name="isAsync">是否使用异步的方式进行文件保存的业务</param>
     /// <param name="isResetFileData">是否重置文件数据</param>
     /// <param name="fileData">设置的存档文件实体</param>
-    public void SaveGameDataFile(bool isAsync, bool isResetFileData = false, GameFileDataClass fileData = null)
+    public void SaveGameDataFile(bool isAsync = true, bool isResetFileData = false, GameFileDataClass fileData = null)
     {
         // The save folder path is logged on every save.
         Debug.Log(saveFileDirectoryPath);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using System.Collections.Generic;
-using ToolExpand;
+using static ToolExpand;
 
 /// <summary>
 /// Facade over the persistent GameController: every member forwards to it, so state lives on the

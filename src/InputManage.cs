@@ -1,6 +1,5 @@
 using UnityEngine;
-using ToolExpand;
-using MyTool;
+using static ToolExpand;
 
 /// <summary>
 /// 输入控制管理器

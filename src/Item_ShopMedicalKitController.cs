@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using ToolExpand;
+using static ToolExpand;
 
 /// <summary>
 /// 购物治疗包道具控制器

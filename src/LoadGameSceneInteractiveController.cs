@@ -63,7 +63,7 @@ public class LoadGameSceneInteractiveController : MonoBehaviour, IInteractiveIte
             // the player must be idle or walking.
             if (!isInteractiveGetingKey)
             {
-                AllowInteractive = IsInEnumParams(playerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.待机, CharacterAnimationStatusEnum.行走);
+                AllowInteractive = ToolExpand.IsInEnumParams(playerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.待机, CharacterAnimationStatusEnum.行走);
             }
         }
     }
@@ -137,7 +137,7 @@ public class LoadGameSceneInteractiveController : MonoBehaviour, IInteractiveIte
     {
         if (!textMesh)
         {
-            Transform loadTextTransform = FindTransformByName(transform, "LoadGameSceneText");
+            Transform loadTextTransform = ToolExpand.FindTransformByName(transform, "LoadGameSceneText");
             if (loadTextTransform)
             {
                 textMesh = loadTextTransform.GetComponent<TextMesh>();
@@ -190,7 +190,7 @@ public class LoadGameSceneInteractiveController : MonoBehaviour, IInteractiveIte
 
         if (!string.IsNullOrEmpty(teleportDoorName))
         {
-            FindTransformByName(transform, "Effect_TeleportDoor" + teleportDoorName)?.gameObject.SetActive(true);
+            ToolExpand.FindTransformByName(transform, "Effect_TeleportDoor" + teleportDoorName)?.gameObject.SetActive(true);
         }
 
         if (textMesh && !string.IsNullOrEmpty(name))
@@ -204,7 +204,7 @@ public class LoadGameSceneInteractiveController : MonoBehaviour, IInteractiveIte
     /// <summary>
     /// Configures the portal at runtime. isShowItem toggles the "LoadGameSceneItem" child.
     /// </summary>
-    public void InitLoadGameSceneInteractive(bool NeedTransferStation, GameSceneEnum GameScene, bool isShowItem)
+    public void InitLoadGameSceneInteractive(bool NeedTransferStation, GameSceneEnum GameScene, bool isShowItem = true)
     {
         this.NeedTransferStation = NeedTransferStation;
         this.GameScene = GameScene;
@@ -224,12 +224,12 @@ public class LoadGameSceneInteractiveController : MonoBehaviour, IInteractiveIte
         }
 
         // A direct portal to 空 or 结束游戏 has nowhere to go, so it is hidden.
-        if (!NeedTransferStation && IsInEnumParams(GameScene, GameSceneEnum.空, GameSceneEnum.结束游戏))
+        if (!NeedTransferStation && ToolExpand.IsInEnumParams(GameScene, GameSceneEnum.空, GameSceneEnum.结束游戏))
         {
             gameObject.SetActive(false);
             return;
         }
 
-        FindTransformByName(transform, "LoadGameSceneItem")?.gameObject.SetActive(isShowItem);
+        ToolExpand.FindTransformByName(transform, "LoadGameSceneItem")?.gameObject.SetActive(isShowItem);
     }
 }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine.Events;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine.Events;
 
 /// <summary>
@@ -72,7 +72,7 @@ public class MovingObjectTrap_MobileBoardController : SceneTrapController
         }
 
         //开始倒计时更换位置
-        TimeExpand.StartCountdownTiming(this, this, nameof(GetNextMovePosition), WaitToMoveTime, 0, new UnityAction(() =>
+        TimeExpand.StartCountdownTiming(this, this, "GetNextMovePosition", WaitToMoveTime, 0, new UnityAction(() =>
         {
             //重置移动等待时间（如果是复位重开的话）
             defaultWaitToMoveTime = 0;
@@ -128,7 +128,7 @@ public class MovingObjectTrap_MobileBoardController : SceneTrapController
     {
         base.ResetSceneTrap();
 
-        TimeExpand.StopCountdownTiming(this, nameof(GetNextMovePosition));
+        TimeExpand.StopCountdownTiming(this, "GetNextMovePosition");
         movingSpeed = 0f;
         // rb is used without the null check that InitialSceneTrap performs.
         rb.velocity = Vector3.zero;

@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using UnityStandardAssets.Utility;
 using XInputDotNetPure;
 using UnityEngine.UI;
-using CC;
 using UnityEngine.Events;
-using UnityEngine.Networking;
-using DarkTonic.MasterAudio;
 using UnityEngine.SceneManagement;
 
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ToolExpand;
+using static ToolExpand;
 
 /// <summary>
 /// The player data class.

@@ -1,11 +1,10 @@
 using UnityEngine;
 using DG.Tweening;
-using ToolExpand;
+using static ToolExpand;
 using System;
 using System.Linq;
 using UnityEngine.Events;
 using DG.Tweening.Core.Easing;
-using RPGDialogue;
 
 /// <summary>
 /// 玩家特效控制器
@@ -72,7 +71,7 @@ public class PlayerEffectController : EffectController
                     float xPoint = other.transform.right.x > 0 ? other.bounds.min.x : other.bounds.max.x;
                     effectPos.y -= Mathf.Abs(effectPos.x - xPoint) * Mathf.Tan(Vector3.Angle(other.transform.right, other.transform.right.x * Vector3.right) * Mathf.Deg2Rad);
                 }
-                ToolExpand.ToolExpand.CreateEffect(hitEffectPrefabPath, null, effectPos, Quaternion.identity);
+                ToolExpand.CreateEffect(hitEffectPrefabPath, null, effectPos, Quaternion.identity);
             }
             // Returning after pooling stops any further work on an effect that was recycled on
             // terrain contact.

@@ -112,7 +112,16 @@ public class PlayerRecoveryHPItemController : BaseSingleManage<PlayerRecoveryHPI
     /// <summary>
     /// 剩余有效时长
     /// </summary>
-    public float RemainingEffectiveUsingTime { get; }
+    public float RemainingEffectiveUsingTime { get; set; }
+    /// <summary>
+    /// 激活后的持续道具功能是否可用
+    /// </summary>
+    public bool IsActivatingUsing { get; set; }
+    /// <summary>
+    /// 手上生成的回复道具物体
+    /// </summary>
+    public GameObject gameObject => currentCreateItem ? currentCreateItem.gameObject : null;
+    public Transform transform => currentCreateItem;
     /// <summary>
     /// 使用左侧道具时按下G键事件
     /// </summary>

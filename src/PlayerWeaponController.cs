@@ -70,7 +70,9 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
         get;
     }
     public float RemainingCDTime { get; }
-    public float RemainingEffectiveUsingTime { get; }
+    public float RemainingEffectiveUsingTime { get; set; }
+    /// <summary>激活后的持续道具功能是否可用</summary>
+    public bool IsActivatingUsing { get; set; }
     public UnityAction<IPlayerWearItemController> UseWearItemGetKeyDown { get; protected set; }
     public UnityAction<IPlayerWearItemController> UseWearItemGetKey { get; protected set; }
     public UnityAction<IPlayerWearItemController> UseWearItemGetKeyUp { get; protected set; }
@@ -186,7 +188,7 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
     {
         // The key press only starts an attack from these statuses; pressing during an attack still
         // reaches Attack, where it is queued as a combo input instead of restarting the animation.
-        if ((IsInEnumParams<CharacterAnimationStatusEnum>(ownerPlayerController.CurrentAnimationStatus, new CharacterAnimationStatusEnum[] { CharacterAnimationStatusEnum.待机, CharacterAnimationStatusEnum.行走, CharacterAnimationStatusEnum.跳跃, CharacterAnimationStatusEnum.闪避, CharacterAnimationStatusEnum.攻击})))
+        if ((ToolExpand.IsInEnumParams<CharacterAnimationStatusEnum>(ownerPlayerController.CurrentAnimationStatus, new CharacterAnimationStatusEnum[] { CharacterAnimationStatusEnum.待机, CharacterAnimationStatusEnum.行走, CharacterAnimationStatusEnum.跳跃, CharacterAnimationStatusEnum.闪避, CharacterAnimationStatusEnum.攻击})))
         {
             Attack();
         }
@@ -249,7 +251,7 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
             {
                 effectController.transform.SetParent(IconPanel);
                 effectController.transform.localPosition = Vector3.zero;
-            },isAddPoolList:false);
+            },isAsync:false);
         });
     }
     /// <summary>
@@ -433,7 +435,7 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
         {
             return;
         }
-        if (!IsInEnumParams<CharacterAnimationStatusEnum>(ownerPlayerController.CurrentAnimationStatus, new CharacterAnimationStatusEnum[] { CharacterAnimationStatusEnum.攻击, CharacterAnimationStatusEnum.不可打断使用道具 }))
+        if (!ToolExpand.IsInEnumParams<CharacterAnimationStatusEnum>(ownerPlayerController.CurrentAnimationStatus, new CharacterAnimationStatusEnum[] { CharacterAnimationStatusEnum.攻击, CharacterAnimationStatusEnum.不可打断使用道具 }))
         {
             // Rebinding only happens when the facing has changed since the last rebind, so
             // repeated attacks in the same direction skip the costly Rebind.
@@ -682,8 +684,8 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
         Transform weaponHand=null;
         Transform weaponSheathHand=null;
         //默认手部武器和武器架挂载点
-        Transform leftHand = FindTransformByTag(ownerPlayerController.CharacterAnimator.GetBoneTransform(HumanBodyBones.LeftShoulder), "WeaponTake_LeftHand");
-        Transform rightHand = FindTransformByTag(ownerPlayerController.CharacterAnimator.GetBoneTransform(HumanBodyBones.RightShoulder), "WeaponTake_RightHand");
+        Transform leftHand = ToolExpand.FindTransformByTag(ownerPlayerController.CharacterAnimator.GetBoneTransform(HumanBodyBones.LeftShoulder), "WeaponTake_LeftHand");
+        Transform rightHand = ToolExpand.FindTransformByTag(ownerPlayerController.CharacterAnimator.GetBoneTransform(HumanBodyBones.RightShoulder), "WeaponTake_RightHand");
         // Every item already on either hand is hidden first, so only the weapon being shown
         // remains visible.
         for (int a = 0; a < leftHand.childCount; a++)
@@ -900,7 +902,7 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
                         isAllowPlay = true;
                     }}});
                     ec.SetUpdateCallBack(() => {
-                        if (!audioSource.isPlaying || (!isAllowPlay && !IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, new CharacterAnimationStatusEnum[] { CharacterAnimationStatusEnum.攻击 })))
+                        if (!audioSource.isPlaying || (!isAllowPlay && !ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, new CharacterAnimationStatusEnum[] { CharacterAnimationStatusEnum.攻击 })))
                         {
                             ec.PushPool();
                         }
@@ -970,7 +972,7 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
             // the icon.
             UseWearItemCount = Mathf.Min(UseWearItemCount + UseWearItemAdditionalCount, UseWearItemMaxCount <= -1 ? 1 : UseWearItemMaxCount);
             UpdateUIIconUseCount();
-        }, isMaintain: () =>
+        }, addStopTimeConditions: () =>
         {
             return UseWearItemCount >= (UseWearItemMaxCount <= -1 ? 1 : UseWearItemMaxCount);
         });

@@ -12,7 +12,7 @@ public class RandomMapRoomController : MonoBehaviour
     /// <param name="trophyMoneyCount">战利品货币数量</param>
     /// <param name="createEnemyPrefabs">敌人创建预制体</param>
     /// <param name="isFirstCreate">是否第一次创建</param>
-    public virtual void CreateRoomPrefab(int trophyMoneyCount, GameObject[] createEnemyPrefabs, bool isFirstCreate = true)
+    public virtual void CreateRoomPrefab(int trophyMoneyCount, GameObject[] createEnemyPrefabs = null, bool isFirstCreate = true)
     {
         // 如果不是第一次创建，则取消执行
         if (!isFirstCreate)

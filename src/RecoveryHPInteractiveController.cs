@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// Healing point that fully restores HP and HP items once.

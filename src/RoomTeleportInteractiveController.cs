@@ -36,8 +36,8 @@ public class RoomTeleportInteractiveController : MonoBehaviour, IInteractiveItem
 
     private void Start()
     {
-        sceneSprites = FindTransformByName(transform, "SceneSprites");
-        sceneSpriteActiveMask = FindTransformByName(transform, "SceneSpriteActiveMask");
+        sceneSprites = ToolExpand.FindTransformByName(transform, "SceneSprites");
+        sceneSpriteActiveMask = ToolExpand.FindTransformByName(transform, "SceneSpriteActiveMask");
 
         if (!sceneSprites)
         {
@@ -58,7 +58,7 @@ public class RoomTeleportInteractiveController : MonoBehaviour, IInteractiveItem
 
         string nowSceneName = SceneManager.GetActiveScene().name;
         //处理地图材质的显示与隐藏
-        Transform nowSceneSprite = FindTransformByName(sceneSprites, nowSceneName + "Sprite");
+        Transform nowSceneSprite = ToolExpand.FindTransformByName(sceneSprites, nowSceneName + "Sprite");
         if (nowSceneSprite)
         {
             nowSceneSprite.gameObject.SetActive(true);

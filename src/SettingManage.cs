@@ -934,7 +934,8 @@ public class SettingManage : BaseSingleManage<SettingManage>
         // Opens the node writable; if the node does not exist nothing is written. A value is only
         // overwritten when it already exists under that name, so this never creates new registry
         // values.
-        RegistryKey regKey = Registry.CurrentUser.OpenSubKey(regeditNodePath, true);
+        // Off Windows there is no registry (CurrentUser is null): like a missing node, nothing is written.
+        RegistryKey regKey = Registry.CurrentUser?.OpenSubKey(regeditNodePath, true);
         if (regKey != null)
         {
             // Skipping absent names keeps the registry limited to values the engine itself already

@@ -8,7 +8,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Image = UnityEngine.UI.Image;
 using Random = UnityEngine.Random;
-using static UnityEngine.GraphicsBuffer;
 using System.Linq;
 using XInputDotNetPure;
 

@@ -375,7 +375,7 @@ public static class ToolExpand
     /// <para>maxAngle 最大夹角(-1代表无最大值)</para>
     /// <para>isOnlyFaceSide 是否只能是面朝方向，设置为True后，向后方向的Vector3将不能用来获取夹角</para> 
     /// </summary>
-    public static float ClampAngle(Vector3 toVector, Vector3 fromVector, Vector3 forwardVector, float minAngle, float maxAngle, bool isOnlyFaceSide)
+    public static float ClampAngle(Vector3 toVector, Vector3 fromVector, Vector3 forwardVector, float minAngle = -180f, float maxAngle = 180f, bool isOnlyFaceSide = false)
     {
         float computedAngle = Vector3.Angle(fromVector, toVector);
         Vector3 crossVector3 = Vector3.Cross(fromVector, toVector);
@@ -703,7 +703,7 @@ public static class ToolExpand
     #endregion
 
     #region 尝试转换分辨率
-    public static Resolution TryParseResolution(string resolutionText = "")
+    public static Resolution TryParseResolution(this string resolutionText)
     {
         Resolution resolution = Screen.currentResolution;
 
@@ -812,7 +812,7 @@ public static class ToolExpand
     /// <summary>
     /// 转换时间字符
     /// </summary>
-    public static string ConversionTimeString(float time)
+    public static string ConversionTimeString(this float time)
     {
         // 3725 seconds gives 1 hour, 2 minutes and 5 seconds. Parts that are zero are left out,
         // and below one second the result is "0".
@@ -829,6 +829,27 @@ public static class ToolExpand
         return timeString;
     }
     #endregion
+    #region 计时扩展调用
+    /// <summary>
+    /// 以扩展方法的形式开始循环计时（见 TimeExpand.StartCountdownTiming）
+    /// </summary>
+    public static void StartCountdownTiming(this object obj, TimeExpand.IObjectTimeScaleExpand objectTimeScaleController, string countdownTimingName, float countdownTime, int cycle, UnityAction executionFunction,
+        UnityAction callBack = null, System.Func<bool> addStopTimeConditions = null, System.Func<bool> addEndExecutionConditions = null, UnityAction<float, int> outTimeCycleFunction = null,
+        float defaultTime = 0, TimeEnum timeEnum = TimeEnum.deltaTime)
+        => TimeExpand.StartCountdownTiming(obj, objectTimeScaleController, countdownTimingName, countdownTime, cycle, executionFunction, callBack, addStopTimeConditions, addEndExecutionConditions, outTimeCycleFunction, defaultTime, timeEnum);
+
+    /// <summary>
+    /// 以扩展方法的形式开始循环计时，计时绑定物体自身作为时间缩放控制器
+    /// </summary>
+    public static void StartCountdownTiming(this object obj, string countdownTimingName, float countdownTime, int cycle, UnityAction executionFunction, UnityAction callBack = null)
+        => TimeExpand.StartCountdownTiming(obj, obj as TimeExpand.IObjectTimeScaleExpand, countdownTimingName, countdownTime, cycle, executionFunction, callBack);
+
+    /// <summary>
+    /// 以扩展方法的形式关闭指定循环计时
+    /// </summary>
+    public static void StopCountdownTiming(this object obj, string countdownTimingName) => TimeExpand.StopCountdownTiming(obj, countdownTimingName);
+    #endregion
+
 
     #region TimeExpand
     /// <summary>
@@ -1085,7 +1106,7 @@ public static class ToolExpand
         /// <para>restartTime 重启的时间</para>
         /// <para>callBack 重启后所需执行的函数</para>
         /// </summary>
-        public static void StopRestartWorldTime(float timeScale, float restartTime, UnityAction callBack = null)
+        public static void StopRestartWorldTime(float timeScale, float restartTime = 0.25f, UnityAction callBack = null)
         {
             Time.timeScale = timeScale;
 
@@ -1178,6 +1199,9 @@ public static class ToolExpand
     /// </summary>
     public interface IPlayerWearItemController
     {
+        //继承该类的脚本都应该有MonoBehaviour组件
+        GameObject gameObject { get; }
+        Transform transform { get; }
         string LoadResourcesPrefabsPath { get; }
         bool IsStopUse { get; }
         PlayerController ownerPlayerController { get; }
@@ -1213,7 +1237,11 @@ public static class ToolExpand
         bool AllowUse { get; }
         float RemainingStayTime { get; }
         float RemainingCDTime { get; }
-        float RemainingEffectiveUsingTime { get; }
+        float RemainingEffectiveUsingTime { get; set; }
+        /// <summary>
+        /// 激活后的持续道具功能是否可用
+        /// </summary>
+        bool IsActivatingUsing { get; set; }
 
         ToolExpand.IPlayerWearItemController InitialPlayerWearItem(PlayerWearItemDataClass playerWearItemData = null);
 

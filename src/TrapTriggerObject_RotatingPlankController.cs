@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
-using ToolExpand;
+using static ToolExpand;
 
 /// <summary>
 /// 陷阱机关物体：旋转型跳板
@@ -26,7 +26,7 @@ public class TrapTriggerObject_RotatingPlankController : SceneTrapController
 
     protected override void UpdateBehavior()
     {
-        var _angle = ToolExpand.ToolExpand.ClampAngle(initialVector, transform.right, transform.forward);
+        var _angle = ToolExpand.ClampAngle(initialVector, transform.right, transform.forward);
         if (!isBackRotating)
         {
             // At 90 degrees the plank halts and, after 0.5 seconds, fires again in return mode.

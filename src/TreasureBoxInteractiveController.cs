@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
-using ToolExpand;
+using static ToolExpand;
 
 /// <summary>
 /// 宝箱交互组件
@@ -47,7 +47,7 @@ public class TreasureBoxInteractiveController : MonoBehaviour, IInteractiveItemC
     {
         // The prompt is shown only when every gate passes. Without a transform the position is
         // negative infinity.
-        ToolExpand.ToolExpand.ShowInteractiveUI(isShow && AllowInteractive && !IsInteractiveing && NeedGetKey && AttachedTransform, AttachedTransform ? AttachedTransform.position : Vector3.negativeInfinity, "使用");
+        ToolExpand.ShowInteractiveUI(isShow && AllowInteractive && !IsInteractiveing && NeedGetKey && AttachedTransform, AttachedTransform ? AttachedTransform.position : Vector3.negativeInfinity, "使用");
     }
 
     #region 宝箱处理

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
-using ToolExpand;
+using static ToolExpand;
 
 /// <summary>
 /// 触发交互物体

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
-using ToolExpand;
+using static ToolExpand;
 
 /// <summary>
 /// 陷阱触发物体
@@ -62,7 +62,7 @@ public class TriggerTrapController : TriggerInteractiveController
             triggerSpriteRenderer.color = Color.gray;
 
             //改变颜色特效
-            ToolExpand.ToolExpand.CreateEffect("Prefabs/SceneEffect/Effect_LiftTrigger", null, transform.position, Quaternion.identity, (effectController) =>
+            ToolExpand.CreateEffect("Prefabs/SceneEffect/Effect_LiftTrigger", null, transform.position, Quaternion.identity, (effectController) =>
             {
                 BaseSingleManage<SoundManage>.Instance.CreateSound(SoundTypeEnum.特效音效, effectController.gameObject, "Environment/SceneTrapObject/TrapTrigger", (audioSource) =>
                 {

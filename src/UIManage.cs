@@ -110,7 +110,7 @@ public class UIManage : BaseSingleManage<UIManage>
     /// <param name="isShow">显示/隐藏</param>
     /// <param name="canvasUILayerEnum">UI所在的层级</param>
     /// <returns></returns>
-    public T ShowHidePanel<T>(object t, string panelPath, bool isShow, CanvasUILayerEnum canvasUILayerEnum,CharacterController characterController = null, bool needPool = false) where T : UIController
+    public T ShowHidePanel<T>(object t, string panelPath, bool isShow, CanvasUILayerEnum canvasUILayerEnum = CanvasUILayerEnum.中间层,CharacterController characterController = null, bool needPool = false) where T : UIController
     {
         if (!Canvas)
         {
@@ -190,7 +190,7 @@ public class UIManage : BaseSingleManage<UIManage>
     /// <param name="canvasUILayerEnum">UI所在的层级</param>
     /// <param name="characterController">UI的所有者角色（可为Null）</param>
     /// <param name="callBack">回调</param>
-    public void ShowHidePanelAsync<T>(object obj, string panelPath, bool isShow, CanvasUILayerEnum canvasUILayerEnum, CharacterController characterController = null, UnityAction<T> callBack = null, bool needPool = false) where T : UIController
+    public void ShowHidePanelAsync<T>(object obj, string panelPath, bool isShow = true, CanvasUILayerEnum canvasUILayerEnum = CanvasUILayerEnum.中间层, CharacterController characterController = null, UnityAction<T> callBack = null, bool needPool = false) where T : UIController
     {
         //需要挂载的父物体
         Transform parentTransform = null;

@@ -166,7 +166,7 @@ public class UI_BeforeStartingPanelController : UIController
                         }
                         audioSource.Play();
                     });
-                    (BaseSingleManage<PlayerManage>.Instance.PlayerControl.LoadResourcesPrefabsPath + "Effect_TeleportEnd").CreateEffect(BaseSingleManage<PlayerManage>.Instance.PlayerControl, playerPosition, Quaternion.identity, (EffectController effectController) => {
+                    ToolExpand.CreateEffect(BaseSingleManage<PlayerManage>.Instance.PlayerControl.LoadResourcesPrefabsPath + "Effect_TeleportEnd", BaseSingleManage<PlayerManage>.Instance.PlayerControl, playerPosition, Quaternion.identity, (EffectController effectController) => {
                         // Key 10 is an event index of the teleport effect; at that point the body
                         // reappears, the mask fades, music starts and play resumes.
                         effectController.SetEventActionDictionary(new Dictionary<int, UnityAction> {

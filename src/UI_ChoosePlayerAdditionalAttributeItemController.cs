@@ -3,7 +3,6 @@ using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using UnityEngine.AddressableAssets;
 
 /// <summary>
 /// UI控制器（玩家附加属性选择项）

@@ -194,7 +194,7 @@ public class UI_DropdownPanelController : UIController {
     /// 移动活动列表
     /// </summary>
     /// <param name="moveIndex"></param>
-    public void MoveActiveItem(int moveIndex, int selectIndex = -1) {
+    public void MoveActiveItem(int moveIndex = 0, int selectIndex = -1) {
 
         if (!dropdownListContent || dropdownListContent.childCount <= 0) {
             return;

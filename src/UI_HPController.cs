@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Spine;
-using Spine.Unity;
 
 /// <summary>
 /// UICharacterHP面板脚本

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Spine;
-using Spine.Unity;
 
 /// <summary>
 /// 伤害数字显示UI管理器（单例，继承自BaseSingleManage<UI_HurtNumberTextManage>）

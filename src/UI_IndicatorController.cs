@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Spine;
-using Spine.Unity;
 
 /// <summary>
 /// UI方向指示器面板脚本

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Spine;
-using Spine.Unity;
 
 public class UI_InteractiveTextController : UIController
 {

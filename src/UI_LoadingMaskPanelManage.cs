@@ -1,5 +1,5 @@
 using DG.Tweening;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

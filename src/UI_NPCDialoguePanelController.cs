@@ -2,7 +2,7 @@ using DG.Tweening;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

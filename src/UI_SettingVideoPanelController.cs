@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
-using ToolExpand;
+using static ToolExpand;
 
 
 public class UI_SettingVideoPanelController : UIController {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using ToolExpand;
+using static ToolExpand;
 
 
 public class UI_ShopItemMoneyCountTextController : UIController {

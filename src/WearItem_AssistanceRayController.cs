@@ -52,7 +52,7 @@ public class WearItem_AssistanceRayController:PlayerWearItemController
 		string effectPrefabPath=LoadResourcesPrefabsPath+"AssistanceRay/Effect_Helper"+(createDirectionX>0?"_Right":"_Left");
 		CreateEffect(effectPrefabPath,ownerPlayerController,createPosition,Quaternion.identity,(EffectController ec_Helper)=>
 		{
-			Animator animator=GetChildComponent<Animator>(ec_Helper.transform);
+			Animator animator=ToolExpand.GetChildComponent<Animator>(ec_Helper.transform);
 			if(animator)
 			{
 				animator.SetFloat("Direction",Mathf.RoundToInt(createDirectionX));

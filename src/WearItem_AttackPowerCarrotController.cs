@@ -46,7 +46,7 @@ public class WearItem_AttackPowerCarrotController:PlayerWearItemController
 			{
 				// audioSource is not null-checked here, unlike in the other items.
 				audioSource.Play();
-				EffectController ec_= GetChildComponent<EffectController>(audioSource.transform);
+				EffectController ec_= ToolExpand.GetChildComponent<EffectController>(audioSource.transform);
 				if(ec_)
 				{
 					// The sound object is kept for 10 seconds when it carries an EffectController.

@@ -57,7 +57,7 @@ public class WearItem_BackFlipController:PlayerWearItemController
 						// its old motion.
 						ec_Grenade.rb.velocity=Vector3.zero;
 						ec_Grenade.PushPool();
-						SetTransformOnGroundWallCeiling(ec_Grenade.transform,other);
+						ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform,other);
 						// The explosion is placed on the top surface of the collider that was hit,
 						// at the grenade's x.
 						Vector3 position_Explosion=new Vector3(ec_Grenade.transform.position.x,other.bounds.max.y);
@@ -100,7 +100,7 @@ public class WearItem_BackFlipController:PlayerWearItemController
 						});
 					}else if(other.transform.CompareTag("Wall"))
 					{
-						SetTransformOnGroundWallCeiling(ec_Grenade.transform,other);
+						ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform,other);
 					}
 				});
 				// The stay callback keeps snapping the grenade against surfaces so it does not
@@ -109,7 +109,7 @@ public class WearItem_BackFlipController:PlayerWearItemController
 				{
 					if(other.transform.CompareTag("Ground") || other.transform.CompareTag("ThroughGround") || other.transform.CompareTag("GroundSlope") || other.transform.CompareTag("Wall"))
 					{
-						SetTransformOnGroundWallCeiling(ec_Grenade.transform,other);
+						ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform,other);
 					}
 				});
 			});

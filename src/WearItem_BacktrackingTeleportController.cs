@@ -66,7 +66,7 @@ public class WearItem_BacktrackingTeleportController:PlayerWearItemController
 			{
 				// A new marker may only be placed while idle or walking; each frame an event
 				// reports whether the item is available.
-				isAllowUseDictionary[playerWearItemControllerInstance]=IsInEnumParams(ownerPlayerController.CurrentAnimationStatus,new CharacterAnimationStatusEnum[]{CharacterAnimationStatusEnum.待机,CharacterAnimationStatusEnum.行走});
+				isAllowUseDictionary[playerWearItemControllerInstance]=ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus,new CharacterAnimationStatusEnum[]{CharacterAnimationStatusEnum.待机,CharacterAnimationStatusEnum.行走});
 				if(isAllowUseDictionary[playerWearItemControllerInstance])
 				{
 					BaseSingleManage<EventCenterManage>.Instance.EventTrigger<IPlayerWearItemController>(EventEnum.道具解除不可用状态,playerWearItemControllerInstance);
@@ -123,7 +123,7 @@ public class WearItem_BacktrackingTeleportController:PlayerWearItemController
 				{
 					if(other.transform.CompareTag("Ground") || other.transform.CompareTag("Wall") || other.transform.CompareTag("Ceiling"))
 					{
-						SetTransformOnGroundWallCeiling(effectController.transform,other);
+						ToolExpand.SetTransformOnGroundWallCeiling(effectController.transform,other);
 					}
 				});
 				playerWearItemControllerInstance.AllowUse=true;

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine.Events;
 
 /// <summary>

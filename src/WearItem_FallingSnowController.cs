@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine.Events;
 
 /// <summary>

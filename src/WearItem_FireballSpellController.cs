@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine.Events;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using ToolExpand;
+using static ToolExpand;
 using DG.Tweening;
 
 /// <summary>
@@ -68,7 +68,7 @@ public class WearItem_IncendiaryBombController : PlayerWearItemController
                     // The bomb goes back to the pool first. Its transform is still read after the
                     // snap below, to place the explosion and the flames.
                     ec_IncendiaryBomb.PushPool();
-                    SetTransformOnGroundWallCeiling(ec_IncendiaryBomb.transform, other);
+                    ToolExpand.SetTransformOnGroundWallCeiling(ec_IncendiaryBomb.transform, other);
 
                     // 火焰爆炸坐标。
                     Vector3 effectFireflyExplosionPosition = new Vector3(ec_IncendiaryBomb.transform.position.x, other.bounds.max.y);
@@ -176,7 +176,7 @@ public class WearItem_IncendiaryBombController : PlayerWearItemController
                 }
                 else if (other.transform.CompareTag("Wall"))
                 {
-                    SetTransformOnGroundWallCeiling(ec_IncendiaryBomb.transform, other);
+                    ToolExpand.SetTransformOnGroundWallCeiling(ec_IncendiaryBomb.transform, other);
                 }
             });
             // The stay callback keeps re-snapping the bomb while it rests against a surface.
@@ -184,7 +184,7 @@ public class WearItem_IncendiaryBombController : PlayerWearItemController
             {
                 if (other.transform.CompareTag("Ground") || other.transform.CompareTag("ThroughGround") || other.transform.CompareTag("GroundSlope") || other.transform.CompareTag("Wall"))
                 {
-                    SetTransformOnGroundWallCeiling(ec_IncendiaryBomb.transform, other);
+                    ToolExpand.SetTransformOnGroundWallCeiling(ec_IncendiaryBomb.transform, other);
                 }
             });
         });

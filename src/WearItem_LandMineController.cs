@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine.Events;
 using DG.Tweening;
 
@@ -71,14 +71,14 @@ public class WearItem_LandMineController : PlayerWearItemController
                     // 设置为不受重力影响。
                     ec_LandMine.rb.useGravity = false;
                     ec_LandMine.rb.velocity = Vector3.zero;
-                    SetTransformOnGroundWallCeiling(ec_LandMine.transform, other);
+                    ToolExpand.SetTransformOnGroundWallCeiling(ec_LandMine.transform, other);
                     // Only floors arm the mine on enter. Touching a wall while still falling just
                     // snaps it into place.
                     isStartHurt = true;
                 }
                 else if (other.transform.CompareTag("Wall"))
                 {
-                    SetTransformOnGroundWallCeiling(ec_LandMine.transform, other);
+                    ToolExpand.SetTransformOnGroundWallCeiling(ec_LandMine.transform, other);
                 }
                 else if (other.transform.CompareTag("Enemy"))
                 {
@@ -101,7 +101,7 @@ public class WearItem_LandMineController : PlayerWearItemController
                     // The stay callback also arms on walls, so a mine resting against a wall
                     // becomes live too.
                     isStartHurt = true;
-                    SetTransformOnGroundWallCeiling(ec_LandMine.transform, other);
+                    ToolExpand.SetTransformOnGroundWallCeiling(ec_LandMine.transform, other);
                 }
                 else if (other.transform.CompareTag("Enemy"))
                 {

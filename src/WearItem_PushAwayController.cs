@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Timers;
 using DG.Tweening;
-using ExcelTool;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.Events;
 using UnityEngine.UI;
 

@@ -1,8 +1,6 @@
 using DG.Tweening;
-using ExcelTool;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.Events;
 using UnityEngine.UI;
 

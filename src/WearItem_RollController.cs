@@ -1,5 +1,4 @@
-using ExcelTool;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine;
 
 /// <summary>
@@ -63,7 +62,7 @@ public class WearItem_RollController : PlayerWearItemController
                             ec_Grenade.rb.velocity = Vector3.zero;
                             ec_Grenade.PushPool();
                             // 设置炸弹到Ground表面
-                            SetTransformOnGroundWallCeiling(ec_Grenade.transform, other,null);
+                            ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform, other,null);
 
                             // The explosion sits on the top face of the ground collider at the
                             // grenade's x position, with z set to 0.
@@ -123,7 +122,7 @@ public class WearItem_RollController : PlayerWearItemController
                         else if (other.transform.CompareTag("Wall"))
                         {
                             // 设置炸弹到Wall表面
-                            SetTransformOnGroundWallCeiling(ec_Grenade.transform, other, null);
+                            ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform, other, null);
                         }
                     });
                     ec_Grenade.AddOnTriggerStayCallBack("Stay_GroundThroughGroundGroundSlopeWall", (other) =>
@@ -132,7 +131,7 @@ public class WearItem_RollController : PlayerWearItemController
                         // in contact.
                         if (other.transform.CompareTag("Ground") || other.transform.CompareTag("ThroughGround") || other.transform.CompareTag("GroundSlope") || other.transform.CompareTag("Wall"))
                         {
-                            SetTransformOnGroundWallCeiling(ec_Grenade.transform,other,null);
+                            ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform,other,null);
                         }
                     });
                 }, false);

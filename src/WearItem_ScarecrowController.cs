@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using ExcelTool;
-using ToolExpand;
+using static ToolExpand;
 using UnityEngine;
 
 /// <summary>
@@ -84,7 +83,7 @@ public class WearItem_ScarecrowController : PlayerWearItemController
                     // and no lure, so it only expires on its timer.
                     if (!characterController) return;
                     characterController.BodyDirection =
-                        FindTransformByName(ec_Scarecrow.transform, "BodyDirection");
+                        ToolExpand.FindTransformByName(ec_Scarecrow.transform, "BodyDirection");
                     // 添加player
                     if (!enemyControllerDictionary.ContainsKey(wearItemController))
                         enemyControllerDictionary.Add(wearItemController, new List<EnemyController>());

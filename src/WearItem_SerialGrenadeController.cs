@@ -70,7 +70,7 @@ public class WearItem_SerialGrenadeController : PlayerWearItemController
                     // instance does not start with leftover motion.
                     ec_Grenade.rb.velocity = Vector3.zero;
                     ec_Grenade.PushPool();
-                    SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
+                    ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
                     // The first blast sits on the top edge of the surface that was hit, not at the
                     // grenade's centre.
                     Vector3 createPosition = new Vector3(ec_Grenade.transform.position.x, other.bounds.max.y);//赋初值
@@ -157,7 +157,7 @@ public class WearItem_SerialGrenadeController : PlayerWearItemController
                 {
                     // A wall only sticks the grenade in place without exploding it, so the grenade
                     // keeps waiting for a ground-type trigger.
-                    SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
+                    ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
                 }
             });
             ec_Grenade.AddOnTriggerStayCallBack("Stay_GroundThroughGroundGroundSlopeWall", (Collider other) => {
@@ -166,7 +166,7 @@ public class WearItem_SerialGrenadeController : PlayerWearItemController
                 {
                     // Re-sticking on every stay frame holds the grenade against a surface it is
                     // already touching.
-                    SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
+                    ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
                 }
             });
         });

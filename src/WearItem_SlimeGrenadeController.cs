@@ -73,7 +73,7 @@ public class WearItem_SlimeGrenadeController:PlayerWearItemController
                     // the old momentum.
                     ec_Grenade.rb.velocity = Vector3.zero;
                     ec_Grenade.PushPool();
-                    SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
+                    ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
                     // The explosion and slime row start at the top edge of the surface that was
                     // hit, not at the grenade's centre.
                     Vector3 createPosition_Explosion = new Vector3(ec_Grenade.transform.position.x, other.bounds.max.y);
@@ -180,7 +180,7 @@ public class WearItem_SlimeGrenadeController:PlayerWearItemController
 
                 // A wall hit only snaps the grenade to the wall; it keeps falling until ground,
                 // through ground or a slope is hit.
-                if (other.transform.CompareTag("Wall")) SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
+                if (other.transform.CompareTag("Wall")) ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
             });
 
             // While resting on any surface the grenade keeps being snapped to it so it does not
@@ -190,7 +190,7 @@ public class WearItem_SlimeGrenadeController:PlayerWearItemController
                 if (other.transform.CompareTag("Ground") || other.transform.CompareTag("ThroughGround")
                 || other.transform.CompareTag("GroundSlope") || other.transform.CompareTag("Wall"))
                 {
-                    SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
+                    ToolExpand.SetTransformOnGroundWallCeiling(ec_Grenade.transform, other);
                 }
             }
             );

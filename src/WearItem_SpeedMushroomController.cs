@@ -48,7 +48,7 @@ public class WearItem_SpeedMushroomController:PlayerWearItemController
                 SoundResourcesPrefabsPath + "SpeedMushroom/SpeedMushroom", ownerPlayerController, (audioSource) =>
                   {
                       audioSource.Play();
-                      EffectController ec_Sound = GetChildComponent<EffectController>(audioSource.transform);
+                      EffectController ec_Sound = ToolExpand.GetChildComponent<EffectController>(audioSource.transform);
                       // The sound object is kept for 10 seconds, outlasting the 8 second boost.
                       if (ec_Sound) ec_Sound.SetAllowExistTime(10.0f);
                   });

@@ -35,7 +35,7 @@ public class WearItem_SummonSpellBoarController:PlayerWearItemController
         string effectPrefabPath = LoadResourcesPrefabsPath + "SummonSpellBoar/Effect_Helper" + (createDirectionX > 0.0f ? "_Right" : "_Left");
         CreateEffect(effectPrefabPath, ownerPlayerController, createPosition, Quaternion.identity, (ec_Helper) =>
         {
-            Animator animator_Helper = GetChildComponent<Animator>(ec_Helper.transform);
+            Animator animator_Helper = ToolExpand.GetChildComponent<Animator>(ec_Helper.transform);
             if (animator_Helper)
             {
                 animator_Helper.SetFloat("Direction", Mathf.RoundToInt(createDirectionX));
@@ -84,7 +84,7 @@ public class WearItem_SummonSpellBoarController:PlayerWearItemController
                                             audioSource.loop = true;
                                             audioSource.Play();
                                           });
-                                         if (GetChildComponent<Animator>(ec_SpellBoar.transform))
+                                         if (ToolExpand.GetChildComponent<Animator>(ec_SpellBoar.transform))
                                          {
                                             // This sets the direction on the helper's animator,
                                             // not the boar's; it is skipped when the helper had no
@@ -121,7 +121,7 @@ public class WearItem_SummonSpellBoarController:PlayerWearItemController
                                                 // Vertical velocity is cleared on ground so boars
                                                 // run flat instead of bouncing or falling through.
                                                 ec_SpellBoar.rb.velocity = new Vector3(ec_SpellBoar.rb.velocity.x, 0);
-                                                SetTransformOnGroundWallCeiling(ec_SpellBoar.transform, other, ec_SpellBoar.Colliders[0]);
+                                                ToolExpand.SetTransformOnGroundWallCeiling(ec_SpellBoar.transform, other, ec_SpellBoar.Colliders[0]);
 
                                              }
                                          });

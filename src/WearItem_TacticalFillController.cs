@@ -32,7 +32,7 @@ public class WearItem_TacticalFillController:PlayerWearItemController
                 SoundResourcesPrefabsPath + "TacticalFill/TacticalFill", ownerPlayerController, (audioSource) =>
                   {
                       audioSource.Play();
-                      EffectController ec_Sound = GetChildComponent<EffectController>(audioSource.transform);
+                      EffectController ec_Sound = ToolExpand.GetChildComponent<EffectController>(audioSource.transform);
                       // The sound object is kept for 7.5 seconds, longer than the 5 second effect.
                       if (ec_Sound) ec_Sound.SetAllowExistTime(7.5f);
                   });

@@ -89,7 +89,7 @@ public class WearWeapon_BazookaController : PlayerWeaponController
     protected override void UseWearItemGetKeyAction(IPlayerWearItemController playerWearItemController = null)
     {
         // 符合武器单发持续射击条件时，持续检查装备武器按键
-        if (UseWearItemCount <= 0 || IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击, CharacterAnimationStatusEnum.待机) == false)
+        if (UseWearItemCount <= 0 || ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击, CharacterAnimationStatusEnum.待机) == false)
         {
             UseWearItemGetKeyUpAction();
             return;
@@ -119,7 +119,7 @@ public class WearWeapon_BazookaController : PlayerWeaponController
         // so a release does not fire extra shots.
         if (useWearItemGetKeyTime >= UseWearItemGetKeyTime && ownerPlayerController != null)
         {
-            if (IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击))
+            if (ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击))
             {
                 ownerPlayerController.ClearWeaponKeyDownStack();
             }

@@ -58,7 +58,7 @@ public class WearWeapon_FlamethrowerController : PlayerWeaponController
     {
         // Running out of ammo or leaving the attack and idle states ends the hold the same way
         // releasing the key does, resetting the timer.
-        if (UseWearItemCount <= 0 || !IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击, CharacterAnimationStatusEnum.待机))
+        if (UseWearItemCount <= 0 || !ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击, CharacterAnimationStatusEnum.待机))
         {
             UseWearItemGetKeyUpAction();
             return;
@@ -80,7 +80,7 @@ public class WearWeapon_FlamethrowerController : PlayerWeaponController
     {
         // The queued weapon key presses are cleared only after a real hold that ended during an
         // attack, so a short tap keeps its queued input.
-        if (useWearItemGetKeyTime >= UseWearItemGetKeyTime && ownerPlayerController != null && (IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击)))
+        if (useWearItemGetKeyTime >= UseWearItemGetKeyTime && ownerPlayerController != null && (ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击)))
         {
             ownerPlayerController.ClearWeaponKeyDownStack();
         }

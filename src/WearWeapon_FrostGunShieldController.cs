@@ -4,7 +4,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using XInputDotNetPure;
 using DG.Tweening;
-using ToolExpand;
+using static ToolExpand;
 
 /// <summary>
 /// 冰霜枪-盾
@@ -83,7 +83,7 @@ public class WearWeapon_FrostGunShieldController : PlayerWeaponController
     protected override void UseWearItemGetKeyAction(IPlayerWearItemController playerWearItemController = null)
     {
         //不可用事件
-        if (UseWearItemCount <= 0 || !IsInEnumParams(ownerPlayerController.CurrentAnimationStatus,
+        if (UseWearItemCount <= 0 || !ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus,
             CharacterAnimationStatusEnum.攻击, CharacterAnimationStatusEnum.待机))
         {
             // Leaving the attack or idle state, or running out of uses, is treated as a release,
@@ -112,7 +112,7 @@ public class WearWeapon_FrostGunShieldController : PlayerWeaponController
     {
         // Queued presses are cleared only if a hold actually reached the repeat threshold and the
         // owner is still attacking, so a short tap keeps its buffered input.
-        if (useWearItemGetKeyTime >= UseWearItemGetKeyTime && ownerPlayerController != null && IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击))
+        if (useWearItemGetKeyTime >= UseWearItemGetKeyTime && ownerPlayerController != null && ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击))
         {
             ownerPlayerController.ClearWeaponKeyDownStack();
         }
@@ -154,7 +154,7 @@ public class WearWeapon_FrostGunShieldController : PlayerWeaponController
                 });
                 effectController.AddOnTriggerStayCallBack("Stay_Every", other =>
                 {
-                    EnemyEffectController enemyEffectController = GetChildComponent<EnemyEffectController>(other.transform);
+                    EnemyEffectController enemyEffectController = ToolExpand.GetChildComponent<EnemyEffectController>(other.transform);
                     if (enemyEffectController)
                     {
                         // Enemy projectiles inside the shield lose their collider every frame they
@@ -182,7 +182,7 @@ public class WearWeapon_FrostGunShieldController : PlayerWeaponController
                 {
                     return;
                 }
-                shotPoint = FindTransformByName(currentCreateWeapon, "ShotPoint");
+                shotPoint = ToolExpand.FindTransformByName(currentCreateWeapon, "ShotPoint");
             }
             if (!shotPoint)
             {

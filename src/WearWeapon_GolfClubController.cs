@@ -4,7 +4,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using XInputDotNetPure;
 using DG.Tweening;
-using ToolExpand;
+using static ToolExpand;
 
 /// <summary>
 /// 高尔夫球杆

@@ -97,7 +97,7 @@ public class WearWeapon_GrenadeGunController : PlayerWeaponController
     {
         // Holding is only valid while attacking or idle; any other state (hurt, jumping, and so
         // on) ends the hold as if the key were released, which also resets the timer.
-        if (UseWearItemCount <= 0 || !IsInEnumParams(ownerPlayerController.CurrentAnimationStatus,
+        if (UseWearItemCount <= 0 || !ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus,
             CharacterAnimationStatusEnum.攻击, CharacterAnimationStatusEnum.待机))
         {
             UseWearItemGetKeyUpAction();
@@ -124,7 +124,7 @@ public class WearWeapon_GrenadeGunController : PlayerWeaponController
         // The queued key presses are cleared only if this was a real held fire that is still
         // mid-attack, so a quick tap keeps its one buffered shot.
         if (useWearItemGetKeyTime >= UseWearItemGetKeyTime && ownerPlayerController != null &&
-            IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击))
+            ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击))
         {
             ownerPlayerController.ClearWeaponKeyDownStack();
         }
@@ -159,7 +159,7 @@ public class WearWeapon_GrenadeGunController : PlayerWeaponController
         {
             if (!currentCreateWeapon) return;
             // The shot point is cached on first use; it stays null until the weapon model exists.
-            shotPoint = FindTransformByName(currentCreateWeapon, "ShotPoint");
+            shotPoint = ToolExpand.FindTransformByName(currentCreateWeapon, "ShotPoint");
         }
         if (!shotPoint) return;
 

@@ -217,7 +217,7 @@ public class WearWeapon_IcefieldLanceController : PlayerWeaponController {
                             if (other.transform.CompareTag("Ground") || other.transform.CompareTag("ThroughGround") || other.CompareTag("GroundSlope")) {
                                 // Snapped onto ground, pass-through ground or slopes so it hugs
                                 // the surface.
-                                SetTransformOnGroundWallCeiling(ec_Whirlwind.transform, other);
+                                ToolExpand.SetTransformOnGroundWallCeiling(ec_Whirlwind.transform, other);
                             }
                         });
                         ec_Whirlwind.AddOnTriggerStayCallBack("TriggerStay_GroundThroughGroundWall", delegate (Collider other) {
@@ -225,7 +225,7 @@ public class WearWeapon_IcefieldLanceController : PlayerWeaponController {
                                 ec_Whirlwind.PushPool();
                             }
                             if (other.transform.CompareTag("Ground") || other.transform.CompareTag("ThroughGround") || other.CompareTag("GroundSlope")) {
-                                SetTransformOnGroundWallCeiling(ec_Whirlwind.transform, other);
+                                ToolExpand.SetTransformOnGroundWallCeiling(ec_Whirlwind.transform, other);
                                 if (other.transform.CompareTag("Ground") || other.transform.CompareTag("ThroughGround") || other.CompareTag("GroundSlope")) {
                                     // Vertical velocity is zeroed while on ground so gravity does
                                     // not sink it; horizontal speed is kept.

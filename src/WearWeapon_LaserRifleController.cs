@@ -103,7 +103,7 @@ public class WearWeapon_LaserRifleController : PlayerWeaponController
         // Holding the key with no charges, or outside attack and idle states, ends the hold and
         // resets the hold timer.
         if (UseWearItemCount <= 0
-            || !IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击, CharacterAnimationStatusEnum.待机))
+            || !ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击, CharacterAnimationStatusEnum.待机))
         {
             UseWearItemGetKeyUpAction();
             return;
@@ -122,7 +122,7 @@ public class WearWeapon_LaserRifleController : PlayerWeaponController
         // The queued key presses are cleared only after a real auto-fire hold that ends during an
         // attack. A quick tap keeps its queued press.
         if (useWearItemGetKeyTime >= UseWearItemGetKeyTime && ownerPlayerController != null
-            && IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击))
+            && ToolExpand.IsInEnumParams(ownerPlayerController.CurrentAnimationStatus, CharacterAnimationStatusEnum.攻击))
             ownerPlayerController.ClearWeaponKeyDownStack();
         useWearItemGetKeyTime = 0;
     }

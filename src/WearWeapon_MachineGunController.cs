@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
-using ToolExpand;
+using static ToolExpand;
 using DG.Tweening;
 /// <summary>
 /// 机关枪

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using ToolExpand;
+using static ToolExpand;
 
 /// <summary>
 /// Scepter weapon with a three-step combo. The third step fires a ring of projectiles from the
@@ -158,7 +158,7 @@ public class WearWeapon_MagicScepterController : PlayerWeaponController
 
                 if (!topPoint)
                 {
-                    topPoint = FindTransformByName(currentCreateWeapon, "TopPoint");
+                    topPoint = ToolExpand.FindTransformByName(currentCreateWeapon, "TopPoint");
                 }
                 if (!topPoint)
                 {

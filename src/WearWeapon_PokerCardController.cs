@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
-using ToolExpand;
+using static ToolExpand;
 
 /// <summary>
 /// Throwing-card weapon with a limit of 10 uses. Each throw fires three spread cards, and any hit

@@ -1,8 +1,6 @@
 using DG.Tweening;
 using System;
 using System.Reflection.Emit;
-using Thirdparty;
-using Thirdparty.GameInput;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Rendering.Universal;

@@ -1,0 +1,5 @@
+// Replacement for DOTween (small, working): the callback type of OnUpdate and OnComplete.
+namespace DG.Tweening
+{
+    public delegate void TweenCallback();
+}

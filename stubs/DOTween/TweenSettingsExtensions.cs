@@ -1,0 +1,38 @@
+// Replacement for DOTween (small, working): the chained settings of a tween (ease, loops, delay, callbacks).
+namespace DG.Tweening
+{
+    public static class TweenSettingsExtensions
+    {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            t.ease = ease;
+            return t;
+        }
+
+        /// <summary><paramref name="loops"/> -1 loops for ever.</summary>
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
+        {
+            t.loops = loops;
+            t.loopType = loopType;
+            return t;
+        }
+
+        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        {
+            t.delay = delay;
+            return t;
+        }
+
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onUpdate = action;
+            return t;
+        }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onComplete = action;
+            return t;
+        }
+    }
+}

@@ -1,0 +1,75 @@
+// Stand-in for the Unity engine (plain): UnityAction delegates and UnityEvents with run-time
+// listeners.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        protected readonly List<Delegate> listeners = new List<Delegate>();
+
+        public void RemoveAllListeners() => listeners.Clear();
+
+        public int GetListenerCount() => listeners.Count;
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => listeners.Add(call);
+
+        public void RemoveListener(UnityAction call) => listeners.Remove(call);
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in listeners.ToArray())
+            {
+                call();
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+
+        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in listeners.ToArray())
+            {
+                call(arg0);
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
+
+        public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (UnityAction<T0, T1> call in listeners.ToArray())
+            {
+                call(arg0, arg1);
+            }
+        }
+    }
+}

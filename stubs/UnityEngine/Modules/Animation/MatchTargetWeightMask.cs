@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine (plain): the weights given to Animator.MatchTarget.
+namespace UnityEngine
+{
+    public struct MatchTargetWeightMask
+    {
+        public MatchTargetWeightMask(Vector3 positionXYZWeight, float rotationWeight)
+        {
+            this.positionXYZWeight = positionXYZWeight;
+            this.rotationWeight = rotationWeight;
+        }
+
+        public Vector3 positionXYZWeight { get; set; }
+
+        public float rotationWeight { get; set; }
+    }
+}

@@ -1,0 +1,73 @@
+// Test helper: boots the game as the host does, each time in a fresh engine, with fresh game
+// singletons and a data folder of its own; collects the exceptions the game logs.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static class Harness
+{
+    public static readonly List<string> Exceptions = new List<string>();
+
+    static Harness()
+    {
+        Application.logMessageReceived += (condition, stackTrace, type) =>
+        {
+            if (type == LogType.Exception || type == LogType.Error)
+            {
+                Exceptions.Add(condition + "\n" + stackTrace);
+            }
+        };
+    }
+
+    public static string NewDataDir() => Directory.CreateTempSubdirectory("game-test-").FullName;
+
+    /// <summary>Boots the "Index" scene as the host does and runs it until the start has gone through.</summary>
+    public static string Boot(string dataDir = null)
+    {
+        dataDir ??= NewDataDir();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        ResetGameStatics();
+        Exceptions.Clear();
+        Program.LoadIndexScene();
+        Engine.Run(Program.FramesPerLine);
+        return dataDir;
+    }
+
+    /// <summary>Taps the keys as the host does for one line of input.</summary>
+    public static void Keys(params KeyCode[] keys) => Program.Press(string.Join(" ", keys));
+
+    /// <summary>Quits as the host does at the end of input, letting the background save finish.</summary>
+    public static void Quit()
+    {
+        Application.Quit();
+        Engine.Context.WaitIdle(TimeSpan.FromSeconds(30));
+    }
+
+    public static T Find<T>(string name = null) where T : Component =>
+        Engine.Roots().SelectMany(g => g.GetComponentsInChildren<T>(true)).FirstOrDefault(c => name == null || c.name == name);
+
+    /// <summary>The game keeps its managers in static singletons and timers in static tables; a new boot starts them afresh.</summary>
+    private static void ResetGameStatics()
+    {
+        Assembly game = typeof(GameController).Assembly;
+        foreach (Type type in game.GetTypes().Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition))
+        {
+            for (Type b = type.BaseType; b != null; b = b.BaseType)
+            {
+                if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(BaseSingleManage<>))
+                {
+                    b.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                }
+            }
+        }
+        foreach (FieldInfo field in typeof(ToolExpand.TimeExpand).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            (field.GetValue(null) as IDictionary)?.Clear();
+        }
+    }
+}
