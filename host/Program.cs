@@ -1,6 +1,7 @@
-// The start: does the engine's part and no more. It builds what the "Index" scene holds, runs the
-// frame loop, presses the keys named on each line of standard input, prints the screen after each
-// line, and at the end of input quits the application and lets its background save finish.
+// The start: does the engine's part and no more. It builds what the "Index" scene holds (and the
+// camera and event system of each scene loaded later), runs the frame loop, presses the keys named
+// on each line of standard input, prints the screen after each line, and at the end of input quits
+// the application and lets its background save finish.
 using System;
 using System.Linq;
 using System.Text;
@@ -31,10 +32,18 @@ public static class Program
         Engine.Context.WaitIdle(TimeSpan.FromSeconds(30));
     }
 
-    /// <summary>Builds the objects that the "Index" scene holds (Unity would load them with the scene).</summary>
+    /// <summary>Starts the engine in the "Index" scene and builds what it holds; each scene loaded later gets its objects too.</summary>
     public static void LoadIndexScene()
     {
         Engine.Reset("Index");
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => BuildScene(scene.name);
+        BuildScene("Index");
+    }
+
+    /// <summary>Builds the objects that a scene holds (Unity would load them with the scene): in every scene the
+    /// camera and the event system, in "Index" also the GameController (a second one destroys itself).</summary>
+    public static void BuildScene(string sceneName)
+    {
         GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
         camera.SetActive(false);
         camera.AddComponent<Camera>();
@@ -46,12 +55,15 @@ public static class Program
         GameObject eventSystem = new GameObject("EventSystem");
         eventSystem.SetActive(false);
         eventSystem.AddComponent<EventSystem>();
-        GameObject gameController = new GameObject("GameController");
-        gameController.SetActive(false);
-        gameController.AddComponent<GameController>();
         camera.SetActive(true);
         eventSystem.SetActive(true);
-        gameController.SetActive(true);
+        if (sceneName == "Index")
+        {
+            GameObject gameController = new GameObject("GameController");
+            gameController.SetActive(false);
+            gameController.AddComponent<GameController>();
+            gameController.SetActive(true);
+        }
     }
 
     /// <summary>Presses the keys named on the line for one frame, releases them, and runs the game on.</summary>

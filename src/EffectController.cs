@@ -827,7 +827,7 @@ public class EffectController : ObjectController
     /// <param name="cameraShakeTime"> 镜头震动时间 </param>
     /// <param name="cameraShakeStrength"> 镜头震动力度 </param>
     /// <param name="isTrigger"> 是否为触发器 </param>
-    public virtual void OpenClosedCollider(bool isOpen, bool isAttackAddForce = true, Vector3 attackForce = default, float cameraShakeTime = 0, Vector3 cameraShakeStrength = default, bool isTrigger = true)
+    public virtual void OpenClosedCollider(bool isOpen = true, bool isAttackAddForce = true, Vector3 attackForce = default, float cameraShakeTime = 0, Vector3 cameraShakeStrength = default, bool isTrigger = true)
     {
         if (colliders == null)
         {

@@ -15,7 +15,7 @@ public class Effect_SceneTrap_IceFieldIceFogController : EnemyEffectController
             OpenClosedCollider(true, true);
         });
         timeTriggerFrame.Add(30, delegate {
-            OpenClosedCollider();
+            OpenClosedCollider(false);
         });
         SetEventActionDictionary(timeTriggerFrame);
         SetHurtEndCallBack(delegate (CharacterController playerController) {

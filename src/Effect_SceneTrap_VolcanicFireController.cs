@@ -16,7 +16,7 @@ public class Effect_SceneTrap_VolcanicFireController : EnemyEffectController
             OpenClosedCollider(true, true);
         });
         timeTriggerFrame.Add(115, delegate {
-            OpenClosedCollider();
+            OpenClosedCollider(false);
         });
         SetEventActionDictionary(timeTriggerFrame);
 

@@ -1796,7 +1796,7 @@ public abstract class EnemyController : CharacterController
     /// <summary>
     /// 創造攻擊背景音
     /// </summary>
-    public virtual void CreateAttackCommonGameObjectSound(string soundPrefabPath, int allowPlayFrame)
+    public virtual void CreateAttackCommonGameObjectSound(string soundPrefabPath, int allowPlayFrame = 0)
     {
         if (!string.IsNullOrEmpty(soundPrefabPath))
         {

@@ -432,7 +432,7 @@ public class Enemy_AFinalBossController : EnemyBossController {
                                                                                     // 切换为允许受伤;
                                                                                     IsAvoidBeHurt = false;
                                                                                     // 显示自身UI;
-                                                                                    ShowHideUIList();
+                                                                                    ShowHideUIList(true);
                                                                                     // 设置角色物体的速度为原点;
                                                                                     rb.velocity = Vector3.zero;
                                                                                     // 切换刚体重力为不可用;
@@ -472,10 +472,10 @@ public class Enemy_AFinalBossController : EnemyBossController {
                                                                                  if ( !uic ) { return; }
 
                                                                                  // 开始独白;
-                                                                                 uic.InitNPCDialoguePanel( targetNPC: transform.position + Vector3.up * 7.0f,
+                                                                                 uic.InitNPCDialoguePanel( showPosition: transform.position + Vector3.up * 7.0f,
                                                                                                            dialogueTextQueue: dialogueTextQueue,
-                                                                                                           endCountdown: 0.0f,
-                                                                                                           actionEndDialogueUIEvent: () => {
+                                                                                                           autoTime: 0.0f,
+                                                                                                           callBack: () => {
                                                                                                                // 开始战斗;
                                                                                                                base.StartBossFight();
                                                                                                            } );
@@ -823,7 +823,7 @@ public class Enemy_AFinalBossController : EnemyBossController {
                                     transform.position = createPosition_TeleportEnd;
 
                                     // 显示身体;
-                                    ShowHideBody();
+                                    ShowHideBody(true);
 
                                     // 显示完整攻击方法;
                                     CharacterAnimator.CrossFadeInFixedTime( "Base Layer.NormalAttackThrowSwordTeleport.ThrowSwordTeleport", 0.25f );
@@ -1391,7 +1391,7 @@ public class Enemy_AFinalBossController : EnemyBossController {
                                 transform.position = createPosition_TeleportEnd;
 
                                 // 显示身体;
-                                ShowHideBody();
+                                ShowHideBody(true);
                             } },
                             { 25, () => {
                                 // 切换正确角色朝向;
@@ -1559,7 +1559,7 @@ public class Enemy_AFinalBossController : EnemyBossController {
             effectController.transform.localPosition = Vector3.zero;
 
             // 清除更新回调，避免回调继续生效;
-            effectController.SetUpdateCallBack();
+            effectController.SetUpdateCallBack(null);
 
             // 添加事件;
             effectController.SetEventActionDictionary( new Dictionary<int, UnityAction> {
@@ -1586,7 +1586,7 @@ public class Enemy_AFinalBossController : EnemyBossController {
                 } },
                 { 125, () => {
                     // 清除当前生效的方法;
-                    effectController.SetUpdateCallBack();
+                    effectController.SetUpdateCallBack(null);
 
                     // 生成次数;
                     int createCount = 4;

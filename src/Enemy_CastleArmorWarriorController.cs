@@ -280,9 +280,9 @@ public class Enemy_CastleArmorWarriorController : EnemyController
                                 ec_AttackSwordFlyingObject.PushPool();
                             }
                         });
-                    }, isWorldSpace: false, isActive: false);
+                    }, needSaveFileData: false, followOwnerDisappear: false);
                 });
             }
-        }, isWorldSpace: false, isActive: true);
+        }, needSaveFileData: false, followOwnerDisappear: true);
     }
 }

@@ -281,10 +281,10 @@ public class Enemy_CastleArmorWarriorEliteController : EnemyController
                                 ec_AttackSwordFlyingObject.PushPool();
                             }
                         });
-                    }, isWorldSpace: false, isActive: false);
+                    }, needSaveFileData: false, followOwnerDisappear: false);
                 });
             }
-        }, isWorldSpace: false, isActive: true);
+        }, needSaveFileData: false, followOwnerDisappear: true);
     }
 
     /// <summary>
@@ -403,7 +403,7 @@ public class Enemy_CastleArmorWarriorEliteController : EnemyController
                     AttackEnd();
                 }
             });
-        }, isWorldSpace: false, isActive: true);
+        }, needSaveFileData: false, followOwnerDisappear: true);
 
     }
 
@@ -457,6 +457,6 @@ public class Enemy_CastleArmorWarriorEliteController : EnemyController
                     }
                 },
             });
-        }, isWorldSpace: false, isActive: true);
+        }, needSaveFileData: false, followOwnerDisappear: true);
     }
 }

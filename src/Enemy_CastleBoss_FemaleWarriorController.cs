@@ -13,7 +13,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
     public override void InitCharacterController(CharacterSaveFileDataClass characterSaveFileData = null)
     {
         //角色预制体资源名称
-        ResourcePrefabPath = $"Prefabs/{nameof(RandomMap)}/BossScene_Castle_FemaleWarrior/BossPrefab/Castle_Boss_FemaleWarrior";
+        ResourcePrefabPath = "Prefabs/RandomMap/BossScene_Castle_FemaleWarrior/BossPrefab/Castle_Boss_FemaleWarrior";
         //预制资源加载路径
         loadResourcesPrefabsPath = $"Prefabs/Enemy/Castle/Boss_FemaleWarrior/";
 
@@ -337,7 +337,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                         {
                             endColliderFrame,() =>
                             {
-                                effectController.OpenClosedCollider(false, true,null,0f,null,true);
+                                effectController.OpenClosedCollider(false, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
                             }
                         },
                         {
@@ -351,7 +351,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                         },
                     }
             );
-        }, false, true, isSetRenderQueue: true);
+        }, false, true);
     }
     #endregion
 
@@ -400,20 +400,20 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
             effectController.transform.position = (Vector3)(Vector2)transform.position;
             // The self stab hits from spawn until frame 32. At frame 32 it also detaches, leaving
             // the effect in place.
-            effectController.OpenClosedCollider(true, true, null, 0f, null, true);
+            effectController.OpenClosedCollider(true, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
             effectController.SetHurtValue(20f + (AtMapIndex - 1) * 20 * CharacterData.AdditionalAttackPowerPercentage);
             effectController.SetEventActionDictionary(new Dictionary<int, UnityAction>
            {
                //设置碰撞器
                {
                    32,() => {
-                       effectController.OpenClosedCollider(false, true, null, 0f, null, true);
+                       effectController.OpenClosedCollider(false, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
                         effectController.transform.SetParent(null);
                    }
                }
            }
             );
-        }, false, true, isSetRenderQueue: true);
+        }, false, true);
 
         //动作特效生成残影
         effectPreabsPath = $"{loadResourcesPrefabsPath}Effect_AShadowClone{(BodyDirection.right.x > 0 ? "_Right" : "_Left")}";
@@ -449,7 +449,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                             ec_ForwardStab.transform.localPosition = Vector3.zero;
 
                             //设置碰撞器
-                            ec_AShadowClone.OpenClosedCollider(true, true, null, 0f, null, true);
+                            ec_AShadowClone.OpenClosedCollider(true, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
 
                             //位移
                             ec_AShadowClone.AddForce(ec_ForwardStab.transform.right * 45f);
@@ -457,7 +457,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                             //攻击碰撞器关闭
                             ec_AShadowClone.AddEventAction(55, () => {
                                     //设置碰撞器
-                                    ec_AShadowClone.OpenClosedCollider(false, true, null, 0f, null, true);
+                                    ec_AShadowClone.OpenClosedCollider(false, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
                                     // Velocity is cleared before pooling so a reused clone does
                                     // not keep drifting.
                                     ec_AShadowClone.rb.velocity = Vector3.zero;
@@ -468,11 +468,11 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                                     // goes first, since it is parented to the clone.
                                     ec_AShadowClone.PushPool();
                                 });
-                        }, false, true, isSetRenderQueue: true);
+                        }, false, true);
                     }
                 }
             });
-        }, false, true, isSetRenderQueue: true);
+        }, false, true);
     }
     #endregion
 
@@ -497,7 +497,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
             AddBeHurtHideEffect(effectController);
             effectController.transform.SetParent(transform);
             effectController.transform.localPosition = Vector3.zero;
-        }, false, true, isSetRenderQueue: true);
+        }, false, true);
 
         //音效
         BaseSingleManage<SoundManage>.Instance.CreateSound(SoundTypeEnum.特效音效, gameObject, $"{soundResourcesPrefabsPath}ObliqueSwordRain", (AudioSource audioSource) =>
@@ -576,7 +576,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                             5, () =>
                             {
                                 //生成碰撞器(动画关键帧使用)
-                                effectController.OpenClosedCollider(true, true, null, 0f, null, true);
+                                effectController.OpenClosedCollider(true, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
 
                                 //设置伤害值
                                 effectController.SetHurtValue(20f + (AtMapIndex - 1) * 20 * CharacterData.AdditionalAttackPowerPercentage);
@@ -586,7 +586,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                             }
                         }
                     });
-                }, false, true, isSetRenderQueue: true);
+                }, false, true);
             }
 
             //下一轮，数量增减交替
@@ -619,7 +619,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
             AddBeHurtHideEffect(effectController);
             effectController.transform.SetParent(transform);
             effectController.transform.localPosition = Vector3.zero;
-        }, false, true, isSetRenderQueue: true);
+        }, false, true);
 
         //异步方式创建音效
         BaseSingleManage<SoundManage>.Instance.CreateCommonGameObjectSoundAsync(SoundTypeEnum.特效音效, transform.position, $"{soundResourcesPrefabsPath}StaggeredFallingSwords", this, audioSource =>
@@ -724,18 +724,18 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                                     ToolExpand.CreateEffect(effectPreabsPath, this, (Vector3)(Vector2)ec_StaggeredFallingSwordsStart.transform.position, ec_StaggeredFallingSwordsStart.transform.rotation, (EffectController ec_FallingSword) =>
                                     {
                                         //生成碰撞器(动画关键帧使用)
-                                        ec_FallingSword.OpenClosedCollider(true, true, null, 0f, null, true);
+                                        ec_FallingSword.OpenClosedCollider(true, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
 
                                         //设置伤害值
                                         ec_FallingSword.SetHurtValue(20f + (AtMapIndex - 1) * 20 * CharacterData.AdditionalAttackPowerPercentage);
 
                                         ec_FallingSword.AddForce(ec_FallingSword.transform.right * 45f);
-                                    }, false, true, isSetRenderQueue: true);
+                                    }, false, true);
                                 }
                             }
                         }
                     );
-                }, false, true, isSetRenderQueue: true);
+                }, false, true);
             }
 
             //完成本次剑创建
@@ -847,12 +847,12 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                         {
                             endColliderFrame,() =>
                             {
-                                effectController.OpenClosedCollider(false, true,null,0f,null,true);
+                                effectController.OpenClosedCollider(false, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
                             }
                         },
                     }
             );
-        }, false, true, isSetRenderQueue: true);
+        }, false, true);
     }
     #endregion
 
@@ -968,18 +968,18 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                             ToolExpand.CreateEffect(effectPreabsPath, this, (Vector3)(Vector2)ec_RingFallingSwordsStart.transform.position, ec_RingFallingSwordsStart.transform.rotation,(EffectController ec_FallingSword)=>
                             {
                                 //生成碰撞器(动画关键帧使用)
-                                ec_FallingSword.OpenClosedCollider(true, true, null, 0f, null, true);
+                                ec_FallingSword.OpenClosedCollider(true, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
 
                                 //设置伤害值
                                 ec_FallingSword.SetHurtValue(20f + (AtMapIndex - 1) * 20 * CharacterData.AdditionalAttackPowerPercentage);
 
                                 ec_FallingSword.AddForce(ec_FallingSword.transform.right * 45f);
 
-                            }, false, true, isSetRenderQueue: true);
+                            }, false, true);
                         }
                     }
                 });
-            }, false, true, isSetRenderQueue: true);
+            }, false, true);
 
             //本次创建结束
             hadCreateCount += 1;
@@ -1128,7 +1128,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
         ToolExpand.CreateEffect(effectPrefabPath, this, transform.position, Quaternion.identity, (EffectController effectController) =>
         {
             callBack?.Invoke(effectController);
-        }, false, true, isSetRenderQueue: true);
+        }, false, true);
     }
 
     /// <summary>
@@ -1159,7 +1159,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                                     {
                                         5,()=>
                                         {
-                                            ec_ForwardStabLooping.OpenClosedCollider(true, true, null, 0f, null, true);
+                                            ec_ForwardStabLooping.OpenClosedCollider(true, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
                                             //设置伤害值
                                             ec_ForwardStabLooping.SetHurtValue(20f + (AtMapIndex - 1) * 20 * CharacterData.AdditionalAttackPowerPercentage);
 
@@ -1167,11 +1167,11 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                                         }
                                     }
                                 });
-                            }, false, true, isSetRenderQueue: true);
+                            }, false, true);
                         }
                     }
                 });
-        }, false, true, isSetRenderQueue: true);
+        }, false, true);
 
         //音效
         BaseSingleManage<SoundManage>.Instance.CreateCommonGameObjectSoundAsync(SoundTypeEnum.特效音效, createPosition, $"{soundResourcesPrefabsPath}ForwardStabDownSlashAttack_ShadowForwardStab", this, audioSource =>
@@ -1260,7 +1260,7 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                     {
                         5,() => {
                             //打开碰撞器
-                            effectController.OpenClosedCollider(true, true, null, 0f, null, true);
+                            effectController.OpenClosedCollider(true, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
 
                             // At frame 5, collider 1 is turned off while the others open, so the
                             // prefab needs at least two colliders. Frame 12 calls
@@ -1277,18 +1277,18 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                     },
                     {
                         12,() => {
-                            effectController.OpenClosedCollider(true, true, null, 0f, null, true);
+                            effectController.OpenClosedCollider(true, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
                         }
                     },
                     {
                         20,() => {
                             //关闭碰撞器
-                            effectController.OpenClosedCollider(false, true, null, 0f, null, true);
+                            effectController.OpenClosedCollider(false, true, Vector3.negativeInfinity, 0f, Vector3.negativeInfinity, true);
                         }
                     }
                 }
             );
-        }, false, true, isSetRenderQueue: true);
+        }, false, true);
     }
 
     /// <summary>

@@ -446,7 +446,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                 effectController.AddForce(50 * effectController.transform.right);
                 // The collider opens after the force is applied, so the hit starts once the arrow
                 // is moving.
-                effectController.OpenClosedCollider();
+                effectController.OpenClosedCollider(true);
             });
     }
     #endregion
@@ -523,7 +523,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                                             // Movement and hit start at frame 12, after the spawn
                                             // animation.
                                             trackThunderAttack_ec.AddForce(35 * trackThunderAttack_ec.transform.right);
-                                            trackThunderAttack_ec.OpenClosedCollider();
+                                            trackThunderAttack_ec.OpenClosedCollider(true);
                                         }
                                     },
                                 });
@@ -644,7 +644,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                         0, delegate()
                         {
                             effectController.AddForce(35 * effectController.transform.right);
-                            effectController.OpenClosedCollider();
+                            effectController.OpenClosedCollider(true);
                         }
                     },
                 });
@@ -705,7 +705,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                         0, delegate()
                         {
                             effectController.AddForce(35 * effectController.transform.right);
-                            effectController.OpenClosedCollider();
+                            effectController.OpenClosedCollider(true);
                         }
                     },
                 });
@@ -848,7 +848,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
             // The largest base damage here. Map 2 with an extra of 0.5 gives 60.
             effectController.SetHurtValue(40 + (AtMapIndex - 1) * 40 * CharacterData.AdditionalAttackPowerPercentage);
             effectController.AddForce(50 * effectController.transform.right);
-            effectController.OpenClosedCollider();
+            effectController.OpenClosedCollider(true);
 
             BaseSingleManage<SoundManage>.Instance.CreateSound(SoundTypeEnum.特效音效, effectController.gameObject, soundResourcesPrefabsPath + "SwordCrescentSlash_CrescentSlash",
             (AudioSource audioSource) =>
@@ -962,7 +962,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                     {
                         // The hit window runs from frame 6 to frame 15.
                         BaseSingleManage<CameraManage>.Instance.Shake(0.125f, new Vector3(10, 100)); //摄像机震动
-                        ec_LandingSlashJumpDown.OpenClosedCollider(); //开启碰撞器
+                        ec_LandingSlashJumpDown.OpenClosedCollider(true); //开启碰撞器
                     }
                  },
                 {15, delegate()
@@ -1067,7 +1067,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                     60,delegate ()            //开启落雷攻击
                         {
                             // The body hit opens at frame 60 and closes at frame 70.
-                            effectController.OpenClosedCollider();
+                            effectController.OpenClosedCollider(true);
                         }
                 },
 
@@ -1129,7 +1129,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                                                     // Moves at speed 70 from frame 12, faster than the
                                                     // air arrow bolts.
                                                     ec_trackThunderAttack.AddForce(70 * ec_trackThunderAttack.transform.right);
-                                                    ec_trackThunderAttack.OpenClosedCollider();
+                                                    ec_trackThunderAttack.OpenClosedCollider(true);
                                                 }
                                              },
                                          });
@@ -1348,7 +1348,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                 effectController.SetIsTriggerDisappear(true);
                 effectController.AddForce(35 * effectController.transform.right);
                 effectController.SetHurtValue(20 + (AtMapIndex - 1) * 20 * CharacterData.AdditionalAttackPowerPercentage);
-                effectController.OpenClosedCollider();
+                effectController.OpenClosedCollider(true);
 
                 //动态设置角度
                 effectController.SetUpdateCallBack(delegate ()
@@ -1400,7 +1400,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
             effectController.rb.useGravity = false;
             effectController.SetIsTriggerDisappear(true);
             effectController.SetHurtValue(20 + (AtMapIndex - 1) * 20 * CharacterData.AdditionalAttackPowerPercentage);
-            effectController.OpenClosedCollider();
+            effectController.OpenClosedCollider(true);
             // Starts flying out at force 25.
             effectController.AddForce(25 * effectController.transform.right);
 
@@ -1475,7 +1475,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
             Quaternion quaternion = Quaternion.AngleAxis(i * 180, Vector3.up);
             ToolExpand.CreateEffect(effectPrefabPath, this, (Vector2)transform.position, quaternion, (EffectController effectController) =>
             {
-                effectController.OpenClosedCollider();
+                effectController.OpenClosedCollider(true);
                 effectController.AddForce(50 * effectController.transform.right);
             }, false, false);
         }
@@ -1931,7 +1931,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
             });
 
             effectController.SetHurtValue(30 + (AtMapIndex - 1) * 30 * CharacterData.AdditionalAttackPowerPercentage); //设置特效伤害
-            effectController.OpenClosedCollider();
+            effectController.OpenClosedCollider(true);
             effectController.AddForce(effectController.transform.right * 25);
             // Allows one bounce off a wall.
             bool isBack = false;
@@ -2052,7 +2052,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                 {
                     1,delegate()
                         {
-                            effectController.OpenClosedCollider();
+                            effectController.OpenClosedCollider(true);
                         }
                 },
                 {
@@ -2095,7 +2095,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                         {10,delegate ()//开启落雷攻击
                             {
                                     // Hit from frame 10 to frame 20, with a shake.
-                                    ec_Thunder.OpenClosedCollider(); //开启落雷碰撞器
+                                    ec_Thunder.OpenClosedCollider(true); //开启落雷碰撞器
 
                                     BaseSingleManage<CameraManage>.Instance.Shake(0.15f, new Vector3(10, 30)); //摄像机震动
                                 }
@@ -2133,7 +2133,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
             });
 
             ec_Darts.SetHurtValue(20 + (AtMapIndex - 1) * 20 * CharacterData.AdditionalAttackPowerPercentage); //设置特效伤害
-            ec_Darts.OpenClosedCollider(); //工具碰撞器
+            ec_Darts.OpenClosedCollider(true); //工具碰撞器
             ec_Darts.AddForce(ec_Darts.transform.right * 25); //工具右方向力
 
             ec_Darts.AddOnTriggerEnterCallBack("Enter_Ground_Wall", delegate (Collider other) //进入地面或墙

@@ -351,7 +351,7 @@ public class Enemy_CliffBoss_MonkController : EnemyBossController
 				            createOffsetDistance = -createOffsetDistance;
 			            }
 			            var createPosition = new Vector2(createXDistance + createOffsetDistance, BaseSingleManage<CameraManage>.Instance.CameraRangePosition.RangeTop.y + 10f);
-			            var rotation = Quaternion.AngleAxis(ToolExpand.ClampAngle((Vector2)targetController.transform.position - createPosition, Vector3.right), Vector3.forward);
+			            var rotation = Quaternion.AngleAxis(ToolExpand.ClampAngle((Vector2)targetController.transform.position - createPosition, Vector3.right, Vector3.forward), Vector3.forward);
 			            effectController.transform.position = createPosition;
 			            effectController.transform.rotation = rotation;
 			            effectController.AddForce(effectController.transform.right * 25f);

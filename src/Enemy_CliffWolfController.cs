@@ -95,11 +95,11 @@ public class Enemy_CliffWolfController : EnemyController
             return;
         }
 
-        ToolExpand.TimeExpand.StartCountdownTiming(this, this, "MoveToAttack", 0f, isLoop: -1,
-        contentUnityAction: () =>
+        ToolExpand.TimeExpand.StartCountdownTiming(this, this, "MoveToAttack", 0f, cycle: -1,
+        executionFunction: () =>
         {
             MoveToBodyDirection();
-        }, completeUnityAction: () =>
+        }, callBack: () =>
         {
             // Horizontal speed is cleared while the vertical speed is kept, so a wolf in the air
             // keeps falling.
@@ -124,7 +124,7 @@ public class Enemy_CliffWolfController : EnemyController
             {
                 AttackEnd();
             }
-        }, stopTimingConditionUnityFunc: () =>
+        }, addEndExecutionConditions: () =>
         {
             float currentDistance = Mathf.Abs(transform.position.x - targetController.transform.position.x);
             //计算当前距离
@@ -144,7 +144,7 @@ public class Enemy_CliffWolfController : EnemyController
         // The cooldown starts only after the attack finishes, so the full wait is the attack
         // length plus 5 s.
         if (!allowSkillAttack)
-            ToolExpand.TimeExpand.StartCountdownTiming(this, this, "SkillAttackCDTime", skillAttackCDTime, addAllowConunt: 0, contentUnityAction: () =>
+            ToolExpand.TimeExpand.StartCountdownTiming(this, this, "SkillAttackCDTime", skillAttackCDTime, cycle: 0, executionFunction: () =>
             {
                 allowSkillAttack = true;
             });
@@ -178,7 +178,7 @@ public class Enemy_CliffWolfController : EnemyController
 
                 effectController.PushPool();
             });
-        }, isStopPreEffect: false, soundResourcesPrefabsPath: null);
+        });
     }
 
     /// <summary>
@@ -200,7 +200,7 @@ public class Enemy_CliffWolfController : EnemyController
             // last used.
             effectController.TrailRenderersClear();
             effectController.SetAllowExistTime(1.5f);
-        }, isStopPreEffect: false, soundResourcesPrefabsPath: null);
+        });
 
         BaseSingleManage<SoundManage>.Instance.CreateSound(SoundTypeEnum.特效音效, gameObject, soundResourcesPrefabsPath + "Attack", audioSource =>
         {
@@ -227,8 +227,8 @@ public class Enemy_CliffWolfController : EnemyController
 
         string effectPreabsPath = loadResourcesPrefabsPath + "Effect_AttackAfterimage";
 
-        ToolExpand.TimeExpand.StartCountdownTiming(this, this, "CreateAfterimageEffect", intervalTime: 0.02f,
-        isLoop: -1, contentUnityAction: () =>
+        ToolExpand.TimeExpand.StartCountdownTiming(this, this, "CreateAfterimageEffect", countdownTime: 0.02f,
+        cycle: -1, executionFunction: () =>
         {
             // Each tick pushes the new afterimage one unit further along +Z, so later copies sit
             // behind earlier ones: 1, 2, 3…
@@ -277,10 +277,10 @@ public class Enemy_CliffWolfController : EnemyController
                                     }
                                 });
                             }
-                        }, isStopPreEffect: false, soundResourcesPrefabsPath: null);
+                        });
                 }
             }
-        }, stopTimingConditionUnityFunc: () => IsCurrentInCharacterEffectStatus(CharacterEffectStatusEnum.晕眩), timeEnum: TimeEnum.deltaTime);
+        }, addEndExecutionConditions: () => IsCurrentInCharacterEffectStatus(CharacterEffectStatusEnum.晕眩), timeEnum: TimeEnum.deltaTime);
 
     }
 
@@ -307,7 +307,7 @@ public class Enemy_CliffWolfController : EnemyController
 
             effectController.SetEventActionDictionary(new Dictionary<int, UnityEngine.Events.UnityAction>
                 {
-                    { 42, () => effectController.OpenClosedCollider(true, true, new Vector3(20f, 0f), hurtValue: 0) },
+                    { 42, () => effectController.OpenClosedCollider(true, true, new Vector3(20f, 0f)) },
                     { 45, () => BaseSingleManage<CameraManage>.Instance.Shake(0.2f, Vector2.one * 25f) },
                     { 55, () => effectController.OpenClosedCollider(false, true) },
                 });
@@ -317,7 +317,7 @@ public class Enemy_CliffWolfController : EnemyController
                 audioSource.Play();
             });
 
-        }, isStopPreEffect: false, soundResourcesPrefabsPath: null);
+        });
 
     }
 

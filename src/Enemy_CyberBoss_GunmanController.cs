@@ -285,8 +285,8 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
             // in that window.
             effectController.SetEventActionDictionary(new Dictionary<int, UnityAction>()
             {
-                { 10, ()=> effectController.OpenClosedCollider(true, isIgnoreType : true) },
-                { 15, ()=> effectController.OpenClosedCollider(false, isIgnoreType : true) },
+                { 10, ()=> effectController.OpenClosedCollider(true, isTrigger: true) },
+                { 15, ()=> effectController.OpenClosedCollider(false, isTrigger: true) },
             });
         });
     }
@@ -301,7 +301,7 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
         ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_NormalAttackShooting_Bullet", this, (Vector2)parent.position, BodyDirection.rotation, effectController =>
         {
             effectController.SetHurtValue(25 + (AtMapIndex - 1) * 25 * CharacterData.AdditionalAttackPowerPercentage);
-            effectController.OpenClosedCollider(true, isIgnoreType : true);
+            effectController.OpenClosedCollider(true, isTrigger: true);
             // Bullets travel along their spawn rotation, which is the body's facing.
             effectController.AddForce(effectController.transform.right * 25f);
         });
@@ -367,10 +367,10 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
             // Two damage windows, keys 8 to 13 and 38 to 43, match the two blade hits.
             effectController.SetEventActionDictionary(new Dictionary<int, UnityAction>()
             {
-                { 8, ()=> effectController.OpenClosedCollider(true, isIgnoreType : true) },
-                { 13, ()=> effectController.OpenClosedCollider(false, isIgnoreType : true) },
-                { 38, ()=> effectController.OpenClosedCollider(true, isIgnoreType : true) },
-                { 43, ()=> effectController.OpenClosedCollider(false, isIgnoreType : true) },
+                { 8, ()=> effectController.OpenClosedCollider(true, isTrigger: true) },
+                { 13, ()=> effectController.OpenClosedCollider(false, isTrigger: true) },
+                { 38, ()=> effectController.OpenClosedCollider(true, isTrigger: true) },
+                { 43, ()=> effectController.OpenClosedCollider(false, isTrigger: true) },
             });
         });
     }
@@ -412,7 +412,7 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
         ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_DoubleContinuousAttackShootingToAir_Bullet", this, (Vector2)parent.position, BodyDirection.rotation * rotation, ec_Bullet =>
         {
             ec_Bullet.SetHurtValue(25 + (AtMapIndex - 1) * 25 * CharacterData.AdditionalAttackPowerPercentage);
-            ec_Bullet.OpenClosedCollider(true, isIgnoreType: true);
+            ec_Bullet.OpenClosedCollider(true, isTrigger: true);
             ec_Bullet.AddForce(ec_Bullet.transform.right * 25f);
             ec_Bullet.SetEventActionDictionary(new Dictionary<int, UnityAction>()
             {
@@ -444,7 +444,7 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
                         ToolExpand.CreateEffect(prefabPath, this, position, splitBulletRotate, ec_SplitBullet =>
                         {
                             ec_SplitBullet.SetHurtValue(25 + (AtMapIndex - 1) * 25 * CharacterData.AdditionalAttackPowerPercentage);
-                            ec_SplitBullet.OpenClosedCollider(true, isIgnoreType: true);
+                            ec_SplitBullet.OpenClosedCollider(true, isTrigger: true);
                             ec_SplitBullet.AddForce(ec_SplitBullet.transform.right * 25f);
                         });
                     }
@@ -490,7 +490,7 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
             ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_SpinShoting_Bullet", this, (Vector2)parent.position, parent.rotation, ec_Bullet =>
             {
                 ec_Bullet.SetHurtValue(25 + (AtMapIndex - 1) * 25 * CharacterData.AdditionalAttackPowerPercentage);
-                ec_Bullet.OpenClosedCollider(true, isIgnoreType: true);
+                ec_Bullet.OpenClosedCollider(true, isTrigger: true);
                 ec_Bullet.AddForce(ec_Bullet.transform.right * 25f);
             });
         }
@@ -537,7 +537,7 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
                 audioSource.Play();
             });
 
-            ec_ForwardRollFallingGrenade.OpenClosedCollider(true, isIgnoreType: true);
+            ec_ForwardRollFallingGrenade.OpenClosedCollider(true, isTrigger: true);
             callBack?.Invoke(ec_ForwardRollFallingGrenade);
 
             ec_ForwardRollFallingGrenade.AddOnTriggerEnterCallBack("Enter_Ground", other =>
@@ -566,8 +566,8 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
                         ec_Explosion.SetHurtValue(30 + (AtMapIndex - 1) * 30 * CharacterData.AdditionalAttackPowerPercentage);
                         ec_Explosion.SetEventActionDictionary(new Dictionary<int, UnityAction>()
                         {
-                            { 10, ()=> ec_Explosion.OpenClosedCollider(true, isIgnoreType : true) },
-                            { 20, ()=> ec_Explosion.OpenClosedCollider(false, isIgnoreType : true) },
+                            { 10, ()=> ec_Explosion.OpenClosedCollider(true, isTrigger: true) },
+                            { 20, ()=> ec_Explosion.OpenClosedCollider(false, isTrigger: true) },
                         });
                     });
                     // The grenade is pooled after the explosion spawns, so its position is read
@@ -683,7 +683,7 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
             ToolExpand.CreateEffect(bulletPrefabPath, this, (Vector2)parent.position, bulletRotate, ec_Bullet =>
             {
                 ec_Bullet.SetHurtValue(25 + (AtMapIndex - 1) * 25 * CharacterData.AdditionalAttackPowerPercentage);
-                ec_Bullet.OpenClosedCollider(true, isIgnoreType: true);
+                ec_Bullet.OpenClosedCollider(true, isTrigger: true);
                 ec_Bullet.AddForce(ec_Bullet.transform.right * 25f);
             });
         }
@@ -734,7 +734,7 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
                 });
 
                 ec_Bullet.SetHurtValue(25 + (AtMapIndex - 1) * 25 * CharacterData.AdditionalAttackPowerPercentage);
-                ec_Bullet.OpenClosedCollider(true, isIgnoreType: true);
+                ec_Bullet.OpenClosedCollider(true, isTrigger: true);
                 // The orbit centre is taken once at spawn with z set to 0, so the bullet circles
                 // that fixed point.
                 var rotatePosition = (Vector3)(Vector2)ec_Bullet.transform.position;
@@ -787,8 +787,8 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
             // it moves with it.
             effectController.SetEventActionDictionary(new Dictionary<int, UnityAction>()
             {
-                { 50, ()=> effectController.OpenClosedCollider(true, isIgnoreType : true) },
-                { 70, ()=> effectController.OpenClosedCollider(false, isIgnoreType : true) },
+                { 50, ()=> effectController.OpenClosedCollider(true, isTrigger: true) },
+                { 70, ()=> effectController.OpenClosedCollider(false, isTrigger: true) },
             });
         });
     }
@@ -844,7 +844,7 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
         ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_FiveContinuousShooting_Bullet", this, (Vector2)parent.position, BodyDirection.rotation, ec_Bullet =>
         {
             ec_Bullet.SetHurtValue(25 + (AtMapIndex - 1) * 25 * CharacterData.AdditionalAttackPowerPercentage);
-            ec_Bullet.OpenClosedCollider(true, isIgnoreType: true);
+            ec_Bullet.OpenClosedCollider(true, isTrigger: true);
             // These bullets are faster than the others, 45 against 25.
             ec_Bullet.AddForce(ec_Bullet.transform.right * 45f);
         });
@@ -958,8 +958,8 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
             effectController.SetHurtValue(30 + (AtMapIndex - 1) * 30 * CharacterData.AdditionalAttackPowerPercentage);
             effectController.SetEventActionDictionary(new Dictionary<int, UnityAction>()
             {
-                { 10, ()=> effectController.OpenClosedCollider(true, isIgnoreType : true) },
-                { 20, ()=> effectController.OpenClosedCollider(false, isIgnoreType : true) },
+                { 10, ()=> effectController.OpenClosedCollider(true, isTrigger: true) },
+                { 20, ()=> effectController.OpenClosedCollider(false, isTrigger: true) },
             });
         });
     }
@@ -1058,7 +1058,7 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
             ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_NormalAttackShooting_Bullet", this, (Vector2)parent.position, bulletRotate, ec_Bullet =>
             {
                 ec_Bullet.SetHurtValue(25 + (AtMapIndex - 1) * 25 * CharacterData.AdditionalAttackPowerPercentage);
-                ec_Bullet.OpenClosedCollider(true, isIgnoreType: true);
+                ec_Bullet.OpenClosedCollider(true, isTrigger: true);
                 ec_Bullet.AddForce(ec_Bullet.transform.right * 25f);
             });
         }

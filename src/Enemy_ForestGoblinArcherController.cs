@@ -206,7 +206,7 @@ public class Enemy_ForestGoblinArcherController : EnemyController
     /// </summary>
     public void CreateAttackStartEffect()
     {
-        this.CreateEffect(loadResourcesPrefabsPath + "Effect_AttackStart", this, Vector3.negativeInfinity, BodyDirection.rotation, (effectController) =>
+        ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_AttackStart", this, Vector3.negativeInfinity, BodyDirection.rotation, (effectController) =>
         {
             effectController.transform.SetParent(transform);
             effectController.transform.localPosition = Vector3.zero;
@@ -230,7 +230,7 @@ public class Enemy_ForestGoblinArcherController : EnemyController
         // Casting to Vector2 drops z, so the arrow spawns on the gameplay plane.
         Vector3 createPosition = (Vector2)createArrowPoint.position;
 
-        this.CreateEffect(effectPrefabPath, this, createPosition, AimRotation, (effectController) =>
+        ToolExpand.CreateEffect(effectPrefabPath, this, createPosition, AimRotation, (effectController) =>
         {
             effectController.OpenClosedCollider(true, true, new Vector3(15, 0), 0, default, true);
             effectController.AddForce(effectController.transform.right * 30);
@@ -351,7 +351,7 @@ public class Enemy_ForestGoblinArcherController : EnemyController
         // spot even if the target moves.
         Vector3 targetPosition = targetController.transform.position;
 
-        this.CreateEffect(effectPrefabPath, this, createPosition, Quaternion.identity, (effectController_Grenade) =>
+        ToolExpand.CreateEffect(effectPrefabPath, this, createPosition, Quaternion.identity, (effectController_Grenade) =>
         {
             allowBreakAnimation = false;
             BaseSingleManage<SoundManage>.Instance.CreateSound(SoundTypeEnum.特效音效, effectController_Grenade.gameObject, soundResourcesPrefabsPath + "SkillAttack", (audioSource) =>
@@ -403,7 +403,7 @@ public class Enemy_ForestGoblinArcherController : EnemyController
                         effectPrefabPath = loadResourcesPrefabsPath + "Effect_GrenadeExplosion";
                         Vector3 explosionPosition = effectController_Grenade.transform.position;
 
-                        this.CreateEffect(effectPrefabPath, this, explosionPosition, default, (effectController_GrenadeExplosion) =>
+                        ToolExpand.CreateEffect(effectPrefabPath, this, explosionPosition, default, (effectController_GrenadeExplosion) =>
                         {
                             BaseSingleManage<SoundManage>.Instance.CreateSound(SoundTypeEnum.特效音效, effectController_GrenadeExplosion.gameObject, soundResourcesPrefabsPath + "SkillAttack_Explosion", (audioSource) =>
                             {

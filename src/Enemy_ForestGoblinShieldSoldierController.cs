@@ -81,7 +81,7 @@ public class Enemy_ForestGoblinShieldSoldierController : EnemyController
                 // The countdown only advances while the soldier is not attacking, dead, hurt,
                 // stunned or frozen; the turn is applied only if it is still in combat or hurt
                 // when it ends.
-                this.StartCountdownTiming("AllowFaceToTargetCDTime", allowFaceToTargetCDTime, 0, () =>
+                this.StartCountdownTiming(this, "AllowFaceToTargetCDTime", allowFaceToTargetCDTime, 0, () =>
                 {
                     isAllowFaceToTarget = true;
                     if (CurrentAnimationStatus.IsInEnumParams(CharacterAnimationStatusEnum.战斗, CharacterAnimationStatusEnum.受伤))
@@ -120,7 +120,7 @@ public class Enemy_ForestGoblinShieldSoldierController : EnemyController
         {
             // A blocked hit deals no damage and only spawns the bounce-off effect facing the same
             // side as the body.
-            this.CreateEffect(loadResourcesPrefabsPath + "Effect_ShieldBounceOff" + (BodyDirection.right.x > 0 ? "_Right" : "_Left"), this, transform.position, Quaternion.identity);
+            ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_ShieldBounceOff" + (BodyDirection.right.x > 0 ? "_Right" : "_Left"), this, transform.position, Quaternion.identity);
         }
     }
 
@@ -134,7 +134,7 @@ public class Enemy_ForestGoblinShieldSoldierController : EnemyController
     /// </summary>
     public void CreateAttackEffect()
     {
-        this.CreateEffect(loadResourcesPrefabsPath + (BodyDirection.right.x > 0 ? "Effect_Attack_Right" : "Effect_Attack_Left"), this, transform.position, Quaternion.identity, (effectController) =>
+        ToolExpand.CreateEffect(loadResourcesPrefabsPath + (BodyDirection.right.x > 0 ? "Effect_Attack_Right" : "Effect_Attack_Left"), this, transform.position, Quaternion.identity, (effectController) =>
         {
             AddBeHurtHideEffect(effectController);
             effectController.transform.SetParent(transform);

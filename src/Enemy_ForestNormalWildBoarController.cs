@@ -124,7 +124,7 @@ public class Enemy_ForestNormalWildBoarController : EnemyController
         if (!headPoint) return;
 
         // 创建头部攻击蓄力特效
-        ToolExpand.CreateEffect<EffectController>(loadResourcesPrefabsPath + "Effect_AttackStart", this, Vector3.negativeInfinity, new Quaternion(),
+        ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_AttackStart", this, Vector3.negativeInfinity, new Quaternion(),
             effectController =>
             {
                 // 设置父类到头部点
@@ -169,7 +169,7 @@ public class Enemy_ForestNormalWildBoarController : EnemyController
         Vector3 cameraShakeStrength = Vector2.one * 10;
 
         // 创建攻击特效
-        ToolExpand.CreateEffect<EffectController>(loadResourcesPrefabsPath + "Effect_Attack", this, Vector3.negativeInfinity, new Quaternion(),
+        ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_Attack", this, Vector3.negativeInfinity, new Quaternion(),
             effectController =>
             {
                 // 添加受击掉落效果
@@ -208,7 +208,7 @@ public class Enemy_ForestNormalWildBoarController : EnemyController
     public void CreateSkillAttackStartEffect()
     {
         // 创建技能攻击开始特效
-        ToolExpand.CreateEffect<EffectController>(loadResourcesPrefabsPath + "Effect_SkillAttackStart", this, transform.position, BodyDirection.rotation,
+        ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_SkillAttackStart", this, transform.position, BodyDirection.rotation,
             null, false, true);
 
         // 创建技能攻击音效
@@ -227,7 +227,7 @@ public class Enemy_ForestNormalWildBoarController : EnemyController
     public void CreateSkillAttackEffect()
     {
         // 创建技能攻击特效
-        ToolExpand.CreateEffect<EffectController>(loadResourcesPrefabsPath + "Effect_SkillAttack", this, Vector3.negativeInfinity, BodyDirection.rotation,
+        ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_SkillAttack", this, Vector3.negativeInfinity, BodyDirection.rotation,
             effectController =>
             {
                 // 设置父类到自身

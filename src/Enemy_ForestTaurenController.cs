@@ -187,7 +187,7 @@ public class Enemy_ForestTaurenController : EnemyController
         effectPreabsPath = loadResourcesPrefabsPath + effectPreabsPath + (BodyDirection.right.x > 0 ? "_Right" : "_Left");
 
         // 创建攻击特效
-        ToolExpand.CreateEffect<EffectController>(effectPreabsPath, this, Vector3.negativeInfinity, Quaternion.identity,
+        ToolExpand.CreateEffect(effectPreabsPath, this, Vector3.negativeInfinity, Quaternion.identity,
             effectController =>
             {
                 // 添加受击掉落效果
@@ -241,7 +241,7 @@ public class Enemy_ForestTaurenController : EnemyController
         // 创建技能攻击特效
         string effectPreabsPath = loadResourcesPrefabsPath + "Effect_SkillAttack";
         // The hit damage is set separately and does not use AttackPower: 15 at map index 1.
-        ToolExpand.CreateEffect<EffectController>(effectPreabsPath, this, (Vector2)transform.position, BodyDirection.rotation,
+        ToolExpand.CreateEffect(effectPreabsPath, this, (Vector2)transform.position, BodyDirection.rotation,
             ec_SkillAttack =>
             {
                 // 添加受击掉落效果
@@ -281,7 +281,7 @@ public class Enemy_ForestTaurenController : EnemyController
                         effectPreabsPath = loadResourcesPrefabsPath + "Effect_SkillAttackHit";
                         // The hit effect is parented to the player at local zero, so it follows
                         // the player as they move.
-                        ToolExpand.CreateEffect<EffectController>(effectPreabsPath, playerController, Vector3.negativeInfinity, Quaternion.identity,
+                        ToolExpand.CreateEffect(effectPreabsPath, playerController, Vector3.negativeInfinity, Quaternion.identity,
                             ec_SkillAttackHit =>
                             {
                                 // 设置父类到玩家

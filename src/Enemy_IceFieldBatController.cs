@@ -163,16 +163,16 @@ public class Enemy_IceFieldBatController : EnemyController
             // 移动方向为移动终点的坐标与自身位置相减得到方向的单位向量乘以移动速度与物体的时间
             Vector3 moveDirection = ((Vector2)moveEndPosition - (Vector2)transform.position).normalized * FightingMoveSpeed * objectTimeScale;
 
-            TimeExpand.StartCountdownTiming(this, this, "MoveToTarget",
-            realTime: () =>     // 真实时调用的方法（每帧调用）
+            TimeExpand.StartCountdownTiming(this, this, "MoveToTarget", 0, -1,
+            executionFunction: () =>     // 真实时调用的方法（每帧调用）
             {
                 rb.velocity = moveDirection;
-            }, targetTime: () =>     // 到达目标时间，循环终止时调用的方法
+            }, callBack: () =>     // 到达目标时间，循环终止时调用的方法
             {
                 movingToTarget = false;
                 if (!isAttacking)
                     rb.velocity = Vector3.zero;
-            }, execFunc: () =>        // 计时器终止条件（每帧调用）
+            }, addEndExecutionConditions: () =>        // 计时器终止条件（每帧调用）
             {
                 //  如果方向改变则终止函数
                 return Vector3.Dot(((Vector2)moveEndPosition - (Vector2)transform.position).normalized, moveDirection) <= 0 || IsCurrentInCharacterEffectStatus(CharacterEffectStatusEnum.冰冻, CharacterEffectStatusEnum.晕眩);
@@ -288,7 +288,7 @@ public class Enemy_IceFieldBatController : EnemyController
                 return;
 
             audioSource.Play();
-        }, destroyObj: true);
+        });
     }
     /// <summary>
     ///  ! 攻击动画事件：向目标冲刺攻击
@@ -314,7 +314,7 @@ public class Enemy_IceFieldBatController : EnemyController
                 ec_Attack.transform.position = (Vector2)transform.position;
 
                 // 开启碰撞伤害检测
-                ec_Attack.OpenClosedCollider();
+                ec_Attack.OpenClosedCollider(true);
 
                 // 开始计时向目标冲刺攻击
                 TimeExpand.StartCountdownTiming(this, this, "AttackingToTarget", 0, -1, () =>
@@ -338,7 +338,7 @@ public class Enemy_IceFieldBatController : EnemyController
                     ec_AttackTailing.transform.SetParent(null);
                     // 结束之后回收攻击特效
                     ec_Attack.PushPool();
-                }, execFunc: () =>      // 计时器终止条件（每帧调用）
+                }, addEndExecutionConditions: () =>      // 计时器终止条件（每帧调用）
                 {
                     // 当前坐标到目标坐标的向量与冲刺方向的向量点乘结果小于0时，说明已越过目标，终止计时
                     return Vector3.Dot(attackEndPosition - (Vector2)transform.position, moveDirection) < 0;
@@ -553,7 +553,7 @@ public class Enemy_IceFieldBatController : EnemyController
                 return;
 
             audioSource.Play();
-        }, destroyObj: true);
+        });
         // 首先播放玩家身上特效
         string effectPreabsPath = loadResourcesPrefabsPath + "Effect_SkillAttack" + (BodyDirection.right.x > 0 ? "_Right" : "_Left");
         // 播放技能特效
@@ -577,7 +577,7 @@ public class Enemy_IceFieldBatController : EnemyController
                         ec_Fireball.AddForce(ec_Fireball.transform.right * 30);
 
                         // 开启碰撞伤害检测
-                        ec_Fireball.OpenClosedCollider();
+                        ec_Fireball.OpenClosedCollider(true);
                     }, false, false);
                 } },
             });

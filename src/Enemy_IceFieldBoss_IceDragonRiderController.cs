@@ -540,7 +540,7 @@ public class Enemy_IceFieldBoss_IceDragonRiderController : EnemyBossController
                                         return;
                                     }
                                     // 剥夺穿戴道具
-                                    playerController.AddCharacterEffectStatus(CharacterEffectStatusEnum.剥夺穿戴道具);
+                                    playerController.AddCharacterEffectStatus(CharacterEffectStatusEnum.剥夺穿戴道具, 0);
                                 }
                             });
                         });
@@ -835,7 +835,7 @@ public class Enemy_IceFieldBoss_IceDragonRiderController : EnemyBossController
                                             return;
                                         }
                                         // 剥夺穿戴道具
-                                        playerController.AddCharacterEffectStatus(CharacterEffectStatusEnum.剥夺穿戴道具);
+                                        playerController.AddCharacterEffectStatus(CharacterEffectStatusEnum.剥夺穿戴道具, 0);
                                     }
                                 });
                             });

@@ -507,7 +507,7 @@ public class Enemy_VolcanicBoss_DevilController : EnemyBossController
                 Vector3 origin = (Vector2)mouthPoint.position;
                 Vector3 direction = (Vector2)effectController.transform.right;
                 
-                effectController.LineRenderersSetPositions(origin, origin + direction * 100);
+                effectController.LineRenderersSetPositions(new Vector3[] { origin, origin + direction * 100 });
                 
                 // 射线投射
                 RaycastHit hit;

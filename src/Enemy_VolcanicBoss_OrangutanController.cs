@@ -357,7 +357,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 	//创建普通攻击特效
 	public void CreateNormalAttackEffect()
 	{
-		ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_NormalAttack" + (BodyDirection.right.x > 0 ? "_Right" : "_Left"), this, effectController =>
+		ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_NormalAttack" + (BodyDirection.right.x > 0 ? "_Right" : "_Left"), this, Vector3.negativeInfinity, callBack: effectController =>
 		{
 			//添加受伤隐藏组件
 			AddBeHurtHideEffect(effectController);
@@ -375,7 +375,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 				{2,()=>{effectController.OpenClosedCollider(true);}},
 				{12,()=>{effectController.OpenClosedCollider(false);}},
 			});
-		}, isPush: false);
+		});
 	}
 
 	//三连击的攻击方式(攻击间距：12.5f)
@@ -406,7 +406,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 		{
 			case 1:
 				{
-					ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TripleContinuousAttack_AttackA" + (BodyDirection.right.x > 0 ? "_Right" : "_Left"), this, effectController =>
+					ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TripleContinuousAttack_AttackA" + (BodyDirection.right.x > 0 ? "_Right" : "_Left"), this, Vector3.negativeInfinity, callBack: effectController =>
 					{
 						//添加受伤隐藏组件
 						AddBeHurtHideEffect(effectController);
@@ -423,12 +423,12 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 							{2,()=>{effectController.OpenClosedCollider(true);}},
 							{10,()=>{effectController.OpenClosedCollider(false);}},
 						});
-					}, isPush: false);
+					});
 					break;
 				}
 			case 2:
 				{
-					ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TripleContinuousAttack_AttackB" + (BodyDirection.right.x > 0 ? "_Right" : "_Left"), this, effectController =>
+					ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TripleContinuousAttack_AttackB" + (BodyDirection.right.x > 0 ? "_Right" : "_Left"), this, Vector3.negativeInfinity, callBack: effectController =>
 					{
 						//添加受伤隐藏组件
 						AddBeHurtHideEffect(effectController);
@@ -445,7 +445,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 							{2,()=>{effectController.OpenClosedCollider(true);}},
 							{10,()=>{effectController.OpenClosedCollider(false);}},
 						});
-					}, isPush: false);
+					});
 					break;
 				}
 			case 3:
@@ -453,7 +453,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 					//如果设置了尾巴顶端
 					if (tailTopPoint)
 					{
-						ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TripleContinuousAttack_TailLight", this, effectController =>
+						ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TripleContinuousAttack_TailLight", this, Vector3.negativeInfinity, callBack: effectController =>
 						{
 							//添加受伤隐藏组件
 							AddBeHurtHideEffect(effectController);
@@ -470,7 +470,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 				}
 			case 4:
 				{
-					ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TripleContinuousAttack_TailAttack" + (BodyDirection.right.x > 0 ? "_Right" : "_Left"), this, effectController =>
+					ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TripleContinuousAttack_TailAttack" + (BodyDirection.right.x > 0 ? "_Right" : "_Left"), this, Vector3.negativeInfinity, callBack: effectController =>
 					{
 						//添加受伤隐藏组件
 						AddBeHurtHideEffect(effectController);
@@ -487,7 +487,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 							{6,()=>{effectController.OpenClosedCollider(true);}},
 							{16,()=>{effectController.OpenClosedCollider(false);}},
 						});
-					}, isPush: false);
+					});
 					break;
 				}
 			default:
@@ -540,7 +540,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 		{
 			//设置位置为上方
 			transform.position = originalPosition + Vector3.up * distance;
-		}, overCondition: () =>
+		}, addEndExecutionConditions: () =>
 		{
 			// The jump rises 3.5 units per tick, so with a distance of 14 it reaches the height in
 			// about 4 ticks. The finish callback then snaps the boss to exactly 14 above the
@@ -563,7 +563,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 		//如果设置了尾巴顶端
 		if (tailTopPoint)
 		{
-			ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_JumpFlickTheTail_TailLight", this, effectController =>
+			ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_JumpFlickTheTail_TailLight", this, Vector3.negativeInfinity, callBack: effectController =>
 			{
 				//添加受伤隐藏组件
 				AddBeHurtHideEffect(effectController);
@@ -577,7 +577,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 	//创建跳跃甩尾特效
 	public void CreateJumpFlickTheTailEffect()
 	{
-		ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_JumpFlickTheTail", this, effectController =>
+		ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_JumpFlickTheTail", this, Vector3.negativeInfinity, callBack: effectController =>
 		{
 			//添加受伤隐藏组件
 			AddBeHurtHideEffect(effectController);
@@ -594,7 +594,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 				{2,()=>{effectController.OpenClosedCollider(true);}},
 				{10,()=>{effectController.OpenClosedCollider(false);}},
 			});
-		}, rotation: BodyDirection.rotation, isPush: false);
+		}, quaternion: BodyDirection.rotation);
 	}
 
 	//喷火的攻击方式(间距：小于等于5f)
@@ -618,7 +618,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 		}
 
 		//创建特效
-		ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_SpitfireStart", this, effectController =>
+		ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_SpitfireStart", this, Vector3.negativeInfinity, callBack: effectController =>
 		{
 			//添加受伤隐藏组件
 			AddBeHurtHideEffect(effectController);
@@ -626,7 +626,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 			effectController.transform.SetParent(spitfirePoint);
 			effectController.transform.localPosition = Vector3.zero;
 			effectController.transform.localRotation = Quaternion.identity;
-		}, isPush: false);
+		});
 
 		//根据类型区分
 		string soundName = string.Empty;
@@ -672,7 +672,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 		if (string.IsNullOrEmpty(effectName))
 			return;
 			
-		ToolExpand.CreateEffect(loadResourcesPrefabsPath + effectName, this, effectController =>
+		ToolExpand.CreateEffect(loadResourcesPrefabsPath + effectName, this, Vector3.negativeInfinity, callBack: effectController =>
 		{
 			//添加受伤隐藏组件
 			AddBeHurtHideEffect(effectController);
@@ -692,7 +692,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 				{23,()=>{effectController.OpenClosedCollider(true);}},
 				{83,()=>{effectController.OpenClosedCollider(false); effectController.transform.SetParent(null);}},
 			});
-		}, rotation: boosQuaternion, isPush: false);
+		}, quaternion: boosQuaternion);
 	}
 
 	//二连击怒吼的攻击方式(攻击距离：10f)
@@ -727,7 +727,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 				{
 					effectPrefabPath = loadResourcesPrefabsPath + "Effect_DoubleContinuousAttackRoar_AttackA" + (BodyDirection.right.x > 0 ? "_Right" : "_Left");
 
-					ToolExpand.CreateEffect(effectPrefabPath, this, effectController =>
+					ToolExpand.CreateEffect(effectPrefabPath, this, Vector3.negativeInfinity, callBack: effectController =>
 					{
 						//添加受伤隐藏组件
 						AddBeHurtHideEffect(effectController);
@@ -744,14 +744,14 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 							{7,()=>{effectController.OpenClosedCollider(true);}},
 							{15,()=>{effectController.OpenClosedCollider(false);}},
 						});
-					}, isPush: false);
+					});
 					break;
 				}
 			case 2:
 				{
 					effectPrefabPath = loadResourcesPrefabsPath + "Effect_DoubleContinuousAttackRoar_AttackB" + (BodyDirection.right.x > 0 ? "_Right" : "_Left");
 
-					ToolExpand.CreateEffect(effectPrefabPath, this, effectController =>
+					ToolExpand.CreateEffect(effectPrefabPath, this, Vector3.negativeInfinity, callBack: effectController =>
 					{
 						//添加受伤隐藏组件
 						AddBeHurtHideEffect(effectController);
@@ -768,14 +768,14 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 							{7,()=>{effectController.OpenClosedCollider(true);}},
 							{15,()=>{effectController.OpenClosedCollider(false);}},
 						});
-					}, isPush: false);
+					});
 					break;
 				}
 			case 3:
 				{
 					effectPrefabPath = loadResourcesPrefabsPath + "Effect_DoubleContinuousAttackRoar_Roar" + (BodyDirection.right.x > 0 ? "_Right" : "_Left");
 
-					ToolExpand.CreateEffect(effectPrefabPath, this, ec_Roar =>
+					ToolExpand.CreateEffect(effectPrefabPath, this, Vector3.negativeInfinity, callBack: ec_Roar =>
 					{
 						//添加受伤隐藏组件
 						AddBeHurtHideEffect(ec_Roar);
@@ -848,10 +848,10 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 
 								//间接打开自己的碰撞器
 								ec_FallingRock.OpenClosedCollider(true);
-							}, isPush: false);
+							});
 						}, defaultTime: intervalTime);
 
-					}, isPush: false);
+					});
 					break;
 				}
 			default:
@@ -1045,7 +1045,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 					}},
 					{50,()=>{effectController.OpenClosedCollider(false);}},
 				});
-			}, isPush: false);
+			});
 
 			//创建计数+1
 			hadCreateCount++;
@@ -1095,7 +1095,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 			{
 				audioSource.Play();
 			});
-		}, isPush: false);
+		});
 
 		//重新打开碰撞器
 		ShowHideRigidbodyCollider(true);
@@ -1130,7 +1130,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 		//根据角色朝向，设定爆发的父对象
 		Transform parent = BodyDirection.right.x > 0 ? rightHandPoint : leftHandPoint;
 
-		ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_ThrowFireball", this, effectController =>
+		ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_ThrowFireball", this, Vector3.negativeInfinity, callBack: effectController =>
 		{
 			//添加受伤隐藏组件
 			AddBeHurtHideEffect(effectController);
@@ -1138,7 +1138,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 			effectController.transform.SetParent(parent);
 			effectController.transform.localPosition = Vector3.zero;
 			effectController.transform.localRotation = Quaternion.identity;
-		}, isPush: false);
+		});
 	}
 	//创建扔火球火球特效
 	public void CreateThrowFireballFireballEffect()
@@ -1154,9 +1154,9 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 		ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_ThrowFireball_Fireball", this, createPosition, BodyDirection.rotation, (effectController) =>
 		{
 			effectController.rb.useGravity = true;
-			// Called with no arguments, unlike the melee effects that open and close the collider
+			// Opened once here, unlike the melee effects that open and close the collider
 			// on animation frames. The fireball can hit for its whole flight.
-			effectController.OpenClosedCollider();
+			effectController.OpenClosedCollider(true);
 			effectController.SetHurtValue(40 + (AtMapIndex - 1) * 40 * CharacterData.AdditionalAttackPowerPercentage);
 			// The throw speed is along the boss's facing at creation. Gravity then bends it into
 			// an arc.
@@ -1173,7 +1173,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 					ToolExpand.SetTransformOnGroundWallCeiling(effectController.transform, other);
 				}
 			});
-		}, isPush: false);
+		});
 	}
 
 	//尾巴顶端射击的攻击方式(间距：小于等于15f)
@@ -1187,12 +1187,12 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 	//创建尾巴顶端充能特效
 	public void CreateTailTopShootingStartEffect()
 	{
-		ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TailTopShootingStart", this, effectController =>
+		ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TailTopShootingStart", this, Vector3.negativeInfinity, callBack: effectController =>
 		{
 			effectController.transform.SetParent(tailTopPoint);
 			effectController.transform.localPosition = Vector3.zero;
 			effectController.transform.localRotation = Quaternion.identity;
-		}, isPush: false);
+		});
 
 		//创建开始发光音效
 		BaseSingleManage<SoundManage>.Instance.CreateSound(SoundTypeEnum.特效音效, gameObject, soundResourcesPrefabsPath + "TailTopShooting", (audioSource) =>
@@ -1250,12 +1250,12 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 			}
 
 			//充能特效
-			ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TailTopShooting", this, effectController =>
+			ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_TailTopShooting", this, Vector3.negativeInfinity, callBack: effectController =>
 			{
 				effectController.transform.SetParent(tailTopPoint);
 				effectController.transform.localPosition = Vector3.zero;
 				effectController.transform.localRotation = Quaternion.identity;
-			}, isPush: false);
+			});
 
 			//按当前数量发射子弹
 			for (int i = 0; i < createCount; i++)
@@ -1290,7 +1290,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 			//设置发射物火花路径
 			effectController.SetHitEffectPrefabPath(effectPrefabPath_Hit);
 			//打开碰撞器
-			effectController.OpenClosedCollider();
+			effectController.OpenClosedCollider(true);
 			//设置伤害
 			effectController.SetHurtValue(20 + (AtMapIndex - 1) * 20 * CharacterData.AdditionalAttackPowerPercentage);
 
@@ -1311,7 +1311,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 					effectController.PushPool();
 				}
 			});
-		}, isPush: false);
+		});
 	}
 
 	//前扑甩尾的攻击方式(间距：小于等于10f)
@@ -1401,7 +1401,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 
 		//拼接成最终路径
 		effectName = loadResourcesPrefabsPath + effectName + (BodyDirection.right.x > 0 ? "_Right" : "_Left");
-		ToolExpand.CreateEffect(effectName, this, effectController =>
+		ToolExpand.CreateEffect(effectName, this, Vector3.negativeInfinity, callBack: effectController =>
 		{
 			//添加受伤隐藏组件
 			AddBeHurtHideEffect(effectController);
@@ -1426,7 +1426,7 @@ public class Enemy_VolcanicBoss_OrangutanController: EnemyBossController
 				{startColliderFrame,()=>{effectController.OpenClosedCollider(true, true, attackForce, cameraShakeTime, cameraShakeStrength);}},
 				{endColliderFrame,()=>{effectController.OpenClosedCollider(false);}},
 			});
-		}, isPush: false);
+		});
 	}
 	#endregion
 }

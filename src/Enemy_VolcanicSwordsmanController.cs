@@ -73,7 +73,7 @@ public class Enemy_VolcanicSwordsmanController : EnemyController
     {
         // The countdown only advances while not teleporting, and it resumes from
         // defaultAttackTime.
-        this.StartCountdownTiming("ReadyAttack", AttackIntervalTime, 0, () =>
+        this.StartCountdownTiming(this, "ReadyAttack", AttackIntervalTime, 0, () =>
         {
             // A running attack is left alone; the ready flag is set only between attacks.
             if (isAttacking)

@@ -303,7 +303,7 @@ public class Enemy_VolcanicSwordsmanEliteController : EnemyController
 
             ToolExpand.CreateEffect(effectPrefabPath, this, effectPosition, effectQuaternion, (effectController) =>
             {
-                effectController.OpenClosedCollider();
+                effectController.OpenClosedCollider(true);
 
                 effectController.AddForce(effectController.transform.right * 25f);
             });

@@ -54,7 +54,7 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// 已选择的地图场景数组
     /// </summary>
-    private List<GameSceneEnum> chooseGameMapSceneList;
+    private List<GameSceneEnum> chooseGameMapSceneList = new List<GameSceneEnum>();
 
     #endregion
 
@@ -3514,7 +3514,6 @@ public class GameController : MonoBehaviour
                     break;
             }
             // An unknown scene name maps to 空 and is not recorded, but it is still loaded below.
-            // The list must already exist, since it is never created here.
             if (gameScene != GameSceneEnum.空 && chooseGameMapSceneList.Contains(gameScene) == false) {
                 chooseGameMapSceneList.Add(gameScene);
             }

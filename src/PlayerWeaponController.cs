@@ -972,7 +972,7 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
             // the icon.
             UseWearItemCount = Mathf.Min(UseWearItemCount + UseWearItemAdditionalCount, UseWearItemMaxCount <= -1 ? 1 : UseWearItemMaxCount);
             UpdateUIIconUseCount();
-        }, addStopTimeConditions: () =>
+        }, addEndExecutionConditions: () =>
         {
             return UseWearItemCount >= (UseWearItemMaxCount <= -1 ? 1 : UseWearItemMaxCount);
         });

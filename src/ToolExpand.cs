@@ -803,7 +803,7 @@ public static class ToolExpand
         // the same and the loop never ends.
         while (parent.childCount > 0)
         {
-            BaseSingleManage<PoolManage>.Instance.Push("Prefabs/UI/UI_PlayerAdditionalAttributeItemIcon", parent.GetChild(0).gameObject);
+            BaseSingleManage<PoolManage>.Instance.Push("Prefabs/UI/UI_PlayerDataItemIcon", parent.GetChild(0).gameObject);
         }
     }
     #endregion

@@ -152,7 +152,7 @@ public class UI_SettingLanguagePanelController : UIController
                     languageType_DropdownController.InitDropdownPanel(allTypeArray, BaseSingleManage<SettingManage>.Instance.LanguageType.ToString(), (selectString, activeIndex) =>
                     {
                         //设置语言类型
-                        BaseSingleManage<SettingManage>.Instance.LanguageType = (LanguageTypeEnum)(activeIndex + 1);
+                        BaseSingleManage<SettingManage>.Instance.LanguageType = (LanguageTypeEnum)activeIndex;
 
                         //初始化多语言文本内容
                         BaseSingleManage<EventCenterManage>.Instance.EventTrigger(EventEnum.更改语言种类);

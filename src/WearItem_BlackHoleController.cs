@@ -47,6 +47,8 @@ public class WearItem_BlackHoleController : PlayerWearItemController
             //创建黑洞魔法阵特效
             ToolExpand.CreateEffect(this.LoadResourcesPrefabsPath + "BlackHole/Effect_BlackHole", this.ownerPlayerController, effectController_ItemBox.transform.position, Quaternion.identity, (effectController) =>
             {
+                //不受拥有者的时间缩放影响
+                effectController.SetObjectTimeScaleController(null);
                 // The sound is created on the effect's own object, so it stays with the vortex.
                 BaseSingleManage<SoundManage>.Instance.CreateSound(SoundTypeEnum.特效音效,
                                  effectController.gameObject,
@@ -89,8 +91,7 @@ public class WearItem_BlackHoleController : PlayerWearItemController
                     {220,()=>effectController.OpenClosedCollider(false)}
                 });
             },
-            allowSetOwnerTimeScaleController: false,
-            isCreateLaterEffect: true);
+            isAsync: true);
 
         });
     }

@@ -142,8 +142,7 @@ public class WearItem_DimensionSlashController : PlayerWearItemController
                     }
                 });
             },
-            allowSetOwnerTimeScaleController:false,
-            isCreateLaterEffect: true
+            isAsync: true
             );
     }
 }

@@ -203,8 +203,8 @@ public class WearItem_DroneController : PlayerWearItemController
                 {
                     // The aim angle toward the target's nearest bounds point is clamped to ±45°
                     // around the facing direction.
-                    attackAngle = ((Vector3)((Vector2)targetCollider.ClosestPointOnBounds(ec_Drone.transform.position) - (Vector2)ec_Drone.transform.position))
-                        .ClampAngle(ec_Drone.transform.right.x > 0 ? Vector3.right : Vector3.left, ec_Drone.transform.forward, -45f, 45f);
+                    attackAngle = ToolExpand.ClampAngle((Vector3)((Vector2)targetCollider.ClosestPointOnBounds(ec_Drone.transform.position) - (Vector2)ec_Drone.transform.position),
+                        ec_Drone.transform.right.x > 0 ? Vector3.right : Vector3.left, ec_Drone.transform.forward, -45f, 45f);
                     Quaternion quaternion = Quaternion.Euler(ec_Drone.transform.rotation.eulerAngles.x, ec_Drone.transform.rotation.eulerAngles.y, attackAngle);
                     effectPrefabPath = LoadResourcesPrefabsPath + "Drone/Effect_Shot";
                     ToolExpand.CreateEffect(effectPrefabPath, ownerPlayerController, (Vector2)firePoint.position, quaternion, ec_Shot =>

@@ -91,7 +91,7 @@ public class WearItem_FrostGrenadeController : PlayerWearItemController
                                     ec_Explosion.OpenClosedCollider(true);
                                  } },
                               { 60,
-                              () =>{ec_Explosion.OpenClosedCollider();}
+                              () =>{ec_Explosion.OpenClosedCollider(false);}
                           } });
 
                           ec_Explosion.SetHurtEndCallBack((enemyController) =>

@@ -89,7 +89,7 @@ public class WearItem_GrenadeController : PlayerWearItemController
                                     ec_Explosion.OpenClosedCollider(true);
                                  } },
                               { 12,
-                              () =>{ec_Explosion.OpenClosedCollider();} 
+                              () =>{ec_Explosion.OpenClosedCollider(false);} 
                           } });
                       });
                    }

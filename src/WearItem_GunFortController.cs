@@ -229,7 +229,7 @@ public class WearItem_GunFortController : PlayerWearItemController
                                             (Vector2)attackTarget.ClosestPointOnBounds(ec_GunFort.transform.position) - (Vector2)ec_GunFort.transform.position,
                                             bodyDirection_GunFort.transform.right,
                                             bodyDirection_GunFort.transform.forward,
-                                            ClampAngleMin: -30, ClampAngleMax: 30);
+                                            minAngle: -30, maxAngle: 30);
                                         // Multiplying by right.x mirrors the angle for a
                                         // left-facing turret; for example an angle of 20 with
                                         // right.x = -1 tilts -20 about forward.

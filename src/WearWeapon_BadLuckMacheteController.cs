@@ -81,7 +81,7 @@ public class WearWeapon_BadLuckMacheteController : PlayerWeaponController
         {
             case 1:
                 effectPrefabPath = LoadResourcesPrefabsPath + "BadLuckMachete/Effect_Weapon";
-                ToolExpand.CreateEffect(prefabPath: effectPrefabPath, targetTransform: ownerPlayerController, Vector3.negativeInfinity, Quaternion.identity, effectController =>
+                ToolExpand.CreateEffect(PrefabPath: effectPrefabPath, ownerController: ownerPlayerController, Vector3.negativeInfinity, Quaternion.identity, effectController =>
                 {
                     // The weapon object may not be created yet; in that case the effect keeps
                     // whatever placement CreateEffect gave it.
@@ -144,7 +144,7 @@ public class WearWeapon_BadLuckMacheteController : PlayerWeaponController
         openColliderFrame = (openColliderFrame < 1) ? 0 : openColliderFrame;
         closedColliderFrame = Mathf.RoundToInt(closedColliderFrame / weaponAttackSpeedMultiple);
 
-        ToolExpand.CreateEffect(prefabPath: effectPrefabPath, targetTransform: ownerPlayerController, Vector3.negativeInfinity, effectRotation, effectController =>
+        ToolExpand.CreateEffect(PrefabPath: effectPrefabPath, ownerController: ownerPlayerController, Vector3.negativeInfinity, effectRotation, effectController =>
         {
             currentWeaponEffect = effectController;
             effectController.transform.SetParent(ownerPlayerController.transform);

@@ -189,7 +189,7 @@ public class WearWeapon_BazookaController : PlayerWeaponController
         }
         attackPower += (attackPower * attackPowerStrengthenPercentage);
         effectPrefabPath = LoadResourcesPrefabsPath + "Bazooka/Effect_Bullet";
-        ToolExpand.CreateEffect(prefabPath: effectPrefabPath, targetTransform: ownerPlayerController, shotPoint.position,
+        ToolExpand.CreateEffect(PrefabPath: effectPrefabPath, ownerController: ownerPlayerController, shotPoint.position,
             shotPoint.rotation, effectController =>
             {
                 SoundManage.Instance.CreateSound(SoundTypeEnum.特效音效, effectController.gameObject, SoundResourcesPrefabsPath + "Bazooka/Attack_Bullet", audioSource =>
@@ -247,7 +247,7 @@ public class WearWeapon_BazookaController : PlayerWeaponController
                         effectPosition = other.ClosestPointOnBounds(effectPosition);
 
                         effectPrefabPath = LoadResourcesPrefabsPath + "Bazooka/Effect_Hit";
-                        ToolExpand.CreateEffect(prefabPath: effectPrefabPath, targetTransform: ownerPlayerController, (Vector2)effectPosition, Quaternion.identity, ec_Hit =>
+                        ToolExpand.CreateEffect(PrefabPath: effectPrefabPath, ownerController: ownerPlayerController, (Vector2)effectPosition, Quaternion.identity, ec_Hit =>
                         {
                             SoundManage.Instance.CreateSound(SoundTypeEnum.特效音效, ec_Hit.gameObject, SoundResourcesPrefabsPath + "Bazooka/Attack_Explosion", audioSource =>
                             {

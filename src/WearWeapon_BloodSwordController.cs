@@ -133,7 +133,7 @@ public class WearWeapon_BloodSwordController : PlayerWeaponController
         openColliderFrame = (openColliderFrame < 1) ? 0 : openColliderFrame;
         closedColliderFrame = Mathf.RoundToInt(closedColliderFrame / weaponAttackSpeedMultiple);
 
-        ToolExpand.CreateEffect(prefabPath: effectPrefabPath, targetTransform: ownerPlayerController, Vector3.negativeInfinity, effectRotation, effectController =>
+        ToolExpand.CreateEffect(PrefabPath: effectPrefabPath, ownerController: ownerPlayerController, Vector3.negativeInfinity, effectRotation, effectController =>
         {
             currentWeaponEffect = effectController;
             effectController.transform.SetParent(ownerPlayerController.transform);

@@ -229,13 +229,13 @@ public class WearWeapon_DoubleGunController : PlayerWeaponController
         attackPower += attackPower * totalAttackPowerStrengthenPercentage;
 
         // The muzzle flash and its sound follow the muzzle position and rotation. The sound is
-        // attached to the effect object and destroys itself after playing.
+        // attached to the effect object.
         ToolExpand.CreateEffect(LoadResourcesPrefabsPath + "DoubleGun/Effect_Shot", ownerPlayerController,
             shotPoint.position, shotPoint.rotation, delegate (EffectController _effectController)
             {
                 //创建子弹声音
-                BaseSingleManage<SoundManage>.Instance.CreateSound(SoundTypeEnum.特效音效, _effectController.gameObject, path: SoundResourcesPrefabsPath + "DoubleGun/Attack",
-                    completeCallBack: delegate (AudioSource audioSource) { audioSource.Play(); }, isAutoDestroy: true);
+                BaseSingleManage<SoundManage>.Instance.CreateSound(SoundTypeEnum.特效音效, _effectController.gameObject, soundPath: SoundResourcesPrefabsPath + "DoubleGun/Attack",
+                    callBack: delegate (AudioSource audioSource) { audioSource.Play(); });
             }, false, true, null, true, true);
         // The bullet travels along the muzzle's right axis. Its collider is opened at spawn, and
         // it lives for at most one second unless a wall hit returns it to the pool sooner.
@@ -246,7 +246,7 @@ public class WearWeapon_DoubleGunController : PlayerWeaponController
                 //设置是否需要伤害落地、墙壁特效
                 _effectController.SetIsNeedHitGoundWallEffect(false);
                 //开关后碰撞器
-                _effectController.OpenClosedCollider(_isOpen: true, _isResetTimer: true);
+                _effectController.OpenClosedCollider(isOpen: true, isAttackAddForce: true);
                 //增加力
                 _effectController.AddForce(_effectController.transform.right * 50f);
 
@@ -297,7 +297,7 @@ public class WearWeapon_DoubleGunController : PlayerWeaponController
 
 
         //攻击地面墙壁摄像机抖动
-        BaseSingleManage<CameraManage>.Instance.Shake(time: 0.1f, shakeStrength: Vector3.right * 10f);
+        BaseSingleManage<CameraManage>.Instance.Shake(ShakeDuration: 0.1f, ShakeStrength: Vector3.right * 10f);
     }
 
 

@@ -214,8 +214,8 @@ public class WearWeapon_EmeraldKnifeController : PlayerWeaponController
                     delegate () {
                         // Opening the collider also applies the weapon's push force and the
                         // per-hit camera shake.
-                        effectController.OpenClosedCollider(_isOpen: true, _isResetTimer: true, _cameraShakeStrengthXY: new Vector3(weaponAttackForceX, weaponAttackForceY), _cameraShakeTime: cameraShakeTime,
-                        _cameraShakeStrength: cameraShakeStrength);
+                        effectController.OpenClosedCollider(isOpen: true, isAttackAddForce: true, attackForce: new Vector3(weaponAttackForceX, weaponAttackForceY), cameraShakeTime: cameraShakeTime,
+                        cameraShakeStrength: cameraShakeStrength);
                     }
                 },
                 //攻击结束，关闭碰撞器
@@ -225,7 +225,7 @@ public class WearWeapon_EmeraldKnifeController : PlayerWeaponController
                         // Closing the collider cancels the weapon's attack force so the push does
                         // not carry past the hit window. If open and close round to the same
                         // frame, the dictionary literal throws a duplicate-key exception.
-                        effectController.OpenClosedCollider(_isOpen: false, _cameraShakeStrengthXY: default, _cameraShakeTime: 0f, _cameraShakeStrength: default);
+                        effectController.OpenClosedCollider(isOpen: false, attackForce: default, cameraShakeTime: 0f, cameraShakeStrength: default);
                         //取消武器攻击力
                         CancelWeaponAttackForce();
                     }
@@ -305,9 +305,9 @@ public class WearWeapon_EmeraldKnifeController : PlayerWeaponController
         //音效
         if (!string.IsNullOrEmpty(path))
         {
-            // The sound helper also takes the frame after which this swing can cut grass. That
-            // frame is fixed per combo step and is not scaled by attack speed.
-            CreateWeaponAttackSound(resoucesPath: path, weaponCanDestroyCutGrassFrame: weaponCanDestroyCutGrassFrame);
+            // The frame after which this swing can cut grass is also the frame after which its
+            // sound plays on. It is fixed per combo step and is not scaled by attack speed.
+            CreateWeaponAttackSound(soundPrefabPath: path, allowPlayFrame: weaponCanDestroyCutGrassFrame);
         }
     }
 

@@ -127,11 +127,11 @@ public class WearWeapon_FencingController : PlayerWeaponController
                         // Thrust C gets a second hit window from frame 15 to 23 on top of the
                         // scaled 5 to 14 window. These extra frames are not divided by attack
                         // speed, so at high speed they drift out of line with the first window.
-                        effectController.OpenClosedCollider(_isOpen: true, _isResetTimer: true, _cameraShakeStrengthXY: new Vector3(weaponAttackForceX, weaponAttackForceY), _cameraShakeTime: cameraShakeTime,
-                        _cameraShakeStrength: cameraShakeStrength);
+                        effectController.OpenClosedCollider(isOpen: true, isAttackAddForce: true, attackForce: new Vector3(weaponAttackForceX, weaponAttackForceY), cameraShakeTime: cameraShakeTime,
+                        cameraShakeStrength: cameraShakeStrength);
                     });
                     effectController.AddEventAction(23, delegate () {
-                        effectController.OpenClosedCollider(_isOpen: false, _cameraShakeStrengthXY: default, _cameraShakeTime: 0f, _cameraShakeStrength: default);
+                        effectController.OpenClosedCollider(isOpen: false, attackForce: default, cameraShakeTime: 0f, cameraShakeStrength: default);
                         //取消武器攻击力
                         CancelWeaponAttackForce();
                     });
@@ -222,15 +222,15 @@ public class WearWeapon_FencingController : PlayerWeaponController
                 {
                     openColliderFrame,
                     delegate () {
-                        effectController.OpenClosedCollider(_isOpen: true, _isResetTimer: true, _cameraShakeStrengthXY: new Vector3(weaponAttackForceX, weaponAttackForceY), _cameraShakeTime: cameraShakeTime,
-                        _cameraShakeStrength: cameraShakeStrength);
+                        effectController.OpenClosedCollider(isOpen: true, isAttackAddForce: true, attackForce: new Vector3(weaponAttackForceX, weaponAttackForceY), cameraShakeTime: cameraShakeTime,
+                        cameraShakeStrength: cameraShakeStrength);
                     }
                 },
                 //攻击结束，关闭碰撞器
                 {
                     closedColliderFrame,
                     delegate () {
-                        effectController.OpenClosedCollider(_isOpen: false, _cameraShakeStrengthXY: default, _cameraShakeTime: 0f, _cameraShakeStrength: default);
+                        effectController.OpenClosedCollider(isOpen: false, attackForce: default, cameraShakeTime: 0f, cameraShakeStrength: default);
                         //取消武器攻击力
                         CancelWeaponAttackForce();
                     }
@@ -286,7 +286,7 @@ public class WearWeapon_FencingController : PlayerWeaponController
         //音效
         if (!string.IsNullOrEmpty(path))
         {
-            CreateWeaponAttackSound(resoucesPath: path, weaponCanDestroyCutGrassFrame: weaponCanDestroyCutGrassFrame);
+            CreateWeaponAttackSound(soundPrefabPath: path, allowPlayFrame: weaponCanDestroyCutGrassFrame);
         }
     }
 

@@ -156,7 +156,7 @@ public class WearWeapon_FlashDaggerController : PlayerWeaponController
         float time = 0.5f;
         // Countdown is keyed by name, so the crit flag is only set once 0.5 s have passed after
         // the dodge starts.
-        ToolExpand.TimeExpand.StartCountdownTiming(this, ownerPlayerController, "CreatePlayerDodgeCrit", time, timingCompleteCallBack: () =>
+        ToolExpand.TimeExpand.StartCountdownTiming(this, ownerPlayerController, "CreatePlayerDodgeCrit", time, 0, null, callBack: () =>
         {
             isDodgeCritCreated = true;
         });

@@ -250,12 +250,12 @@ public class WearWeapon_ThunderSpearController : PlayerWeaponController
                                         characterController.AddCharacterEffectStatus(CharacterEffectStatusEnum.触电, 4f);
                                     }
                                 });
-                            }, isFollowTarger: false);
+                            }, followOwnerDisappear: false);
                         }
                     }
                 });
             }
-        }, isFollowTarger: false);
+        }, followOwnerDisappear: false);
     }
     #endregion
 

@@ -171,7 +171,7 @@ public class WearWeapon_TitanBladeController : PlayerWeaponController
                         CancelWeaponAttackForce();
                     }},
             });
-        }, isFollowTarger: false);
+        }, followOwnerDisappear: false);
     }
     #endregion
 

@@ -269,7 +269,7 @@ public class WearWeapon_UmbrellaController : PlayerWeaponController
                 },
             });
             effectController.SetHurtEndCallBack(ceffectController_OnHurtEnd_A);
-        }, moveWithParent: true);
+        }, followOwnerDisappear: true);
 
         void ceffectController_OnHurtEnd_A(CharacterController characterController)
         {

@@ -172,7 +172,7 @@ public class WearWeapon_WhipController : PlayerWeaponController
                     }
                 }
             });
-        }, moveWithParent: true);
+        }, followOwnerDisappear: true);
     }
 
     /// <summary>

@@ -409,9 +409,9 @@ namespace UnityEngine.StandIn
                         if (custom.keepWaiting)
                         {
                             waits[coroutine] = custom;
-                            return;
                         }
-                        continue;
+                        // as in Unity, a yield instruction done at once still resumes on the next frame
+                        return;
                     case IEnumerator nested:
                         coroutine.stack.Push(nested);
                         continue;

@@ -1,0 +1,134 @@
+// Weapons and wear items (W3, W4, W5): each is put on the player through an item built as its
+// prefab holds it (an ItemController with the wear controller below it), picked up with the
+// interact key, then used with the bound keys; cool-downs, use counts and the exchange of two slots.
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class ItemsTests
+{
+    private const string GrenadePath = "Prefabs/Item/Grenade/Item_SceneIcon_Grenade";
+    private const string DoubleGunPath = "Prefabs/Item/WeaponItem/DoubleGun/Item_SceneIcon_DoubleGun";
+    private const string RiflePath = "Prefabs/Item/WeaponItem/Rifle/Item_SceneIcon_Rifle";
+
+    /// <summary>A new game, run until the intro has ended and the player has control.</summary>
+    private static PlayerController NewGame()
+    {
+        Harness.Boot();
+        BaseSingleManage<GameManage>.Instance.NewGame();
+        Assert.True(Engine.RunUntil(() => BaseSingleManage<GameManage>.Instance.IsEndBeforeStarting, 3000));
+        Engine.Run(100);
+        // The arrival effect is level content (a blank placeholder here); at its frame 10 it gives
+        // the player control back with this call.
+        BaseSingleManage<GameManage>.Instance.ResumeGame(true);
+        return BaseSingleManage<PlayerManage>.Instance.PlayerControl;
+    }
+
+    /// <summary>Builds the item as its prefab holds it, lets the player touch it and presses the interact key (R).</summary>
+    private static T PickUp<T>(PlayerController player, string itemPath) where T : Component
+    {
+        GameObject item = new GameObject(itemPath.Substring(itemPath.LastIndexOf('/') + 1)) { tag = "InteractiveItem" };
+        item.AddComponent<Rigidbody>();
+        BoxCollider collider = item.AddComponent<BoxCollider>();
+        ItemController itemController = item.AddComponent<ItemController>();
+        T wear = new GameObject(typeof(T).Name).AddComponent<T>();
+        wear.transform.SetParent(item.transform, false);
+        itemController.InitialItem(BaseSingleManage<GameManage>.Instance.TotalItemData.Find(d => d.ItemSceneIconResourcePath == itemPath));
+        Engine.Invoke(player, "OnTriggerEnter", collider);
+        Harness.Keys(KeyCode.R);
+        return wear;
+    }
+
+    [Fact]
+    public void WearItemUsedWithItsKeyCoolsDownForTheCataloguedTime()
+    {
+        PlayerController player = NewGame();
+        WearItem_GrenadeController grenade = PickUp<WearItem_GrenadeController>(player, GrenadePath);
+        Assert.Same(grenade, player.PlayerData.PlayerWearItem[3]);
+        Assert.True(grenade.AllowUse);
+
+        Harness.Keys(KeyCode.Q);
+        Assert.False(grenade.AllowUse);
+        // 10 s in the catalogue, 2 s of it gone with the key's frames
+        Assert.InRange(grenade.RemainingCDTime, 7.9f, 8.0f);
+
+        // pressed again during the cool-down: ignored, the cool-down runs on
+        Harness.Keys(KeyCode.Q);
+        Assert.InRange(grenade.RemainingCDTime, 5.9f, 6.0f);
+        Assert.True(Engine.RunUntil(() => grenade.AllowUse, 400));
+        Assert.Equal(0f, grenade.RemainingCDTime);
+        Assert.Empty(Harness.Exceptions);
+    }
+
+    [Fact]
+    public void WeaponFiredWithItsKeySpendsAShotThatComesBackAfterItsReloadTime()
+    {
+        PlayerController player = NewGame();
+        WearWeapon_DoubleGunController gun = PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
+        Assert.Same(gun, player.PlayerData.PlayerWearItem[1]);
+        Assert.Equal(6f, gun.UseWearItemCount);
+
+        Harness.Keys(KeyCode.Z);
+        Assert.True(player.CharacterAnimator.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.WeaponAnimation.DoubleGun.AttackStart"));
+        // the clip's animation event that fires the shot (no clip plays on the stand-in)
+        Engine.Invoke(player, "CreatePlayerWearItemEffect", 1);
+        Assert.Equal(5f, gun.UseWearItemCount);
+
+        Assert.True(Engine.RunUntil(() => gun.UseWearItemCount == 6f, 60));
+        Engine.Run(100);
+        Assert.Equal(6f, gun.UseWearItemCount);
+        Assert.Empty(Harness.Exceptions);
+    }
+
+    [Fact]
+    public void EmptyWeaponIgnoresItsKey()
+    {
+        PlayerController player = NewGame();
+        WearWeapon_DoubleGunController gun = PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
+        Harness.Keys(KeyCode.Z);
+        for (int i = 0; i < 6; i++)
+        {
+            Engine.Invoke(player, "CreatePlayerWearItemEffect", 1);
+        }
+        Assert.Equal(0f, gun.UseWearItemCount);
+        // the clip ends and the animator goes back to idle
+        player.CharacterAnimator.Play("Base Layer.Idle", 0, 0f);
+
+        Harness.Keys(KeyCode.Z);
+        Assert.False(player.CharacterAnimator.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.WeaponAnimation.DoubleGun.AttackStart"));
+    }
+
+    [Fact]
+    public void PauseMenuExchangeSwapsTheTwoWeaponSlotsAndTheirIcons()
+    {
+        PlayerController player = NewGame();
+        WearWeapon_DoubleGunController gun = PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
+        WearWeapon_RifleController rifle = PickUp<WearWeapon_RifleController>(player, RiflePath);
+        Assert.Same(gun, player.PlayerData.PlayerWearItem[1]);
+        Assert.Same(rifle, player.PlayerData.PlayerWearItem[2]);
+        Transform gunSlot = gun.IconPanel.parent, rifleSlot = rifle.IconPanel.parent;
+
+        Harness.Keys(KeyCode.Escape);
+        Harness.Keys(KeyCode.X);
+        Assert.Same(rifle, player.PlayerData.PlayerWearItem[1]);
+        Assert.Same(gun, player.PlayerData.PlayerWearItem[2]);
+        Assert.Same(rifleSlot, gun.IconPanel.parent);
+        Assert.Same(gunSlot, rifle.IconPanel.parent);
+
+        // back in the game the left weapon key uses what is now in the left slot
+        Harness.Keys(KeyCode.Escape);
+        Harness.Keys(KeyCode.Z);
+        Assert.True(player.CharacterAnimator.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.WeaponAnimation.Rifle.AttackStart"));
+    }
+
+    [Fact]
+    public void ASecondItemOfAWornTypeIsNotAddedToAnotherSlot()
+    {
+        PlayerController player = NewGame();
+        WearItem_GrenadeController first = PickUp<WearItem_GrenadeController>(player, GrenadePath);
+        WearItem_GrenadeController second = PickUp<WearItem_GrenadeController>(player, GrenadePath);
+        Assert.Same(first, player.PlayerData.PlayerWearItem[3]);
+        Assert.Null(player.PlayerData.PlayerWearItem[4]);
+        Assert.Null(second.ownerPlayerController);
+    }
+}
