@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using static ToolExpand;
 
 public class BossFightInteractiveController : MonoBehaviour, IInteractiveItemController

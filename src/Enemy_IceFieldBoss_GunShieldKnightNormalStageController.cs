@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Events;
 using DG.Tweening;
 /// <summary>
 /// 敌人冰原Boss铳盾骑士一阶段控制器

@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 /// <summary>
 /// 天赋道具保存文件数据类的类。用于U3D类中序列化存储数据到本地文件。

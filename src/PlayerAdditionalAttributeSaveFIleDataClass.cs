@@ -5,7 +5,6 @@ using DG.Tweening;
 using XInputDotNetPure;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 
 
 /// <summary>

@@ -3,7 +3,6 @@ using DG.Tweening;
 using UnityEngine.Events;
 using System;
 using System.Collections.Generic;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Image = UnityEngine.UI.Image;

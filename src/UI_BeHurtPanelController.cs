@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using DG.Tweening;
-using UnityEngine.Events;
 using UnityEngine.UI;
 /// <summary>
 /// Screen-edge overlay for the controlled character: a short flash on any HP change and a looping

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.Events;
 /// <summary>
 /// Two-page book reader; each spread shows entries 2n and 2n+1 of the page list, translated.
 /// </summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 /// <summary>
 /// Touch pad that snaps the knob to one of four directions while a pointer is down and recentres it

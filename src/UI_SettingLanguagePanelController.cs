@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.Events;
 
 //设置语言面板控制器
 public class UI_SettingLanguagePanelController : UIController

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using static ToolExpand;
 /// <summary>
 /// Timed attack boost: adds a 50% attack damage status to the owner for EffectiveUsingTime seconds.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using DG.Tweening;
 using static ToolExpand;
 using UnityEngine.Events;

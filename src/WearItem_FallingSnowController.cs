@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using DG.Tweening;
 using static ToolExpand;
 using UnityEngine.Events;

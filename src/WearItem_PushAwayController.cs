@@ -4,7 +4,6 @@ using DG.Tweening;
 using static ToolExpand;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.UI;
 
 /// <summary>
 /// 击退物品控制

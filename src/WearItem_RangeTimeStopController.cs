@@ -1,7 +1,6 @@
 using DG.Tweening;
 using static ToolExpand;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.UI;
 using XInputDotNetPure;
 using DG.Tweening;
 using static ToolExpand;

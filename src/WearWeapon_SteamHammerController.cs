@@ -2,7 +2,6 @@ using DG.Tweening;
 using System;
 using System.Reflection.Emit;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
 
