@@ -15,19 +15,6 @@ public class EnemiesTests
 {
     private const string BoarPath = "Prefabs/RandomMap/Forest/EnemyPrefabs/Forest_NormalWildBoar";
 
-    private static PlayerController NewGame()
-    {
-        Harness.Boot();
-        BaseSingleManage<GameManage>.Instance.NewGame();
-        Engine.RunUntil(() => BaseSingleManage<PlayerManage>.IsExistInstance && BaseSingleManage<PlayerManage>.Instance.PlayerControl, 1000);
-        // The opening story runs to its end; its last step waits on the player's teleport effect,
-        // which is level content, so input is given back here.
-        Engine.RunUntil(() => BaseSingleManage<GameManage>.Instance.IsEndBeforeStarting, 1000);
-        Engine.Run(100);
-        BaseSingleManage<PlayerManage>.Instance.SetAllowInputEvent(true);
-        return BaseSingleManage<PlayerManage>.Instance.PlayerControl;
-    }
-
     /// <summary>The enemy prefab: its controller, rigidbody, collider and animator, and the child points it looks up.</summary>
     private static T BuildEnemy<T>(string name) where T : EnemyController
     {
@@ -103,7 +90,7 @@ public class EnemiesTests
     [Fact]
     public void EnemyLoadedByEnemyManageDiesUnderPlayerAttacksAndDropsItsTrophy()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Enemy_ForestNormalWildBoarController boar = LoadBoar(player, new CharacterDataClass { MaxHP = 100, HP = 100, MaxToughness = 60, Toughness = 60, BeHurtLevel = 2 }, 3, 2);
         Assert.True(boar.gameObject.activeSelf);
         Assert.Single(BaseSingleManage<EnemyManage>.Instance.EnemySaveFileDataList);
@@ -132,7 +119,7 @@ public class EnemiesTests
     [Fact]
     public void BossFightStartedAtItsEntryShowsThePortraitThenTheBossHPBar()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Enemy_CyberBoss_GunmanController boss = BuildEnemy<Enemy_CyberBoss_GunmanController>("Cyber_Boss_Gunman");
         GameObject entry = new GameObject("BossFightInteractive") { tag = "InteractiveItem" };
         entry.transform.SetParent(boss.transform, false);
@@ -167,7 +154,7 @@ public class EnemiesTests
     [Fact]
     public void EnemyDamageIsReducedByItsPercentageThenTakenByTheShieldBeforeHP()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Enemy_ForestNormalWildBoarController boar = LoadBoar(player, new CharacterDataClass { MaxHP = 100, HP = 100, DamageReductionPercentage = 20, ShieldValue = 30, MaxToughness = 60, Toughness = 60, BeHurtLevel = 2 });
         Hit(Slash(player, 100), boar);
         Assert.Equal(0, boar.CharacterData.ShieldValue);
@@ -178,7 +165,7 @@ public class EnemiesTests
     [Fact]
     public void BrokenToughnessStunsTheEnemy()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Enemy_ForestNormalWildBoarController boar = LoadBoar(player, new CharacterDataClass { MaxHP = 100, HP = 100, MaxToughness = 10, Toughness = 10, BeHurtLevel = 2 });
         PlayerEffectController slash = CreateEffect<PlayerEffectController>("Prefabs/Player/Effect_Heavy", player, player.transform.position, e =>
         {
@@ -194,7 +181,7 @@ public class EnemiesTests
     [Fact]
     public void BossIgnoresHitsUntilItsFightStarts()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Enemy_CyberBoss_GunmanController boss = BuildEnemy<Enemy_CyberBoss_GunmanController>("Cyber_Boss_Gunman");
         boss.gameObject.SetActive(true);
         boss.InitCharacterController();
@@ -210,7 +197,7 @@ public class EnemiesTests
     [Fact]
     public void FireTrapHurtsThePlayerOnlyWhileItsCollidersAreOpen()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         float hp = player.CharacterData.HP;
         // As AutoCreateTrapController creates its trap: no owner, the trap's damage set.
         Effect_SceneTrap_VolcanicFireController fire = CreateEffect<Effect_SceneTrap_VolcanicFireController>("Prefabs/SceneTrap/Effect_SceneTrap_VolcanicFire", null, player.transform.position, e => e.SetHurtValue(20));

@@ -48,6 +48,30 @@ public static class Harness
         Engine.Context.WaitIdle(TimeSpan.FromSeconds(30));
     }
 
+    /// <summary>Hands the game's pool a built effect prefab (effects are level content, not written), as the level holds it.</summary>
+    public static T PoolEffect<T>(string path) where T : EffectController
+    {
+        GameObject effect = new GameObject(path.Split('/').Last());
+        effect.SetActive(false);
+        effect.AddComponent<Rigidbody>();
+        effect.AddComponent<BoxCollider>();
+        T controller = effect.AddComponent<T>();
+        BaseSingleManage<PoolManage>.Instance.Push(path, effect);
+        return controller;
+    }
+
+    /// <summary>Boots, then New Game from the index panel (the 确认 key); the intro runs until the arrival
+    /// effect's frame event gives the player input back.</summary>
+    public static PlayerController NewGame()
+    {
+        Boot();
+        PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_TeleportEnd");
+        Keys(KeyCode.Return);
+        PlayerController player = BaseSingleManage<PlayerManage>.Instance.PlayerControl;
+        Xunit.Assert.True(Engine.RunUntil(() => player.AllowInputEvent, 3000));
+        return player;
+    }
+
     public static T Find<T>(string name = null) where T : Component =>
         Engine.Roots().SelectMany(g => g.GetComponentsInChildren<T>(true)).FirstOrDefault(c => name == null || c.name == name);
 

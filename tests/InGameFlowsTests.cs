@@ -10,28 +10,7 @@ using Xunit;
 
 public class InGameFlowsTests
 {
-    private static T PoolEffect<T>(string path) where T : EffectController
-    {
-        GameObject effect = new GameObject(path.Split('/').Last());
-        effect.SetActive(false);
-        effect.AddComponent<BoxCollider>();
-        T controller = effect.AddComponent<T>();
-        BaseSingleManage<PoolManage>.Instance.Push(path, effect);
-        return controller;
-    }
-
     private const string TeleportEnd = "Prefabs/Player/Effect/Effect_TeleportEnd";
-
-    /// <summary>The index panel's New Game (the 确认 key); the intro runs until input comes back.</summary>
-    private static PlayerController NewGame()
-    {
-        Harness.Boot();
-        PoolEffect<EffectController>(TeleportEnd);
-        Harness.Keys(KeyCode.Return);
-        PlayerController player = BaseSingleManage<PlayerManage>.Instance.PlayerControl;
-        Assert.True(Engine.RunUntil(() => player.AllowInputEvent, 2000));
-        return player;
-    }
 
     /// <summary>The player of the next run, once its scene has set it up and given input back.</summary>
     private static PlayerController NextRun(PlayerController player)
@@ -54,7 +33,7 @@ public class InGameFlowsTests
     [Fact]
     public void PauseStopsTimeResumeRestartsItExitSavesAndShowsTheIndex()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         float stoppedAt = -1;
         BaseSingleManage<EventCenterManage>.Instance.AddEventListener<float>(EventEnum.全局时间停止, scale => stoppedAt = scale);
         Harness.Keys(KeyCode.Escape);
@@ -82,10 +61,10 @@ public class InGameFlowsTests
     [Fact]
     public void RestartFromThePauseMenuResetsTheRun()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         player.PlayerData.MoneyCount = 42;
         Harness.Keys(KeyCode.Escape);
-        PoolEffect<EffectController>(TeleportEnd);
+        Harness.PoolEffect<EffectController>(TeleportEnd);
         Click("RestartGame_Button");
         PlayerController next = NextRun(player);
         Assert.Equal("Forest", SceneManager.GetActiveScene().name);
@@ -97,10 +76,10 @@ public class InGameFlowsTests
     [Fact]
     public void DeathShowsThePanelKeepsHalfTheCrystalsSavesAndPlayAgainStartsANewRun()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         player.PlayerData.MoneyCount = 120;
         player.PlayerData.CrystalCount = 7;
-        EnemyEffectController hit = PoolEffect<EnemyEffectController>("Prefabs/Enemy/Effect_Hit");
+        EnemyEffectController hit = Harness.PoolEffect<EnemyEffectController>("Prefabs/Enemy/Effect_Hit");
         ToolExpand.CreateEffect("Prefabs/Enemy/Effect_Hit", null, player.transform.position, Quaternion.identity, e => e.SetHurtValue(1000));
         // A killing blow from full HP leaves 1 HP; the next one, after the hurt invincibility, kills.
         Engine.Invoke(hit, "OnTriggerEnter", player.GetComponent<Collider>());
@@ -117,8 +96,8 @@ public class InGameFlowsTests
 
         // The death clip reaches its end (the engine would play it); frame 75 of the death effect
         // shows the panel. The new run plays the same effect on arrival.
-        PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_PlayerDeath");
-        PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_PlayerDeath");
+        Harness.PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_PlayerDeath");
+        Harness.PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_PlayerDeath");
         player.CharacterAnimator.Play("Base Layer.Death", 0, 1f);
         Assert.True(Engine.RunUntil(() => Shown<UI_PlayerDeathPanelController>() != null, 1000));
         Harness.Keys(KeyCode.Return);
@@ -133,7 +112,7 @@ public class InGameFlowsTests
     [Fact]
     public void DeathKeepsTheMoneyTheTalentAllows()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         player.PlayerData.DeathKeepMoneyCount.CostCrystal(10);
         player.PlayerData.MoneyCount = 120;
         player.Dead();
@@ -144,7 +123,7 @@ public class InGameFlowsTests
     [Fact]
     public void MapKeyShowsAndHidesTheMapWhichHasNoRoomsWithoutRoomPrefabs()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Transform miniMap = Harness.Find<RectTransform>("MiniMap");
         Harness.Keys(KeyCode.M);
         UI_ShowMapPanelController map = Shown<UI_ShowMapPanelController>();
@@ -167,7 +146,7 @@ public class InGameFlowsTests
         Assert.Equal("Index", music.clip.name);
         Assert.True(music.isPlaying);
         BaseSingleManage<SoundManage>.Instance.SetSoundData(SoundTypeEnum.背景音乐, false, 0.3f);
-        PoolEffect<EffectController>(TeleportEnd);
+        Harness.PoolEffect<EffectController>(TeleportEnd);
         Harness.Keys(KeyCode.Return);
         PlayerController player = BaseSingleManage<PlayerManage>.Instance.PlayerControl;
         Assert.True(Engine.RunUntil(() => player.AllowInputEvent, 2000));

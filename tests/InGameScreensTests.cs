@@ -13,29 +13,13 @@ public class InGameScreensTests
 {
     private static void AssertNoException() => Assert.True(Harness.Exceptions.Count == 0, string.Join("\n----\n", Harness.Exceptions.Take(3)));
 
-    /// <summary>From the start: the index panel's New Game (the 确认 key).</summary>
-    private static PlayerController NewGame()
-    {
-        Harness.Boot();
-        Harness.Keys(KeyCode.Return);
-        return BaseSingleManage<PlayerManage>.Instance.PlayerControl;
-    }
-
-    /// <summary>The intro ends by itself; input comes back at the frame event of its teleport
-    /// effect, which the stand-in never fires (an effect is level content), so it is sent here.</summary>
-    private static void PlayerGetsControl()
-    {
-        Assert.True(Engine.RunUntil(() => !Harness.Find<UI_BeforeStartingPanelController>().gameObject.activeSelf));
-        BaseSingleManage<GameManage>.Instance.ResumeGame(true);
-    }
-
     private static UIController Shown(Type controller) =>
         Engine.Roots().SelectMany(g => g.GetComponentsInChildren<UIController>()).SingleOrDefault(c => c.GetType() == controller);
 
     [Fact]
     public void NewGameLoadsForestWithThePlayerAndTheHud()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         AssertNoException();
         Assert.Equal("Forest", SceneManager.GetActiveScene().name);
         Assert.Equal("Player", player.tag);
@@ -46,8 +30,7 @@ public class InGameScreensTests
     [Fact]
     public void EscapeOpensThePauseMenuAndClosesIt()
     {
-        PlayerController player = NewGame();
-        PlayerGetsControl();
+        PlayerController player = Harness.NewGame();
         Harness.Keys(KeyCode.Escape);
         Assert.NotNull(Shown(typeof(UI_PauseMenuPanelController)));
         Assert.False(player.AllowInputEvent);
@@ -67,8 +50,7 @@ public class InGameScreensTests
     [InlineData("ShowGameEndPanel", typeof(UI_GameEndPanelController))]
     public void GameShowsItsPanel(string show, Type controller)
     {
-        NewGame();
-        PlayerGetsControl();
+        Harness.NewGame();
         MethodInfo method = typeof(GameManage).GetMethod(show);
         method.Invoke(BaseSingleManage<GameManage>.Instance, method.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : true).ToArray());
         Engine.Run(3);
@@ -102,7 +84,7 @@ public class InGameScreensTests
     [InlineData("UI_ChoosePlayerAdditionalAttributeItem", typeof(UI_ChoosePlayerAdditionalAttributeItemController))]
     public void InGameScreenOpensWithItsController(string view, Type controller)
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         UIController panel = BaseSingleManage<UIManage>.Instance.ShowHidePanel<UIController>(player, "Prefabs/UI/" + view, true, CanvasUILayerEnum.顶层, player);
         Engine.Run(3);
         AssertNoException();

@@ -11,19 +11,6 @@ public class ItemsTests
     private const string DoubleGunPath = "Prefabs/Item/WeaponItem/DoubleGun/Item_SceneIcon_DoubleGun";
     private const string RiflePath = "Prefabs/Item/WeaponItem/Rifle/Item_SceneIcon_Rifle";
 
-    /// <summary>A new game, run until the intro has ended and the player has control.</summary>
-    private static PlayerController NewGame()
-    {
-        Harness.Boot();
-        BaseSingleManage<GameManage>.Instance.NewGame();
-        Assert.True(Engine.RunUntil(() => BaseSingleManage<GameManage>.Instance.IsEndBeforeStarting, 3000));
-        Engine.Run(100);
-        // The arrival effect is level content (a blank placeholder here); at its frame 10 it gives
-        // the player control back with this call.
-        BaseSingleManage<GameManage>.Instance.ResumeGame(true);
-        return BaseSingleManage<PlayerManage>.Instance.PlayerControl;
-    }
-
     /// <summary>Builds the item as its prefab holds it, lets the player touch it and presses the interact key (R).</summary>
     private static T PickUp<T>(PlayerController player, string itemPath) where T : Component
     {
@@ -42,7 +29,7 @@ public class ItemsTests
     [Fact]
     public void WearItemUsedWithItsKeyCoolsDownForTheCataloguedTime()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         WearItem_GrenadeController grenade = PickUp<WearItem_GrenadeController>(player, GrenadePath);
         Assert.Same(grenade, player.PlayerData.PlayerWearItem[3]);
         Assert.True(grenade.AllowUse);
@@ -63,7 +50,7 @@ public class ItemsTests
     [Fact]
     public void WeaponFiredWithItsKeySpendsAShotThatComesBackAfterItsReloadTime()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         WearWeapon_DoubleGunController gun = PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
         Assert.Same(gun, player.PlayerData.PlayerWearItem[1]);
         Assert.Equal(6f, gun.UseWearItemCount);
@@ -83,7 +70,7 @@ public class ItemsTests
     [Fact]
     public void EmptyWeaponIgnoresItsKey()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         WearWeapon_DoubleGunController gun = PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
         Harness.Keys(KeyCode.Z);
         for (int i = 0; i < 6; i++)
@@ -101,7 +88,7 @@ public class ItemsTests
     [Fact]
     public void PauseMenuExchangeSwapsTheTwoWeaponSlotsAndTheirIcons()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         WearWeapon_DoubleGunController gun = PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
         WearWeapon_RifleController rifle = PickUp<WearWeapon_RifleController>(player, RiflePath);
         Assert.Same(gun, player.PlayerData.PlayerWearItem[1]);
@@ -124,7 +111,7 @@ public class ItemsTests
     [Fact]
     public void ASecondItemOfAWornTypeIsNotAddedToAnotherSlot()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         WearItem_GrenadeController first = PickUp<WearItem_GrenadeController>(player, GrenadePath);
         WearItem_GrenadeController second = PickUp<WearItem_GrenadeController>(player, GrenadePath);
         Assert.Same(first, player.PlayerData.PlayerWearItem[3]);

@@ -13,27 +13,6 @@ public class WorldTests
 {
     private static GameManage Game => BaseSingleManage<GameManage>.Instance;
 
-    private static T PoolEffect<T>(string path) where T : EffectController
-    {
-        GameObject effect = new GameObject(path.Split('/').Last());
-        effect.SetActive(false);
-        effect.AddComponent<Rigidbody>();
-        effect.AddComponent<BoxCollider>();
-        BaseSingleManage<PoolManage>.Instance.Push(path, effect);
-        return effect.AddComponent<T>();
-    }
-
-    /// <summary>New Game from the index panel; input comes back at the arrival effect's frame event.</summary>
-    private static PlayerController NewGame()
-    {
-        Harness.Boot();
-        PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_TeleportEnd");
-        Harness.Keys(KeyCode.Return);
-        PlayerController player = BaseSingleManage<PlayerManage>.Instance.PlayerControl;
-        Assert.True(Engine.RunUntil(() => player.AllowInputEvent, 2000));
-        return player;
-    }
-
     /// <summary>An interactive object at the player, in the player's trigger.</summary>
     private static T Place<T>(PlayerController player, string name = null, System.Action<T> setUp = null) where T : Component
     {
@@ -67,7 +46,7 @@ public class WorldTests
     private static Effect_CurrencyController Drop(PlayerController player, CurrencyTypeEnum type, bool landed = true)
     {
         string path = "Prefabs/SceneEffect/Effect_" + type;
-        PoolEffect<Effect_CurrencyController>(path).CurrencyType = type;
+        Harness.PoolEffect<Effect_CurrencyController>(path).CurrencyType = type;
         Effect_CurrencyController drop = null;
         ToolExpand.CreateEffect(path, null, player.transform.position + Vector3.right * 3, Quaternion.identity, e => drop = (Effect_CurrencyController)e);
         Engine.Run(5);
@@ -83,7 +62,7 @@ public class WorldTests
     [Fact]
     public void LandedCurrencyReachingThePlayerRaisesMoneyOrCrystalsOnTheHud()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Engine.Invoke(Drop(player, CurrencyTypeEnum.金币), "OnTriggerStay", player.GetComponent<Collider>());
         Engine.Invoke(Drop(player, CurrencyTypeEnum.水晶), "OnTriggerStay", player.GetComponent<Collider>());
         Engine.Invoke(Drop(player, CurrencyTypeEnum.水晶), "OnTriggerStay", player.GetComponent<Collider>());
@@ -97,7 +76,7 @@ public class WorldTests
     [Fact]
     public void CurrencyStillInTheAirIsNotPickedUp()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Effect_CurrencyController coin = Drop(player, CurrencyTypeEnum.金币, landed: false);
         Engine.Invoke(coin, "OnTriggerStay", player.GetComponent<Collider>());
         Assert.Equal(0, player.PlayerData.MoneyCount);
@@ -107,7 +86,7 @@ public class WorldTests
     [Fact]
     public void ShopMedicalKitIsBoughtOnlyWhenTheMoneySufficesAndCostsItsPrice()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         GameObject kit = new GameObject("Item_ShopMedicalKit") { tag = "InteractiveItem" };
         kit.AddComponent<Rigidbody>();
         kit.AddComponent<BoxCollider>();
@@ -132,7 +111,7 @@ public class WorldTests
     [Fact]
     public void StrengthenChestAppliesTheChosenStrengthenAndOpensOnce()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Place<ChooseStrengthenTreasureInteractiveController>(player).InitTreasureBox(new RandomMapTreasureBoxDataClass { IsAllowUse = true });
         Harness.Keys(KeyCode.R);
         UI_ChooseStrengthenTreasurePanelController panel = Harness.Find<UI_ChooseStrengthenTreasurePanelController>();
@@ -150,7 +129,7 @@ public class WorldTests
     [Fact]
     public void AttributeChestGivesTheClickedAttributeAndCloses()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         ChoosePlayerAdditionalAttributeInteractiveController box = Place<ChoosePlayerAdditionalAttributeInteractiveController>(player);
         box.InitTreasureBox(new RandomMapTreasureBoxDataClass { IsAllowUse = true, AllowRandomCount = -1 });
         Harness.Keys(KeyCode.R);
@@ -170,7 +149,7 @@ public class WorldTests
     [InlineData(TreasureBoxTypeEnum.水晶宝箱, "Effect_Crystal", 3, 8)]
     public void CurrencyChestGivesTheCurrencyOfItsTypeOnce(TreasureBoxTypeEnum type, string drop, int least, int most)
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Place<CurrencyTreasureInteractiveController>(player).InitTreasureBox(new RandomMapTreasureBoxDataClass { IsAllowUse = true, TreasureBoxType = type });
         Harness.Keys(KeyCode.R);
         int given = Pooled(drop);
@@ -183,7 +162,7 @@ public class WorldTests
     [Fact]
     public void TalentUpgradeSpendsCrystalsRaisesTheTalentAndIsKeptInTheSave()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         string dataDir = System.Environment.GetEnvironmentVariable("GAME_DATA_DIR");
         Game.IsEndFirstTimeDialogueFirstNPC = Game.IsEndSecondTimeDialogueFirstNPC = true;
         player.UpdateCrystalCountData(10);
@@ -209,7 +188,7 @@ public class WorldTests
     [Fact]
     public void UnlockSpendsCrystalsAndUnlocksTheBlueprintInTheCatalogue()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Game.IsEndFirstTimeDialogueSecondNPC = Game.IsEndSecondTimeDialogueSecondNPC = true;
         UnlockWearItemDataClass blueprint = Game.TotalNeedUnlockItemData[0];
         PlayerWearItemDataClass item = Game.TotalItemData.Find(i => i.ItemSceneIconResourcePath == blueprint.UnlockItemSceneIconResourcePath);
@@ -232,7 +211,7 @@ public class WorldTests
     [Fact]
     public void UnlockWithNoBlueprintObtainedOnlySaysSo()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Game.IsEndFirstTimeDialogueSecondNPC = Game.IsEndSecondTimeDialogueSecondNPC = true;
         Place<UnlockWearItemInteractiveController>(player);
         Harness.Keys(KeyCode.R);
@@ -243,13 +222,13 @@ public class WorldTests
     [Fact]
     public void RecoveryItemHeldHealsHalfTheMaxHPAndUsesOneItem()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         // the first level of healing items, as the second guide gives it
         player.PlayerData.MaxRecoveryHPItemCount.CostCrystal(player.PlayerData.MaxRecoveryHPItemCount.CurrentMaxCostCrystalCount);
         player.UpdateUpgradePlayerRecoveryHPItemUI();
         ToolExpand.IPlayerWearItemController item = player.PlayerData.PlayerWearItem[0];
         Assert.Equal(3, item.UseWearItemCount);
-        PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_PlayerRecoveryHP");
+        Harness.PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_PlayerRecoveryHP");
         player.PlayerData.HP = 20;
         Devices.Press(KeyCode.F);
         Engine.Run(5);
@@ -266,7 +245,7 @@ public class WorldTests
     [Fact]
     public void FountainRestoresHPOnceAndOnlyWhenNeeded()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         RecoveryHPInteractiveController fountain = Place<RecoveryHPInteractiveController>(player);
         Harness.Keys(KeyCode.R);
         Assert.False(fountain.IsInteractiveing);
@@ -281,7 +260,7 @@ public class WorldTests
     [Fact]
     public void DoorOpensOnTheKeyAndClosesAfterItsTime()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         DoorInteractiveController door = Place<DoorInteractiveController>(player, "Door");
         Animator animator = door.gameObject.AddComponent<Animator>();
         Harness.Keys(KeyCode.R);
@@ -297,9 +276,9 @@ public class WorldTests
     [Fact]
     public void OneWayTeleportMovesThePlayerToItsPoint()
     {
-        PlayerController player = NewGame();
-        PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_TeleportStart");
-        PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_TeleportEnd");
+        PlayerController player = Harness.NewGame();
+        Harness.PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_TeleportStart");
+        Harness.PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_TeleportEnd");
         OneWayTeleportInteractiveController teleport = Place<OneWayTeleportInteractiveController>(player);
         teleport.TelePortPoint = new GameObject("TelePortPoint").transform;
         teleport.TelePortPoint.position = new Vector3(300, 40, 0);
@@ -312,7 +291,7 @@ public class WorldTests
     [Fact]
     public void LiftCarriesThePlayerToItsNextPoint()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Transform bottom = new GameObject("Bottom").transform, top = new GameObject("Top").transform;
         bottom.position = player.transform.position;
         top.position = player.transform.position + Vector3.up * 10;
@@ -328,7 +307,7 @@ public class WorldTests
     [Fact]
     public void TrapsHurtThePlayerTheyTouch()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         GameObject spikes = new GameObject("GroundSpikes");
         spikes.AddComponent<Rigidbody>();
         spikes.transform.position = player.transform.position + Vector3.right;
@@ -340,7 +319,7 @@ public class WorldTests
 
         // a trap that throws shuriken: each hurts by the trap's value and is gone on the hit
         const string path = "Prefabs/SceneTrapObject/Cliff/Effect_Shuriken";
-        Effect_SceneTrap_CliffShurikenController shuriken = PoolEffect<Effect_SceneTrap_CliffShurikenController>(path);
+        Effect_SceneTrap_CliffShurikenController shuriken = Harness.PoolEffect<Effect_SceneTrap_CliffShurikenController>(path);
         GameObject thrower = new GameObject("ShurikenTrap");
         thrower.SetActive(false);
         AutoCreateTrapController auto = thrower.AddComponent<AutoCreateTrapController>();
@@ -357,7 +336,7 @@ public class WorldTests
     [Fact]
     public void LoadSceneTeleportGoesThroughTheTransferStation()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         LoadGameSceneInteractiveController portal = Place<LoadGameSceneInteractiveController>(player);
         portal.GameScene = GameSceneEnum.城堡;
         Engine.Invoke(portal, "OnTriggerStay", player.GetComponent<Collider>());
@@ -369,7 +348,7 @@ public class WorldTests
     [Fact]
     public void GuideDialogueRunsToItsEndAndItsPageIsReadInTheBook()
     {
-        PlayerController player = NewGame();
+        PlayerController player = Harness.NewGame();
         Place<PlayerTalentUpgradeInteractiveController>(player, "Guide");
         Engine.Run(100);
         UI_NPCDialoguePanelController dialogue = Harness.Find<UI_NPCDialoguePanelController>();
