@@ -18,11 +18,8 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
-        public static Object Load(string path, Type systemTypeInstance)
+        public static Object Load(string path, Type type)
         {
-            Type type = systemTypeInstance == typeof(Object) ? (File.Exists(FileOf(path, ".view")) || TextFile(path) == null ? typeof(GameObject) : typeof(TextAsset)) : systemTypeInstance;
             if (cache.TryGetValue((path, type), out Object cached) && cached)
             {
                 return cached;
@@ -60,12 +57,6 @@ namespace UnityEngine
                 .Where(a => a != null)
                 .ToArray();
         }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
 
         internal static void ClearCache() => cache.Clear();
 
