@@ -30,12 +30,38 @@ public static class Harness
     public static string Boot(string dataDir = null)
     {
         dataDir ??= NewDataDir();
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-        ResetGameStatics();
-        Exceptions.Clear();
+        Fresh(dataDir);
         Program.LoadIndexScene();
         Engine.Run(Program.FramesPerLine);
         return dataDir;
+    }
+
+    /// <summary>Runs the start with these lines as its standard input, in the data folder; returns what it prints.</summary>
+    public static string Host(string dataDir, params string[] lines)
+    {
+        Fresh(dataDir);
+        TextReader input = Console.In;
+        TextWriter output = Console.Out;
+        StringWriter screen = new StringWriter();
+        Console.SetIn(new StringReader(string.Join("\n", lines) + "\n"));
+        Console.SetOut(screen);
+        try
+        {
+            Program.Main();
+        }
+        finally
+        {
+            Console.SetIn(input);
+            Console.SetOut(output);
+        }
+        return screen.ToString();
+    }
+
+    private static void Fresh(string dataDir)
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        ResetGameStatics();
+        Exceptions.Clear();
     }
 
     /// <summary>Taps the keys as the host does for one line of input.</summary>
@@ -65,7 +91,6 @@ public static class Harness
     public static PlayerController NewGame()
     {
         Boot();
-        PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_TeleportEnd");
         Keys(KeyCode.Return);
         PlayerController player = BaseSingleManage<PlayerManage>.Instance.PlayerControl;
         Xunit.Assert.True(Engine.RunUntil(() => player.AllowInputEvent, 3000));

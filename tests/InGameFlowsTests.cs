@@ -1,7 +1,7 @@
 // In-game flows from the start: pause (W1), death (W16), map (W14), music and camera (W17). A new
 // game from the index panel reaches "Forest"; input comes back at frame 10 of the player's arrival
-// effect. Effects are level content and not written, so each test hands the game's pool the
-// effect prefabs the flow needs, built as the level holds them (a GameObject with its controller).
+// effect (a view). Other effects are level content and not written, so a test hands the game's pool
+// the effect prefab its flow needs, built as the level holds it (a GameObject with its controller).
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,8 +10,6 @@ using Xunit;
 
 public class InGameFlowsTests
 {
-    private const string TeleportEnd = "Prefabs/Player/Effect/Effect_TeleportEnd";
-
     /// <summary>The player of the next run, once its scene has set it up and given input back.</summary>
     private static PlayerController NextRun(PlayerController player)
     {
@@ -28,7 +26,7 @@ public class InGameFlowsTests
         return BaseSingleManage<FileManage>.Instance.LoadGameDataFile();
     }
 
-    private static void Click(string button) => Pointer.Click(Harness.Find<RectTransform>(button).gameObject);
+    private static void Click(string button) => Program.Press("click:" + button);
 
     [Fact]
     public void PauseStopsTimeResumeRestartsItExitSavesAndShowsTheIndex()
@@ -64,7 +62,6 @@ public class InGameFlowsTests
         PlayerController player = Harness.NewGame();
         player.PlayerData.MoneyCount = 42;
         Harness.Keys(KeyCode.Escape);
-        Harness.PoolEffect<EffectController>(TeleportEnd);
         Click("RestartGame_Button");
         PlayerController next = NextRun(player);
         Assert.Equal("Forest", SceneManager.GetActiveScene().name);
@@ -96,8 +93,6 @@ public class InGameFlowsTests
 
         // The death clip reaches its end (the engine would play it); frame 75 of the death effect
         // shows the panel. The new run plays the same effect on arrival.
-        Harness.PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_PlayerDeath");
-        Harness.PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_PlayerDeath");
         player.CharacterAnimator.Play("Base Layer.Death", 0, 1f);
         Assert.True(Engine.RunUntil(() => Shown<UI_PlayerDeathPanelController>() != null, 1000));
         Harness.Keys(KeyCode.Return);
@@ -146,7 +141,6 @@ public class InGameFlowsTests
         Assert.Equal("Index", music.clip.name);
         Assert.True(music.isPlaying);
         BaseSingleManage<SoundManage>.Instance.SetSoundData(SoundTypeEnum.背景音乐, false, 0.3f);
-        Harness.PoolEffect<EffectController>(TeleportEnd);
         Harness.Keys(KeyCode.Return);
         PlayerController player = BaseSingleManage<PlayerManage>.Instance.PlayerControl;
         Assert.True(Engine.RunUntil(() => player.AllowInputEvent, 2000));

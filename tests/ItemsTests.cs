@@ -36,12 +36,12 @@ public class ItemsTests
 
         Harness.Keys(KeyCode.Q);
         Assert.False(grenade.AllowUse);
-        // 10 s in the catalogue, 2 s of it gone with the key's frames
+        // 10 s in the catalogue, 2.1 s a line (the tap, then the game running on), from the key's first frame
         Assert.InRange(grenade.RemainingCDTime, 7.9f, 8.0f);
 
         // pressed again during the cool-down: ignored, the cool-down runs on
         Harness.Keys(KeyCode.Q);
-        Assert.InRange(grenade.RemainingCDTime, 5.9f, 6.0f);
+        Assert.InRange(grenade.RemainingCDTime, 5.8f, 5.9f);
         Assert.True(Engine.RunUntil(() => grenade.AllowUse, 400));
         Assert.Equal(0f, grenade.RemainingCDTime);
         Assert.Empty(Harness.Exceptions);

@@ -170,10 +170,7 @@ public class MenuJobsTests
     {
         string dir = Harness.Boot();
         OpenSettingsPage(3);
-        Devices.Press(KeyCode.RightArrow); // music volume: held a moment, one step up
-        Engine.Run(2);
-        Devices.Release(KeyCode.RightArrow);
-        Harness.Keys(KeyCode.Return); // music mute
+        Lines(KeyCode.RightArrow, KeyCode.Return); // music volume one step up a tap, music mute
         Assert.True(Music.mute);
         Assert.Equal(0.51f, Music.volume, 3);
         Harness.Quit();
@@ -243,15 +240,12 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M11_QuitFromTheIndexWritesTheBaseDataFile()
+    public void M11_QuitFromTheIndexWritesTheBaseDataFileAndEndsTheStart()
     {
-        string dir = Harness.Boot();
-        string baseFile = Path.Combine(dir, "SaveFiles", "BaseData.bin");
-        Assert.False(File.Exists(baseFile));
-        Lines(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return); // Quit Game
-        Assert.True(Engine.QuitRequested);
-        Engine.Context.WaitIdle(System.TimeSpan.FromSeconds(30));
-        BaseFileDataClass saved = Files.LoadFile<BaseFileDataClass>(baseFile);
+        string dir = Harness.NewDataDir();
+        string output = Harness.Host(dir, "DownArrow", "DownArrow", "DownArrow", "Return", "DownArrow"); // Quit Game
+        Assert.Equal("> Return", output.Split('\n').Last(l => l.StartsWith("> ")));
+        BaseFileDataClass saved = Files.LoadFile<BaseFileDataClass>(Path.Combine(dir, "SaveFiles", "BaseData.bin"));
         Assert.Equal((0, 10), (saved.CurrentGameDataSaveFileIndex, saved.GameDataSaveFileList.Length));
         Assert.Equal(Settings.LanguageType, saved.SettingData.LanguageType);
         Assert.Empty(GameFiles(dir)); // no game was started, so none is saved

@@ -228,7 +228,6 @@ public class WorldTests
         player.UpdateUpgradePlayerRecoveryHPItemUI();
         ToolExpand.IPlayerWearItemController item = player.PlayerData.PlayerWearItem[0];
         Assert.Equal(3, item.UseWearItemCount);
-        Harness.PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_PlayerRecoveryHP");
         player.PlayerData.HP = 20;
         Devices.Press(KeyCode.F);
         Engine.Run(5);
@@ -277,8 +276,6 @@ public class WorldTests
     public void OneWayTeleportMovesThePlayerToItsPoint()
     {
         PlayerController player = Harness.NewGame();
-        Harness.PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_TeleportStart");
-        Harness.PoolEffect<EffectController>("Prefabs/Player/Effect/Effect_TeleportEnd");
         OneWayTeleportInteractiveController teleport = Place<OneWayTeleportInteractiveController>(player);
         teleport.TelePortPoint = new GameObject("TelePortPoint").transform;
         teleport.TelePortPoint.position = new Vector3(300, 40, 0);
