@@ -253,10 +253,10 @@ public class RandomMapController : MonoBehaviour
                         randomMapRoomController = gameObjectInstance.AddComponent<RandomMapRoomController>();
                     }
                     // Restored rooms are rebuilt with zero extra enemy health.
-                    randomMapRoomController?.CreateRoomPrefab(0);
+                    randomMapRoomController?.CreateRoomPrefab(0, null, false);
 
                     gameObjectInstance.SetActive(true);
-                });
+                }, false);
             }
 
             foreach (var item_teleportPoint in randomMapData.TeleportPointList)

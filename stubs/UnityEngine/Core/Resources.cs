@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (plain): loads by path from the Assets/Resources folder copied
 // beside the program. A GameObject comes from the view file for that path (see Views) or is a
 // blank placeholder named after the path's last part; a TextAsset comes from the text file; any
-// other asset type is a blank placeholder. Loaded assets are cached per path, as Unity does.
+// other asset type is a blank placeholder. Loaded assets are cached per path, as Unity does. A
+// prefab that a test registered (StandIn.Prefabs) is loaded at its path and listed in its folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,6 +21,10 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type)
         {
+            if (Prefabs.registered.TryGetValue(path, out GameObject built))
+            {
+                return type == typeof(GameObject) ? built : built.GetComponent(type);
+            }
             if (cache.TryGetValue((path, type), out Object cached) && cached)
             {
                 return cached;
@@ -45,12 +50,14 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string path) where T : Object
         {
             string dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir))
+            string[] files = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
+            if (files.Length == 0 && !Prefabs.In(path).Any())
             {
                 return new T[0];
             }
-            return Directory.GetFiles(dir)
+            return files
                 .Select(f => path.TrimEnd('/') + "/" + Path.GetFileNameWithoutExtension(f))
+                .Concat(Prefabs.In(path))
                 .Distinct()
                 .OrderBy(p => p, StringComparer.Ordinal)
                 .Select(p => Load(p, typeof(T)) as T)

@@ -560,6 +560,7 @@ namespace UnityEngine.StandIn
             destroyQueue.Clear();
             operations.Clear();
             Resources.ClearCache();
+            Prefabs.Clear();
             Devices.Reset();
             Time.timeScale = 1f;
             Time.time = 0f;
