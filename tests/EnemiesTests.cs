@@ -15,25 +15,10 @@ public class EnemiesTests
 {
     private const string BoarPath = "Prefabs/RandomMap/Forest/EnemyPrefabs/Forest_NormalWildBoar";
 
-    /// <summary>The enemy prefab: its controller, rigidbody, collider and animator, and the child points it looks up.</summary>
-    private static T BuildEnemy<T>(string name) where T : EnemyController
-    {
-        GameObject go = new GameObject(name) { tag = "Enemy" };
-        go.SetActive(false);
-        go.AddComponent<Rigidbody>();
-        go.AddComponent<BoxCollider>();
-        go.AddComponent<Animator>();
-        foreach (string point in new[] { "BodyDirection", "TopPosition", "DizzyEffectPoint" })
-        {
-            new GameObject(point).transform.SetParent(go.transform, false);
-        }
-        return go.AddComponent<T>();
-    }
-
     /// <summary>A wild boar loaded from save data by EnemyManage, as a continued game loads its enemies.</summary>
     private static Enemy_ForestNormalWildBoarController LoadBoar(PlayerController player, CharacterDataClass data, int money = 0, int crystals = 0)
     {
-        Enemy_ForestNormalWildBoarController boar = BuildEnemy<Enemy_ForestNormalWildBoarController>("Forest_NormalWildBoar");
+        Enemy_ForestNormalWildBoarController boar = Harness.BuildEnemy<Enemy_ForestNormalWildBoarController>("Forest_NormalWildBoar");
         BaseSingleManage<PoolManage>.Instance.Push(BoarPath, boar.gameObject);
         BaseSingleManage<EnemyManage>.Instance.LoadEnemyListData(new List<EnemySaveFileDataClass>
         {
@@ -120,7 +105,7 @@ public class EnemiesTests
     public void BossFightStartedAtItsEntryShowsThePortraitThenTheBossHPBar()
     {
         PlayerController player = Harness.NewGame();
-        Enemy_CyberBoss_GunmanController boss = BuildEnemy<Enemy_CyberBoss_GunmanController>("Cyber_Boss_Gunman");
+        Enemy_CyberBoss_GunmanController boss = Harness.BuildEnemy<Enemy_CyberBoss_GunmanController>("Cyber_Boss_Gunman");
         GameObject entry = new GameObject("BossFightInteractive") { tag = "InteractiveItem" };
         entry.transform.SetParent(boss.transform, false);
         BoxCollider entryCollider = entry.AddComponent<BoxCollider>();
@@ -182,7 +167,7 @@ public class EnemiesTests
     public void BossIgnoresHitsUntilItsFightStarts()
     {
         PlayerController player = Harness.NewGame();
-        Enemy_CyberBoss_GunmanController boss = BuildEnemy<Enemy_CyberBoss_GunmanController>("Cyber_Boss_Gunman");
+        Enemy_CyberBoss_GunmanController boss = Harness.BuildEnemy<Enemy_CyberBoss_GunmanController>("Cyber_Boss_Gunman");
         boss.gameObject.SetActive(true);
         boss.InitCharacterController();
         PlayerEffectController slash = Slash(player, 100);

@@ -13,8 +13,6 @@ public class GameEndTests
 {
     private static FileManage Files => BaseSingleManage<FileManage>.Instance;
 
-    private static T Shown<T>() where T : Component => Engine.Roots().SelectMany(g => g.GetComponentsInChildren<T>()).FirstOrDefault();
-
     [Fact]
     public void FinalInteractionResetsTheSaveRaisesTheLoopShowsTheEndPanelAndRestartStartsTheNextLoop()
     {
@@ -38,9 +36,9 @@ public class GameEndTests
         Assert.False(player.AllowInputEvent || player.AllowAction);
         Assert.Equal(1, Files.CurrentSaveGameDataFile.PlayLoopCount);
 
-        Assert.True(Engine.RunUntil(() => Shown<UI_GameEndPanelController>() != null, 1000));
+        Assert.True(Engine.RunUntil(() => Harness.Shown<UI_GameEndPanelController>() != null, 1000));
         Assert.Equal(2, Files.CurrentSaveGameDataFile.PlayLoopCount);
-        Text[] texts = Shown<UI_GameEndPanelController>().GetComponentsInChildren<Text>();
+        Text[] texts = Harness.Shown<UI_GameEndPanelController>().GetComponentsInChildren<Text>();
         Assert.Equal(("1", "3s"), (texts.Single(t => t.name == "Text_PlayLoopCount").text, texts.Single(t => t.name == "Text_CurrentPlayLoopPlayTime").text));
         Engine.Context.WaitIdle(System.TimeSpan.FromSeconds(10));
         GameFileDataClass saved = Files.LoadGameDataFile();
@@ -53,7 +51,7 @@ public class GameEndTests
         Assert.True(Engine.RunUntil(() => !player, 500));
         Assert.True(Engine.RunUntil(() => Harness.Find<PlayerController>() is PlayerController p && p.PlayerData != null && p.AllowInputEvent, 1000));
         PlayerController next = Harness.Find<PlayerController>();
-        Assert.Null(Shown<UI_GameEndPanelController>());
+        Assert.Null(Harness.Shown<UI_GameEndPanelController>());
         Assert.Equal("Forest", SceneManager.GetActiveScene().name);
         Assert.Equal((100f, 120, 7), (next.PlayerData.HP, next.PlayerData.MoneyCount, next.PlayerData.CrystalCount));
         Assert.Equal(2, Files.CurrentSaveGameDataFile.PlayLoopCount);

@@ -97,6 +97,23 @@ public static class Harness
         return player;
     }
 
+    /// <summary>The enemy prefab: its controller, rigidbody, collider and animator, and the child points it looks up.</summary>
+    public static T BuildEnemy<T>(string name) where T : EnemyController
+    {
+        GameObject go = new GameObject(name) { tag = "Enemy" };
+        go.SetActive(false);
+        go.AddComponent<Rigidbody>();
+        go.AddComponent<BoxCollider>();
+        go.AddComponent<Animator>();
+        foreach (string point in new[] { "BodyDirection", "TopPosition", "DizzyEffectPoint" })
+        {
+            new GameObject(point).transform.SetParent(go.transform, false);
+        }
+        return go.AddComponent<T>();
+    }
+
+    public static T Shown<T>() where T : Component => Engine.Roots().SelectMany(g => g.GetComponentsInChildren<T>()).FirstOrDefault();
+
     public static T Find<T>(string name = null) where T : Component =>
         Engine.Roots().SelectMany(g => g.GetComponentsInChildren<T>(true)).FirstOrDefault(c => name == null || c.name == name);
 

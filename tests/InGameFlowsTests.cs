@@ -18,8 +18,6 @@ public class InGameFlowsTests
         return Harness.Find<PlayerController>();
     }
 
-    private static T Shown<T>() where T : Component => Engine.Roots().SelectMany(g => g.GetComponentsInChildren<T>()).FirstOrDefault();
-
     private static GameFileDataClass SavedGame()
     {
         Engine.Context.WaitIdle(System.TimeSpan.FromSeconds(10));
@@ -35,22 +33,22 @@ public class InGameFlowsTests
         float stoppedAt = -1;
         BaseSingleManage<EventCenterManage>.Instance.AddEventListener<float>(EventEnum.全局时间停止, scale => stoppedAt = scale);
         Harness.Keys(KeyCode.Escape);
-        Assert.NotNull(Shown<UI_PauseMenuPanelController>());
+        Assert.NotNull(Harness.Shown<UI_PauseMenuPanelController>());
         Assert.Equal(0f, stoppedAt);
         Assert.Equal(0f, player.objectTimeScale);
         Assert.False(player.AllowInputEvent);
         Harness.Keys(KeyCode.Escape);
-        Assert.Null(Shown<UI_PauseMenuPanelController>());
+        Assert.Null(Harness.Shown<UI_PauseMenuPanelController>());
         Assert.Equal(1f, player.objectTimeScale);
         Assert.True(player.AllowInputEvent);
 
         player.PlayerData.MoneyCount = 42;
         Harness.Keys(KeyCode.Escape);
         Click("ExitToIndex_Button");
-        Assert.True(Engine.RunUntil(() => Shown<UI_IndexPanelController>() != null, 500));
+        Assert.True(Engine.RunUntil(() => Harness.Shown<UI_IndexPanelController>() != null, 500));
         Assert.Equal("Index", SceneManager.GetActiveScene().name);
         Assert.True(Harness.Find<RectTransform>("Button_ContinueGame").gameObject.activeSelf);
-        Assert.Null(Shown<UI_PlayerUIPanelController>());
+        Assert.Null(Harness.Shown<UI_PlayerUIPanelController>());
         Assert.Equal(42, SavedGame().PlayerSaveFileData.MoneyCount);
         Assert.Equal("Forest", SavedGame().LoadSceneName);
         Assert.Empty(Harness.Exceptions);
@@ -94,10 +92,10 @@ public class InGameFlowsTests
         // The death clip reaches its end (the engine would play it); frame 75 of the death effect
         // shows the panel. The new run plays the same effect on arrival.
         player.CharacterAnimator.Play("Base Layer.Death", 0, 1f);
-        Assert.True(Engine.RunUntil(() => Shown<UI_PlayerDeathPanelController>() != null, 1000));
+        Assert.True(Engine.RunUntil(() => Harness.Shown<UI_PlayerDeathPanelController>() != null, 1000));
         Harness.Keys(KeyCode.Return);
         PlayerController next = NextRun(player);
-        Assert.Null(Shown<UI_PlayerDeathPanelController>());
+        Assert.Null(Harness.Shown<UI_PlayerDeathPanelController>());
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(3, next.PlayerData.CrystalCount);
         Assert.Equal(next.CharacterData.MaxHP, next.CharacterData.HP);
@@ -121,13 +119,13 @@ public class InGameFlowsTests
         PlayerController player = Harness.NewGame();
         Transform miniMap = Harness.Find<RectTransform>("MiniMap");
         Harness.Keys(KeyCode.M);
-        UI_ShowMapPanelController map = Shown<UI_ShowMapPanelController>();
+        UI_ShowMapPanelController map = Harness.Shown<UI_ShowMapPanelController>();
         Assert.NotNull(map);
         Assert.Equal("MapPanel", miniMap.parent.name);
         Assert.Equal(0, Harness.Find<RectTransform>("BaseMiniMapContent").childCount);
         Assert.Equal(0f, player.objectTimeScale);
         Harness.Keys(KeyCode.M);
-        Assert.Null(Shown<UI_ShowMapPanelController>());
+        Assert.Null(Harness.Shown<UI_ShowMapPanelController>());
         Assert.NotEqual("MapPanel", miniMap.parent.name);
         Assert.Equal(1f, player.objectTimeScale);
         Assert.Empty(Harness.Exceptions);

@@ -93,17 +93,8 @@ public class PlayerStatusTests
     public void SickleSwingSwapsLeftAndRightUntilTheLongerOfTwoSwingsEnds()
     {
         PlayerController player = Harness.NewGame();
-        GameObject go = new GameObject("Cyber_SickleSoldier") { tag = "Enemy" };
-        go.SetActive(false);
-        go.AddComponent<Rigidbody>();
-        go.AddComponent<BoxCollider>();
-        go.AddComponent<Animator>();
-        foreach (string point in new[] { "BodyDirection", "TopPosition", "DizzyEffectPoint" })
-        {
-            new GameObject(point).transform.SetParent(go.transform, false);
-        }
-        Enemy_CyberSickleSoldierController soldier = go.AddComponent<Enemy_CyberSickleSoldierController>();
-        go.SetActive(true);
+        Enemy_CyberSickleSoldierController soldier = Harness.BuildEnemy<Enemy_CyberSickleSoldierController>("Cyber_SickleSoldier");
+        soldier.gameObject.SetActive(true);
         soldier.InitCharacterController();
         soldier.CharacterData.AttackPower = 5;
         void Swing()
