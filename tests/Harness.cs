@@ -112,6 +112,21 @@ public static class Harness
         return go.AddComponent<T>();
     }
 
+    /// <summary>Builds the item as its prefab holds it, lets the player touch it and presses the interact key (R).</summary>
+    public static T PickUp<T>(PlayerController player, string itemPath) where T : Component
+    {
+        GameObject item = new GameObject(itemPath.Substring(itemPath.LastIndexOf('/') + 1)) { tag = "InteractiveItem" };
+        item.AddComponent<Rigidbody>();
+        BoxCollider collider = item.AddComponent<BoxCollider>();
+        ItemController itemController = item.AddComponent<ItemController>();
+        T wear = new GameObject(typeof(T).Name).AddComponent<T>();
+        wear.transform.SetParent(item.transform, false);
+        itemController.InitialItem(BaseSingleManage<GameManage>.Instance.TotalItemData.Find(d => d.ItemSceneIconResourcePath == itemPath));
+        Engine.Invoke(player, "OnTriggerEnter", collider);
+        Keys(KeyCode.R);
+        return wear;
+    }
+
     public static T Shown<T>() where T : Component => Engine.Roots().SelectMany(g => g.GetComponentsInChildren<T>()).FirstOrDefault();
 
     public static T Find<T>(string name = null) where T : Component =>

@@ -11,26 +11,11 @@ public class ItemsTests
     private const string DoubleGunPath = "Prefabs/Item/WeaponItem/DoubleGun/Item_SceneIcon_DoubleGun";
     private const string RiflePath = "Prefabs/Item/WeaponItem/Rifle/Item_SceneIcon_Rifle";
 
-    /// <summary>Builds the item as its prefab holds it, lets the player touch it and presses the interact key (R).</summary>
-    private static T PickUp<T>(PlayerController player, string itemPath) where T : Component
-    {
-        GameObject item = new GameObject(itemPath.Substring(itemPath.LastIndexOf('/') + 1)) { tag = "InteractiveItem" };
-        item.AddComponent<Rigidbody>();
-        BoxCollider collider = item.AddComponent<BoxCollider>();
-        ItemController itemController = item.AddComponent<ItemController>();
-        T wear = new GameObject(typeof(T).Name).AddComponent<T>();
-        wear.transform.SetParent(item.transform, false);
-        itemController.InitialItem(BaseSingleManage<GameManage>.Instance.TotalItemData.Find(d => d.ItemSceneIconResourcePath == itemPath));
-        Engine.Invoke(player, "OnTriggerEnter", collider);
-        Harness.Keys(KeyCode.R);
-        return wear;
-    }
-
     [Fact]
     public void WearItemUsedWithItsKeyCoolsDownForTheCataloguedTime()
     {
         PlayerController player = Harness.NewGame();
-        WearItem_GrenadeController grenade = PickUp<WearItem_GrenadeController>(player, GrenadePath);
+        WearItem_GrenadeController grenade = Harness.PickUp<WearItem_GrenadeController>(player, GrenadePath);
         Assert.Same(grenade, player.PlayerData.PlayerWearItem[3]);
         Assert.True(grenade.AllowUse);
 
@@ -51,7 +36,7 @@ public class ItemsTests
     public void WeaponFiredWithItsKeySpendsAShotThatComesBackAfterItsReloadTime()
     {
         PlayerController player = Harness.NewGame();
-        WearWeapon_DoubleGunController gun = PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
+        WearWeapon_DoubleGunController gun = Harness.PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
         Assert.Same(gun, player.PlayerData.PlayerWearItem[1]);
         Assert.Equal(6f, gun.UseWearItemCount);
 
@@ -71,7 +56,7 @@ public class ItemsTests
     public void EmptyWeaponIgnoresItsKey()
     {
         PlayerController player = Harness.NewGame();
-        WearWeapon_DoubleGunController gun = PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
+        WearWeapon_DoubleGunController gun = Harness.PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
         Harness.Keys(KeyCode.Z);
         for (int i = 0; i < 6; i++)
         {
@@ -89,8 +74,8 @@ public class ItemsTests
     public void PauseMenuExchangeSwapsTheTwoWeaponSlotsAndTheirIcons()
     {
         PlayerController player = Harness.NewGame();
-        WearWeapon_DoubleGunController gun = PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
-        WearWeapon_RifleController rifle = PickUp<WearWeapon_RifleController>(player, RiflePath);
+        WearWeapon_DoubleGunController gun = Harness.PickUp<WearWeapon_DoubleGunController>(player, DoubleGunPath);
+        WearWeapon_RifleController rifle = Harness.PickUp<WearWeapon_RifleController>(player, RiflePath);
         Assert.Same(gun, player.PlayerData.PlayerWearItem[1]);
         Assert.Same(rifle, player.PlayerData.PlayerWearItem[2]);
         Transform gunSlot = gun.IconPanel.parent, rifleSlot = rifle.IconPanel.parent;
@@ -112,8 +97,8 @@ public class ItemsTests
     public void ASecondItemOfAWornTypeIsNotAddedToAnotherSlot()
     {
         PlayerController player = Harness.NewGame();
-        WearItem_GrenadeController first = PickUp<WearItem_GrenadeController>(player, GrenadePath);
-        WearItem_GrenadeController second = PickUp<WearItem_GrenadeController>(player, GrenadePath);
+        WearItem_GrenadeController first = Harness.PickUp<WearItem_GrenadeController>(player, GrenadePath);
+        WearItem_GrenadeController second = Harness.PickUp<WearItem_GrenadeController>(player, GrenadePath);
         Assert.Same(first, player.PlayerData.PlayerWearItem[3]);
         Assert.Null(player.PlayerData.PlayerWearItem[4]);
         Assert.Null(second.ownerPlayerController);

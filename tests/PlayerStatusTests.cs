@@ -165,13 +165,7 @@ public class PlayerStatusTests
         Assert.Empty(body.materials);
 
         // the tactical fill's unlimited ammo: a shot of the double gun spends nothing for its 5 s
-        GameObject item = new GameObject("Item_SceneIcon_DoubleGun") { tag = "InteractiveItem" };
-        item.AddComponent<Rigidbody>();
-        WearWeapon_DoubleGunController gun = new GameObject("WearWeapon_DoubleGun").AddComponent<WearWeapon_DoubleGunController>();
-        gun.transform.SetParent(item.transform, false);
-        item.AddComponent<ItemController>().InitialItem(BaseSingleManage<GameManage>.Instance.TotalItemData.Find(d => d.ItemSceneIconResourcePath == GunPath));
-        Engine.Invoke(player, "OnTriggerEnter", item.AddComponent<BoxCollider>());
-        Harness.Keys(KeyCode.R);
+        WearWeapon_DoubleGunController gun = Harness.PickUp<WearWeapon_DoubleGunController>(player, GunPath);
         player.AddCharacterEffectStatus(CharacterEffectStatusEnum.无限弹药, 5);
         Shoot(player);
         Engine.Run(230);
