@@ -1038,6 +1038,12 @@ public class CharacterController : ObjectController
 
         bool isFind = false;
         Material[] mainMeshRendererMaterials = mainMeshRenderer.materials;
+        // When the mesh no longer carries a material with this shader, only the stale entry is dropped.
+        if (!Array.Exists(mainMeshRendererMaterials, item => material.shader.Equals(item.shader)))
+        {
+            mainMeshRendererAdditionalMaterialDictionary.Remove(material);
+            return;
+        }
         Material[] toMainMeshRendererMaterials = new Material[mainMeshRendererMaterials.Length - 1];
         // The first material on the mesh with a matching shader is skipped, and j steps back so
         // the rest fill in without gaps. For example, [A, X, B] with X matching becomes [A, B].
