@@ -358,7 +358,7 @@ public class EffectController : ObjectController
         }
         // Accumulates elapsed time with the object time scale applied. When no controller is set
         // the factor is 1, and an object time scale of 0 freezes the count.
-        totalDeltaTime += Time.deltaTime * Time.timeScale * (objectTimeScaleController != null ? objectTimeScaleController.objectTimeScale : 1);
+        totalDeltaTime += Time.deltaTime * (objectTimeScaleController != null ? objectTimeScaleController.objectTimeScale : 1);
         // The frame count is derived from accumulated scaled time, not counted per Update, so it
         // stays independent of render frame rate. For example, with fixedDeltaTime 0.02 and 1.0
         // second accumulated, playingFrame is 50.
@@ -845,10 +845,10 @@ public class EffectController : ObjectController
             if (isOpen)
             {
                 SetIsAttackAddForce(isAttackAddForce);//设置攻击附加力量
-                // If force is enabled and a real force is passed, that force is used. Otherwise
+                // If force is enabled and a real non-zero force is passed, that force is used. Otherwise
                 // the previously stored AttackForce is used. When neither exists the force is
                 // zero. Vector3.negativeInfinity marks an unset force.
-                SetAttackForce(isAttackAddForce && !attackForce.Equals(Vector3.negativeInfinity) ? attackForce : !AttackForce.Equals(Vector3.negativeInfinity) ? AttackForce : Vector3.zero);
+                SetAttackForce(isAttackAddForce && !attackForce.Equals(Vector3.negativeInfinity) && attackForce != Vector3.zero ? attackForce : !AttackForce.Equals(Vector3.negativeInfinity) ? AttackForce : Vector3.zero);
                 // Without a positive shake time, the strength is stored as negativeInfinity, which
                 // marks no shake.
                 SetCameraShakeValue(cameraShakeTime, cameraShakeTime > 0 ? cameraShakeStrength : Vector3.negativeInfinity);//设置震屏数值
