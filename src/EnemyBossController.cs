@@ -123,7 +123,7 @@ public class EnemyBossController : EnemyController
         {
             // Each step is skipped once the straight-line distance is in range, even while the
             // stop test on x alone has not yet passed.
-            if (Vector3.Distance((Vector2)targetController.transform.position, (Vector2)transform.position) <= closeAttackDistance)
+            if (targetController == null || Vector3.Distance((Vector2)targetController.transform.position, (Vector2)transform.position) <= closeAttackDistance)
             {
                 return;
             }
@@ -136,7 +136,7 @@ public class EnemyBossController : EnemyController
         }, null,
         () =>
         {
-            return Mathf.Abs(transform.position.x - targetController.transform.position.x) <= closeAttackDistance;
+            return targetController == null || Mathf.Abs(transform.position.x - targetController.transform.position.x) <= closeAttackDistance;
         });
     }
 
