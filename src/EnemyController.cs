@@ -617,8 +617,8 @@ public abstract class EnemyController : CharacterController
         // The shield absorbs damage before HP. With 80 damage and a shield of 30, the shield takes
         // the hit first and HP then loses the remaining 50.
         float hpHurtValue = characterHurtData.HurtValue, oldShieldValue = CharacterData.ShieldValue;
-        CharacterData.ShieldValue -= hpHurtValue;
-        hpHurtValue -= oldShieldValue;
+        CharacterData.ShieldValue = Mathf.Max(oldShieldValue - hpHurtValue, 0);
+        hpHurtValue = Mathf.Max(hpHurtValue - Mathf.Max(oldShieldValue, 0), 0);
         CharacterData.HP -= hpHurtValue;
         if (IsCurrentInCharacterEffectStatus(CharacterEffectStatusEnum.触电))
         {
@@ -1274,7 +1274,8 @@ public abstract class EnemyController : CharacterController
         List<WeaponAttackMethodDate> attackMethodDates = weaponAttackMethod.AttackMethodDateList;
         List<int> lastAttackMethod = weaponAttackMethod.LastAttackMethod;
         // The random pick avoids recently used attack methods and methods not ready. After 25
-        // failed tries it either accepts a ready pick or clears the history and keeps trying.
+        // failed tries it either accepts a ready pick or clears the history and keeps trying while
+        // any method is ready.
         int randomValue = Random.Range(0, attackMethodDates.Count);
         // With no history list, or one with zero capacity, any method may be picked without a
         // readiness check.
@@ -1288,7 +1289,7 @@ public abstract class EnemyController : CharacterController
                 if (whileI <= 0)
                 {
                     if (attackMethodDates[randomValue].IsReadyAttack) { break; }
-                    else { lastAttackMethod.Clear(); }
+                    else { lastAttackMethod.Clear(); if (!attackMethodDates.Exists((item) => { return item.IsReadyAttack; })) { break; } }
                 }
             }
             // The list capacity sets how many methods are remembered. When it is full, only the
