@@ -1395,7 +1395,7 @@ public class Enemy_AFinalBossController : EnemyBossController {
                             } },
                             { 25, () => {
                                 // 切换正确角色朝向;
-                                FaceToTarget( (Vector2)targetController.transform.position - (Vector2)transform.position, isAttacking );
+                                if ( targetController ) { FaceToTarget( (Vector2)targetController.transform.position - (Vector2)transform.position, isAttacking ); }
 
                                 // 回调;
                                 callBack?.Invoke();
@@ -1569,6 +1569,7 @@ public class Enemy_AFinalBossController : EnemyBossController {
                     // The ray grows 0.65 units per update to match the spreading wave, aimed at
                     // the target's current body position.
                     effectController.SetUpdateCallBack( () => {
+                        if ( !targetController ) { return; }
                         // 创建一个射线;
                         if ( Physics.Raycast( new Ray( BodyDirection.position, ( targetController.BodyDirection.position - BodyDirection.position ).normalized ), out RaycastHit hit, maxDistance, LayerMask.GetMask( "Player" ) ) && hit.transform.CompareTag( "Player" ) ) {
                             // 如果击中点距离不超过当前最远距离减1则跳过;
