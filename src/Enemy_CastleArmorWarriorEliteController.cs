@@ -13,7 +13,7 @@ public class Enemy_CastleArmorWarriorEliteController : EnemyController
     /// <summary>
     /// 是否已经攻击了
     /// </summary>
-    private static bool isSkillAttackHit = false;
+    private bool isSkillAttackHit = false;
     /// <summary>
     /// 武器——剑
     /// </summary>
