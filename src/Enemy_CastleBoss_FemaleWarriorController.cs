@@ -901,6 +901,12 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                         {
                             35,()=>{
                                 // At frame 35 of the flash the body hides before the swords start.
+                                if (!targetController)
+                                {
+                                    OpenCloseCollider(true);
+                                    AttackEnd();
+                                    return;
+                                }
                                 ShowHideBody(false);
 
                                 //执行环形落剑攻击方法
@@ -1074,6 +1080,12 @@ public class Enemy_CastleBoss_FemaleWarriorController : EnemyBossController
                                     35,()=>{
                                         // The boss hides at frame 35 of the flash and reappears
                                         // above the target through DownSlash.
+                                        if (!targetController)
+                                        {
+                                            OpenCloseCollider(true);
+                                            AttackEnd();
+                                            return;
+                                        }
                                         ShowHideBody(false);
                                         DownSlash(false);
                                     }
