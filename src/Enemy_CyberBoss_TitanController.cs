@@ -1233,7 +1233,7 @@ public class Enemy_CyberBoss_TitanController:EnemyBossController
                                                     effectPrefabPath =
                                                         $"{loadResourcesPrefabsPath}Effect_Drone_LaserCollision";
                                                     ToolExpand.CreateEffect(effectPrefabPath, this,
-                                                        this.transform.position,
+                                                        ec_LaserBullet.transform.position,
                                                         Quaternion.identity, null, false);
                                                     ec_LaserBullet.PushPool();
                                                 }
@@ -1325,7 +1325,7 @@ public class Enemy_CyberBoss_TitanController:EnemyBossController
                                                     effectPrefabPath =
                                                         $"{loadResourcesPrefabsPath}Effect_Drone_LaserCollision";
                                                     ToolExpand.CreateEffect(effectPrefabPath, this,
-                                                        this.transform.position,
+                                                        ec_LaserBullet.transform.position,
                                                         Quaternion.identity, null, false);
                                                     ec_LaserBullet.PushPool();
                                                 }
