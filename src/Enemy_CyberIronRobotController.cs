@@ -80,6 +80,10 @@ public class Enemy_CyberIronRobotController : EnemyController
 				AttackEnd();
 			}
 		}, null, () => {
+			if (!targetController)
+			{
+				return true;
+			}
 			distanceX = Mathf.Abs(transform.position.x - targetController.transform.position.x);
 			return distanceX <= CloseAttackDistance || !targetController || targetController.IsDeath || distanceX >= ChaseDistance || onMoveBorder;
 		});
