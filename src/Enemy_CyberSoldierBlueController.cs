@@ -316,9 +316,9 @@ public class Enemy_CyberSoldierBlueController : EnemyController
                     {
                         return;
                     }
-                    // Only landing while falling, at or below the target's body height, sets it
-                    // off, so ground hit on the way up is ignored.
-                    if (ec_SkillAttack.transform.position.y <= this.targetController.BodyDirection.position.y
+                    // Only landing while falling, at or below the target's body height (or with no
+                    // target left), sets it off, so ground hit on the way up is ignored.
+                    if ((!this.targetController || ec_SkillAttack.transform.position.y <= this.targetController.BodyDirection.position.y)
                     && ec_SkillAttack.rb.velocity.y < 0)
                     {
                         ec_SkillAttack.rb.velocity = Vector3.zero;
