@@ -87,7 +87,7 @@ public class Enemy_CyberSoldierYellowController : EnemyController
         // state uses idle 0.
         if (lastAnimationStatus == CharacterAnimationStatusEnum.行走) { idleIndex = ToolExpand.RandomProbability(50) ? 1 : 0; }
         CharacterAnimator.SetFloat("IdleIndex", idleIndex);
-        base.ResetToIdle();
+        base.ResetToIdle(immediately);
     }
 
     /// <summary>
@@ -142,7 +142,7 @@ public class Enemy_CyberSoldierYellowController : EnemyController
             return;
         }
 
-        ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_Attack", this, (Vector2)transform.position, BodyDirection.rotation, (effectController) =>
+        ToolExpand.CreateEffect(loadResourcesPrefabsPath + "Effect_Attack", this, (Vector2)firePoint.position, BodyDirection.rotation, (effectController) =>
         {
             AddBeHurtHideEffect(effectController);
             effectController.SetIsTriggerStayHurt(true);
