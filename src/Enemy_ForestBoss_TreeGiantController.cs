@@ -63,7 +63,7 @@ public class Enemy_ForestBoss_TreeGiantController : EnemyBossController
         attackMethods.AddAttackMethodDate(new WeaponAttackMethodDate() {
             AttackMethodAction = ElvesShootingAttackMethod,
             InsideDistance = -15,
-            OutsideDistance = 15
+            OutsideDistance = 0
         });
 
         attackMethods.AddAttackMethodDate(new WeaponAttackMethodDate() { AttackMethodAction = JumpSmashInPlaceAttackMethod, InsideDistance = 5, ReadyAttackCDTime = 15 });
