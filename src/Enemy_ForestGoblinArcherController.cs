@@ -133,6 +133,7 @@ public class Enemy_ForestGoblinArcherController : EnemyController
         if (allowBack && distance <= CloseAttackDistance && GetGround(out RaycastHit ground2, BodyDirection.position - BodyDirection.right * 10f, Vector3.down, BodyDirection.localPosition.y + 2))
         {
             path = "_Back";
+            allowBack = false;
         }
 
         // A height gap of 2 or more between the two grounds, or standing on the move border,
