@@ -126,7 +126,7 @@ public class Enemy_IceFieldArcherController : EnemyController
         if (!allowBack)
         {
             // The cooldown starts only when an attack ends with backstep disabled, and it
-            // re-enables backstep after backCDTime (6 s). Nothing in this class clears allowBack.
+            // re-enables backstep after backCDTime (6 s). Choosing a backstep attack clears allowBack.
             ToolExpand.TimeExpand.StartCountdownTiming(this, this, "BackCDTime", backCDTime, 0, delegate { allowBack = true; });
         }
     }
@@ -147,6 +147,7 @@ public class Enemy_IceFieldArcherController : EnemyController
         if (allowBack && targetDistance <= CloseAttackDistance && GetGround(out RaycastHit _hit, BodyDirection.position - BodyDirection.right * 10, Vector3.down, BodyDirection.localPosition.y + 2))
         {
             stateName = "_Back";
+            allowBack = false;
         }
         // The choice between skill and plain attack is a 50/50 roll, whether or not the backstep
         // suffix applies.
