@@ -320,6 +320,7 @@ public class Enemy_IceFieldBoss_GunShieldKnightNormalStageController : EnemyBoss
             effectController.transform.localPosition = Vector3.zero;    //特效控制器物体设置本地坐标
             effectController.SetEventActionDictionary(new () {
                 {25,() =>{
+                    effectController.transform.SetParent(null);    //特效控制器物体设置父物体
                     gameObject.SetActive(false);    //游戏物体设置激活状态
                  }},
             });       //设置事件时刻动作字典
