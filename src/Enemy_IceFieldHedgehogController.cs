@@ -166,7 +166,7 @@ public class Enemy_IceFieldHedgehogController : EnemyController
                     ToolExpand.CreateEffect(effectPrefabPath, null, (Vector2)transform.position, rotation, ec_IceThorn =>
                     {
                         //设置伤害值
-                        ec_IceThorn.SetHurtValue(CharacterData.AttackPower + (AtMapIndex - 1) * CharacterData.AttackPower * CharacterData.AdditionalAttackPowerPercentage);
+                        ec_IceThorn.SetHurtValue(CharacterData.AttackPower);
 
                         //设置存在时间(2秒)
                         ec_IceThorn.SetAllowExistTime(2f);
