@@ -415,10 +415,12 @@ public class Enemy_UniversalBirdController : EnemyController
                         {
                             // A pooled effect without a MeshFilter cannot show the mesh, so it is
                             // returned at once.
+                            Destroy(targetMesh);
                             effectController.PushPool();
                             return;
                         }
                         meshFilter.mesh = targetMesh;
+                        effectController.AddStopCallBackAction(() => { if (targetMesh) Destroy(targetMesh); });
 
                         var meshRenderer = effectController.GetComponent<MeshRenderer>();
                         if (meshRenderer && meshRenderer.material != null)
