@@ -75,12 +75,18 @@ public class Enemy_VolcanicCrabController : EnemyController
         {
             CharacterAnimator.CrossFadeInFixedTime("Base Layer.Attack", 0.25f, 0, 0);
         }
-        else
+        else if (allowSkillAttack)
         {
             //播放长距离攻击动画
             CharacterAnimator.CrossFadeInFixedTime("Base Layer.SkillAttack", 0.25f, 0, 0);
             //允许打断动画
             allowBreakAnimation = true;
+            allowSkillAttack = false;
+        }
+        else
+        {
+            AttackEnd();
+            isReadyAttack = true;
         }
     }
 
