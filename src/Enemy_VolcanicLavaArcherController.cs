@@ -139,6 +139,7 @@ public class Enemy_VolcanicLavaArcherController : EnemyController
             if (GetGround(out _, BodyDirection.position - BodyDirection.right * 10f, Vector3.down, BodyDirection.localPosition.y + 2f))
             {
                 kindAdd = "_Back";
+                allowBack = false;
             }
         }
 
