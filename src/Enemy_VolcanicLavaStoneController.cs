@@ -91,13 +91,13 @@ public class Enemy_VolcanicLavaStoneController : EnemyController
         // until the end condition is met.
         this.StartCountdownTiming(this, "MoveToAttack", 0, -1, () =>
         {
-            MoveToBodyDirection();
+            if (targetController != null) MoveToBodyDirection();
         }, () =>
         {
             // Horizontal speed is zeroed on arrival so the smash does not slide, while vertical
             // speed is kept for gravity.
             rb.velocity = new Vector3(0, rb.velocity.y);
-            if (Mathf.Abs(this.transform.position.x - targetController.transform.position.x) <= CloseAttackDistance)
+            if (targetController != null && Mathf.Abs(this.transform.position.x - targetController.transform.position.x) <= CloseAttackDistance)
             {
                 if (CharacterData != null)
                 {
@@ -114,7 +114,7 @@ public class Enemy_VolcanicLavaStoneController : EnemyController
             }
         }, null, () =>
         {
-            float attackDistance = Mathf.Abs(this.transform.position.x - targetController.transform.position.x);
+            float attackDistance = targetController == null ? float.MaxValue : Mathf.Abs(this.transform.position.x - targetController.transform.position.x);
             // The loop does not end while teleporting, so a teleport finishes before the attack
             // decides to swing or quit.
             return !isFlashing && (attackDistance <= CloseAttackDistance || (targetController == null || targetController.IsDeath || attackDistance >= ChaseDistance || onMoveBorder));
@@ -283,7 +283,7 @@ public class Enemy_VolcanicLavaStoneController : EnemyController
     {
         float attackDistance = Mathf.Abs(this.transform.position.x - targetController.transform.position.x);
         //如果不允许闪烁或者在攻击范围内则执行父方法
-        if (!allowflashing || attackDistance <= AttackDistance)
+        if (!isFlashing && (!allowflashing || attackDistance <= AttackDistance))
         {
             base.MoveToBodyDirection();
             return;
