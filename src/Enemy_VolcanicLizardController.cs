@@ -70,7 +70,16 @@ public class Enemy_VolcanicLizardController : EnemyController
 
     protected override void PlayAttackAnimation()
     {
-        CharacterAnimator.CrossFadeInFixedTime("Base Layer.SkillAttack", 0.25f, 0, 0);
+        if (allowSkillAttack)
+        {
+            allowSkillAttack = false;
+            CharacterAnimator.CrossFadeInFixedTime("Base Layer.SkillAttack", 0.25f, 0, 0);
+        }
+        else
+        {
+            CharacterAnimator.SetFloat("AttackWayIndex", ToolExpand.RandomProbability(50) ? 1 : 2);
+            CharacterAnimator.CrossFadeInFixedTime("Base Layer.Attack", 0.25f, 0, 0);
+        }
     }
 
     protected override void AttackFinish()
