@@ -108,6 +108,7 @@ public class LiftMovingController : ObjectController, ToolExpand.IInteractiveIte
         // objectTimeScale so time-stop freezes the lift.
         transform.Translate((Vector3)(movingDirection * Time.deltaTime * objectTimeScale), Space.World);
         Vector3 movingOffset = transform.position - previousPosition;
+        collisions.RemoveAll(c => !c);
         // 碰撞体相同位移量
         if (collisions.Count > 0)
         {
@@ -170,8 +171,20 @@ public class LiftMovingController : ObjectController, ToolExpand.IInteractiveIte
     /// </summary>
     protected virtual void ResetLift()
     {
+        bool wasMoving = isMoving;
         isActive = false;
         EndMoving();
+        if (wasMoving && !IsAutoMoing)
+        {
+            if (movePositionQueue.Count > 0)
+            {
+                movePositionQueue.Enqueue(MovingTarget);
+                GetNextMovingTarget();
+                IsInteractiveing = false;
+            }
+            ArriveAtDestinationCallBack?.Invoke();
+            ArriveAtDestinationCallBack = null;
+        }
     }
 
     /// <summary>
