@@ -56,8 +56,8 @@ public class LimitCameraRangeController : MonoBehaviour
 
     /// <summary>
     /// Stay re-asserts this area's limits each physics step, so after overlapping areas the one
-    /// still occupied wins again. It assumes LimitRangePosition is non-null, which a preceding
-    /// OnTriggerEnter sets unless the player was dead then.
+    /// still occupied wins again. A null LimitRangePosition, as left by entering while dead, is
+    /// replaced with this area's limits.
     /// </summary>
     private void OnTriggerStay(Collider other)
     {
@@ -75,6 +75,18 @@ public class LimitCameraRangeController : MonoBehaviour
         if (playerController.IsDeath)
         {
             BaseSingleManage<CameraManage>.Instance.LimitRangePosition = null;
+            return;
+        }
+
+        if (BaseSingleManage<CameraManage>.Instance.LimitRangePosition == null)
+        {
+            BaseSingleManage<CameraManage>.Instance.LimitRangePosition = new ToolExpand.TransformRangePosition()
+            {
+                RangeLeft = limit_Left,
+                RangeRight = limit_Right,
+                RangeTop = limit_Top,
+                RangeBottom = limit_Bottom
+            };
             return;
         }
 
