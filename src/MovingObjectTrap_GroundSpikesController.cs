@@ -31,7 +31,7 @@ public class MovingObjectTrap_GroundSpikesController : SceneTrapController
                 RestartMoving(0.2f, -MoveSpeed * 0.35f);
             }
         }
-        else if (Vector3.Dot(initialPosition - transform.position, rb.velocity) <= 0f)
+        else if (rb.velocity.sqrMagnitude > 0f && Vector3.Dot(initialPosition - transform.position, rb.velocity) <= 0f)
         {
             isBack = false;
             RestartMoving(1f, MoveSpeed);
