@@ -207,7 +207,7 @@ public class PlayerAdditionalAttributeSaveFileDataClass
     /// <summary>
     /// 在敌人后方造成伤害+20%数值_固定
     /// </summary>
-    public float BackstabAdditionalAttackPowerValue_Fixed { get; } = 1;
+    public float BackstabAdditionalAttackPowerValue_Fixed { get; } = 0.2f;
 
     /// <summary>
     /// 闪避后额外回调_数据（留一个雷爆炸）
