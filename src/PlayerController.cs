@@ -1506,8 +1506,8 @@ public class PlayerController : CharacterController
 			if (CharacterAnimator.GetInteger("AttackIndex") > attackIndexOnStart)
 			{
 				// The combo index is reset after AttackKeepTime (0.75 by default) without a new
-				// attack. The time is accumulated with Time.fixedDeltaTime on each Update call.
-				attackKeepTime += Time.fixedDeltaTime;
+				// attack. The time is accumulated with Time.deltaTime on each Update call.
+				attackKeepTime += Time.deltaTime;
 
 				if (attackKeepTime >= AttackKeepTime)
 				{
@@ -2606,19 +2606,19 @@ public class PlayerController : CharacterController
 
 		#region 护盾
 		// The shield takes the hit after the damage-reduction step and the extra hurt percentage
-		// are applied. The shield is lowered by the whole scaled hit, and then the shield's
-		// earlier value is taken off the damage. Example: hit 20 with 10 percent reduction gives
-		// 18; a hurt percentage of 0.5 raises it to 27; a shield of 5 drops by 27 and the damage
-		// becomes 22.
-		float getShieldValue = CharacterData.ShieldValue;
+		// are applied. The shield is lowered by the whole scaled hit, but not below 0, and then
+		// the shield's earlier value is taken off the damage, which does not go below 0. Example:
+		// hit 20 with 10 percent reduction gives 18; a hurt percentage of 0.5 raises it to 27; a
+		// shield of 5 drops to 0 and the damage becomes 22.
+		float getShieldValue = Mathf.Max(0f, CharacterData.ShieldValue);
 
 		// TotalBeHurtValuePercentage is used as a fraction, so 0.5 means the hit becomes 50
 		// percent larger. DamageReductionPercentage is on a 0 to 100 scale instead.
 		afterHurtValue += afterHurtValue * TotalBeHurtValuePercentage;
 
-		CharacterData.ShieldValue -= afterHurtValue;
+		CharacterData.ShieldValue = Mathf.Max(0f, CharacterData.ShieldValue - afterHurtValue);
 
-		afterHurtValue -= getShieldValue;
+		afterHurtValue = Mathf.Max(0f, afterHurtValue - getShieldValue);
 		#endregion
 
 		#region 补正 无伤害阀值
