@@ -95,6 +95,7 @@ public class PlayerEffectController : EffectController
                 TimeExpand.StartCountdownTiming(this, OwnerController, "StayHurt", 0.2f, 0, () =>
                 {
                     EnemyController enemy = other.transform.GetComponent<EnemyController>();
+                    if (!enemy) enemy = other.GetComponentInParent<EnemyController>();
                     Hurt(enemy);
                 });
             }
