@@ -598,7 +598,7 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
         //进行数量初始化
         if (UseWearItemMaxCount == -1)
         {
-            Transform oneTransform = useCountPanel.GetChild(0);
+            Transform oneTransform = useCountPanel.childCount > 0 ? useCountPanel.GetChild(0) : null;
             if (oneTransform)
             {
                 Image childImage = oneTransform.GetComponent<Image>();
