@@ -230,7 +230,7 @@ public class SceneTrapController : ObjectController
         }
 
         //到达敌人
-        if (other.transform.tag == "Enemy" && IsHurtEnemy && EnemyHurtValue >= 0f)
+        if (other.transform.tag == "Enemy" && IsStayHurt && IsHurtEnemy && EnemyHurtValue >= 0f)
         {
             EnemyController _enemy = other.transform.GetComponent<EnemyController>();
             Hurt(_enemy);
@@ -254,9 +254,9 @@ public class SceneTrapController : ObjectController
         if (!characterController.BodyDirection) return;
 
         float _userToTargetDirectionX = (((Vector2)characterController.BodyDirection.position) - (Vector2)transform.position).normalized.x;
-        // x divided by |x| gives ±1. If the target is directly above or below, x is 0 and the
-        // result is NaN.
-        Vector3 _normalizedAttackDirection = new Vector3(_userToTargetDirectionX / Mathf.Abs(_userToTargetDirectionX), 0);
+        // The sign of x gives ±1. If the target is directly above or below, x is 0 and the
+        // result is +1.
+        Vector3 _normalizedAttackDirection = new Vector3(Mathf.Sign(_userToTargetDirectionX), 0);
         characterController.BeHurt(new CharacterHurtData()
         {
             BeHurter = characterController,
