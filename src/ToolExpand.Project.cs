@@ -115,9 +115,10 @@ public class WearItem_ThumderFlameController : PlayerWearItemController
                                 hitTargetController.RemoveCharacterEffectStatus(CharacterEffectStatusEnum.触电);
                                 effectController.Hurt(hitTargetController);
                                 // Drops this controller from the target so the next press fires a
-                                // new bolt. The target's key stays in the dictionary, holding an
-                                // empty list.
-                                hitTargetControllerDictionary[hitTargetController].Remove(wearItemController);
+                                // new bolt. Unless the target died, its key stays in the dictionary,
+                                // holding an empty list.
+                                if (hitTargetControllerDictionary.TryGetValue(hitTargetController, out var hitControllers))
+                                    hitControllers.Remove(wearItemController);
                             }
                         }
                     });
