@@ -135,6 +135,7 @@ public class PlayerWearItemController : MonoBehaviour, IPlayerWearItemController
             IconPanel = iconPanel;
             // The icon panel is activated only after the icon is attached, and
             // UninstallPlayerWearItem hides it again.
+            if (!IconPanel) return;
             IconPanel.gameObject.SetActive(true);
 
             // The effect is created at negative infinity so it is not seen until it is reparented
@@ -355,7 +356,7 @@ public class PlayerWearItemController : MonoBehaviour, IPlayerWearItemController
         }
 
         //停止计时
-        TimeExpand.StopCountdownTiming(this, "UpdateBehaviorExpand");
+        TimeExpand.StopCountdownTiming(wearItemController, "UpdateBehaviorExpand");
     }
 
     /// <summary>
