@@ -67,7 +67,7 @@ public class TransferStationRoomController : RandomMapRoomController
         if (playerAdditionalWeaponPointsParent && playerAdditionalWeaponPointsParent.childCount > 0)
         {
             // 额外武器创建
-            for (int i = 0; i < playerAdditionalWeaponCreateCount; i++)
+            for (int i = 0; i < playerAdditionalWeaponCreateCount && i < playerAdditionalWeaponPointsParent.childCount; i++)
             {
                 Transform playerAdditionalWeaponPoint = playerAdditionalWeaponPointsParent.GetChild(i);
                 if (playerAdditionalWeaponPoint)
@@ -82,7 +82,7 @@ public class TransferStationRoomController : RandomMapRoomController
         if (playerAdditionalItemPointsParent && playerAdditionalItemPointsParent.childCount > 0)
         {
             // 额外道具创建
-            for (int i = 0; i < playerAdditionalItemCreateCount; i++)
+            for (int i = 0; i < playerAdditionalItemCreateCount && i < playerAdditionalItemPointsParent.childCount; i++)
             {
                 Transform playerAdditionalItemPoint = playerAdditionalItemPointsParent.GetChild(i);
                 if (playerAdditionalItemPoint)
