@@ -135,10 +135,16 @@ public class UIManage : BaseSingleManage<UIManage>
                 break;
         }
         T panelController = null;
-        // A cached entry that has since been destroyed is not detected here, so this path can
-        // return null; the async version removes such an entry and retries.
+        // A cached entry that has since been destroyed is removed here and the call is retried,
+        // as the async version does.
         if (panelControllerDictionary.ContainsKey(t) && panelControllerDictionary[t].ContainsKey(panelPath))
         {
+            if (!panelControllerDictionary[t][panelPath])
+            {
+                //缓存中的面板丢失了，移除掉后再进行一次显示隐藏操作
+                panelControllerDictionary[t].Remove(panelPath);
+                return ShowHidePanel<T>(t, panelPath, isShow, canvasUILayerEnum, characterController, needPool);
+            }
             panelController = panelControllerDictionary[t][panelPath] as T;
         }
         else
