@@ -188,6 +188,8 @@ public class UI_ChangePlayerAdditionalAttributePanelController : UIController
         if (rectTransform_PlayerAdditionalAttributeItemIconContent)
         {
             playerAdditionalAttributeItemDictionary.Clear();
+            if (playerAdditionalAttributeItemController)
+                ToolExpand.RemoveAllEventTrigger(playerAdditionalAttributeItemController.gameObject);
 
             // Existing icons are returned before new ones are fetched. Otherwise old children
             // would remain in the content and shift every index used by the looping layout.
@@ -271,12 +273,12 @@ public class UI_ChangePlayerAdditionalAttributePanelController : UIController
                 // 如果图标异常超出上下界限，则一个循环结束
                 if (Mathf.Abs(itemIconPosY) > selectPanelCenterPosY)
                 {
-                    // The wrap direction follows the sign of the total offset. A positive offset
-                    // pushes icons upward, so overflowing ones wrap downward by one full cycle
-                    // height, and the reverse holds for a negative offset. Only one cycle is
+                    // The wrap direction follows the side the icon overflowed on. An icon past the
+                    // upper bound wraps downward by one full cycle height, and the reverse holds
+                    // for the lower bound. Only one cycle is
                     // subtracted, which is enough because the total offset is reset before it
                     // reaches childCount.
-                    if (totalOffsetIndex >= 0)
+                    if (itemIconPosY > 0)
                         itemIconPosY -= rectTransform_PlayerAdditionalAttributeItemIconContent.childCount *
                                         (offsetY + firstItemIcon.rect.height);
                     else
