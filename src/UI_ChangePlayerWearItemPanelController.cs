@@ -505,6 +505,8 @@ public class UI_ChangePlayerWearItemPanelController : UIController
                 //实例化图片
                 BaseSingleManage<PoolManage>.Instance.Get<Sprite>(playerWearItemData.ItemUIIconResourcePath, Vector3.negativeInfinity, (sprite) =>
                 {
+                    //激活图片父节点
+                    itemIcon_Image.transform.parent.gameObject.SetActive(true);
                     float width = itemIcon_Image.transform.parent.transform.GetComponent<RectTransform>().rect.width;
                     float height = itemIcon_Image.transform.parent.transform.GetComponent<RectTransform>().rect.height;
 
@@ -596,8 +598,8 @@ public class UI_ChangePlayerWearItemPanelController : UIController
             //物品UI图标
             if (itemIcon_Image)
             {
-                // The empty case hides the icon's parent. The filled case above only activates the
-                // image itself.
+                // The empty case hides the icon's parent. The filled case above activates the
+                // parent and the image again.
                 itemIcon_Image.transform.parent.gameObject.SetActive(false);
                 itemIcon_Image.sprite = null;
             }
