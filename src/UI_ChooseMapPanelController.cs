@@ -154,7 +154,7 @@ public class UI_ChooseMapPanelController : UIController
         ToolExpand.RemoveAllEventTrigger(mapItem_IceField.gameObject);
 
         //通关信息
-        if (chooseGameMapSceneList.Count >= (baseGameMapSceneArray.Length - 1))
+        if (chooseGameMapSceneList != null && chooseGameMapSceneList.Count >= (baseGameMapSceneArray.Length - 1))
         {
             transform_MapItemPanel_FinalLevel.gameObject.SetActive(true);
         }
