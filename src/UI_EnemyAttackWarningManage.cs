@@ -53,9 +53,9 @@ public class UI_EnemyAttackWarningManage : BaseSingleManage<UI_EnemyAttackWarnin
             ToolExpand.TimeExpand.StartCountdownTiming(go, null, "ShowEnemyAttackWarning", 0, -1, delegate () {
 
                 if (!characterController) {
-                    // If the enemy is destroyed, the marker never finishes fading and is never
-                    // pushed back to the pool.
-                    isEnd = false;
+                    // If the enemy is destroyed, the marker ends at once and is pushed back to
+                    // the pool.
+                    isEnd = true;
                     return;
                 }
 
