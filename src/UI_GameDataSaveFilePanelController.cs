@@ -214,10 +214,11 @@ public class UI_GameDataSaveFilePanelController : UIController
             var contentRectTransform = gameDataFileScrollView.content;
             if (gameDataFileScrollView.vertical)
             {
-                // Uses a fixed row height of 250 rather than itemHeight, keeping one row above the
-                // selection, e.g. index 3 gives 1 - 500 / (content height - viewport height). If
-                // content is no taller than the viewport the divisor is zero or negative.
-                float normalizedPosition = 1f - (Mathf.Max(activeGameDataFileItemIndex - 1, 0) * 250f) / (contentRectTransform.rect.height - viewportRectTransform.rect.height);
+                // Uses the measured itemHeight, keeping one row above the selection, e.g. index 3
+                // gives 1 - 2 * itemHeight / (content height - viewport height). If content is no
+                // taller than the viewport there is nothing to scroll, so it stays at the top.
+                float scrollableHeight = contentRectTransform.rect.height - viewportRectTransform.rect.height;
+                float normalizedPosition = scrollableHeight > 0f ? Mathf.Clamp01(1f - (Mathf.Max(activeGameDataFileItemIndex - 1, 0) * itemHeight) / scrollableHeight) : 1f;
                 gameDataFileScrollView.verticalNormalizedPosition = normalizedPosition;
             }
         }
