@@ -98,7 +98,8 @@ public class UI_NPCDialoguePanelController : UIController
             return;
         }
 
-        string dialogueText = BaseSingleManage<LanguageManage>.Instance.Translate(dialogueTextQueue.Dequeue());
+        string dialogueKey = dialogueTextQueue.Dequeue();
+        string dialogueText = BaseSingleManage<LanguageManage>.Instance.Translate(dialogueKey);
         currentDialogueText = dialogueText;
         text_Dialogue.text = string.Empty;
         text_Dialogue.DOKill();
@@ -115,7 +116,7 @@ public class UI_NPCDialoguePanelController : UIController
         // lines repeat.
         if (autoTime > 0)
         {
-            dialogueTextQueue.Enqueue(dialogueText);
+            dialogueTextQueue.Enqueue(dialogueKey);
         }
     }
 
