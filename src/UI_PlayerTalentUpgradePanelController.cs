@@ -182,7 +182,7 @@ public class UI_PlayerTalentUpgradePanelController : UIController
 
                 if (Mathf.Abs(positionOffset) > offsetWidth)
                 {
-                    if (totalOffsetIndex >= 0)
+                    if (positionOffset > 0)
                     {
                         positionOffset -= playerTalentUpgradeContent.childCount * (spaceWidth + itemRectTransform.rect.width);
                     }
