@@ -180,7 +180,7 @@ public class UI_PlayerWearItemIconController : UI_PlayerGetKeyController
             }
             // Counts down in game time scaled by this character's own time scale, so slow-motion
             // stretches the countdown.
-            cdTime -= Time.deltaTime * Time.timeScale * this.characterController.objectTimeScale;
+            cdTime -= Time.deltaTime * this.characterController.objectTimeScale;
         }, delegate ()//冷却结束调用
         {
             if (unableUseMask && unableUseMask.gameObject.activeSelf)
@@ -253,7 +253,7 @@ public class UI_PlayerWearItemIconController : UI_PlayerGetKeyController
                 {
                     effectiveUsingTime_Text.text = effectiveUsingTime.ToString("0.0");
                 }
-                effectiveUsingTime -= Time.deltaTime * Time.timeScale * this.characterController.objectTimeScale;//更新余下有效使用时间
+                effectiveUsingTime -= Time.deltaTime * this.characterController.objectTimeScale;//更新余下有效使用时间
             }, delegate ()//有效时间结束调用
             {
                 if (effectiveUsingMask && effectiveUsingMask.gameObject.activeSelf)
