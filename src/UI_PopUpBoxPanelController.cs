@@ -20,22 +20,30 @@ public class UI_PopUpBoxPanelController : UIController
         BaseSingleManage<SettingManage>.Instance.GetGameControlInput(GetKeyStatusEnum.抬起键, GameControlEnum.确认);
         if (BaseSingleManage<SettingManage>.Instance.GetGameControlInput(GetKeyStatusEnum.按下键, GameControlEnum.确认))
         {
-            if (button_Confirm)
+            // Runs the same handler a click would; that handler already hides the panel, so
+            // ShowHidePanel runs here only when there is no active button handler.
+            EventTrigger.TriggerEvent confirmClick = button_Confirm ? button_Confirm.gameObject.GetEventTriggerEvent(EventTriggerType.PointerClick) : null;
+            if (confirmClick != null)
             {
-                // Runs the same handler a click would; that handler already hides the panel, so
-                // the ShowHidePanel call below runs a second time.
-                button_Confirm.gameObject.GetEventTriggerEvent(EventTriggerType.PointerClick)?.Invoke(null);
+                confirmClick.Invoke(null);
             }
-            ShowHidePanel(false);
+            else
+            {
+                ShowHidePanel(false);
+            }
         }
         BaseSingleManage<SettingManage>.Instance.GetGameControlInput(GetKeyStatusEnum.抬起键, GameControlEnum.取消);
         if (BaseSingleManage<SettingManage>.Instance.GetGameControlInput(GetKeyStatusEnum.按下键, GameControlEnum.取消))
         {
-            if (button_Cancel)
+            EventTrigger.TriggerEvent cancelClick = button_Cancel ? button_Cancel.gameObject.GetEventTriggerEvent(EventTriggerType.PointerClick) : null;
+            if (cancelClick != null)
             {
-                button_Cancel.gameObject.GetEventTriggerEvent(EventTriggerType.PointerClick)?.Invoke(null);
+                cancelClick.Invoke(null);
             }
-            ShowHidePanel(false);
+            else
+            {
+                ShowHidePanel(false);
+            }
         }
     }
     //显示/隐藏面板
@@ -43,8 +51,7 @@ public class UI_PopUpBoxPanelController : UIController
     {
         if (!isShow)
         {
-            // The end callback fires on every hide, so a single confirm can fire it more than
-            // once.
+            // The end callback fires on every hide.
             endCallBack?.Invoke();
         }
         base.ShowHidePanel(isShow);
