@@ -305,6 +305,7 @@ public class UI_SettingSoundPanelController : UIController
                     activeItemText.text = moveItemText.text;
                 }
                 activeItem.gameObject.SetActive(true);
+                PlaySetActiveItemSound();
                 return;
             }
         }
