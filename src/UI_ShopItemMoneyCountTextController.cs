@@ -24,6 +24,10 @@ public class UI_ShopItemMoneyCountTextController : UIController {
     protected override void Update () {
         RectTransform thisTransform = transform as RectTransform;
         Rect canvasRect = BaseSingleManage<UIManage>.Instance.Canvas.rect;
+        if (!shopItem) {
+            ShowHidePanel(false);
+            return;
+        }
         // The label sits 1.5 world units below the item, converted to screen space and then offset
         // by the anchor's share of the canvas size to get an anchored position.
         Vector3 movePosition = BaseSingleManage<UIManage>.Instance.CanvasWorldCamera.WorldToScreenPoint(shopItem.transform.position - Vector3.up * 1.5f);
