@@ -290,7 +290,7 @@ public class UI_UnlockWearItemPanelController : UIController
                 float currentOffsetWidth = (i + totalOffsetIndex) * (leftRightGapWidth + unlockWearItem.rect.width);
                 if (Mathf.Abs(currentOffsetWidth) > centerWidth)
                 {
-                    if (totalOffsetIndex >= 0)
+                    if (currentOffsetWidth > 0)
                     {
                         // Wrap by one full strip so the items form a loop. With four 200-wide
                         // items, a 900 panel and offset 1, x = 675 becomes -225 and x = 900
