@@ -32,7 +32,7 @@ public class UnlockWearItemInteractiveController : MonoBehaviour, ToolExpand.IIn
 
     private void Awake()
     {
-        // Chosen once at spawn from the saved flags; null when both meetings are done, so
+        // Chosen at spawn from the saved flags; null when both meetings are done, so
         // PlotDialogue never replays text.
         dialogueTextQueue = BaseSingleManage<GameManage>.Instance.IsEndFirstTimeDialogueSecondNPC
             ? (BaseSingleManage<GameManage>.Instance.IsEndSecondTimeDialogueSecondNPC
@@ -154,6 +154,7 @@ public class UnlockWearItemInteractiveController : MonoBehaviour, ToolExpand.IIn
             // Second meeting waits until the player holds at least one crystal.
             if (BaseSingleManage<PlayerManage>.Instance.PlayerData.CrystalCount <= 0) return;
 
+            dialogueTextQueue = new Queue<string>(new List<string>() { "收集到的武器蓝图，可以选择使用水晶来铸造。", "来看看都需要打造哪些装备吧。" });
             BaseSingleManage<GameManage>.Instance.IsEndSecondTimeDialogueSecondNPC = true;
 
             callBack = () =>
