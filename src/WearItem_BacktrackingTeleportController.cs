@@ -155,7 +155,13 @@ public class WearItem_BacktrackingTeleportController:PlayerWearItemController
 					{15,()=>
 					{
 						// The move happens at frame 15 of the start effect while the body is
-						// hidden; the marker must still exist at this point.
+						// hidden; if the marker is gone, the body is shown and actions are restored.
+						if(!ec_PointDictionary[playerWearItemControllerInstance])
+						{
+							ownerPlayerController.ShowHideBody(true);
+							ownerPlayerController.AllowAction=true;
+							return;
+						}
 						ownerPlayerController.transform.position=ec_PointDictionary[playerWearItemControllerInstance].transform.position;
 						effectPrefabPath=LoadResourcesPrefabsPath+"BacktrackingTeleport/Effect_BacktrackingTeleport_BackEnd";
 						CreateEffect(effectPrefabPath,ownerPlayerController,ownerPlayerController.transform.position,Quaternion.identity,(EffectController ec_BackEnd)=>
