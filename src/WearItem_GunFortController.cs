@@ -381,9 +381,9 @@ public class WearItem_GunFortController : PlayerWearItemController
             }
             else
             {
-                // Indexing throws if this controller never placed a turret, since its key is only
-                // added on first use.
-                if (ec_GunFortDictionary[wearItemController])
+                // A controller that never placed a turret has no key, since its key is only
+                // added on first use, so there is nothing to pool for it.
+                if (ec_GunFortDictionary.TryGetValue(wearItemController, out EffectController ecGunFort) && ecGunFort)
                 {
                     ec_GunFortDictionary[wearItemController].PushPool();
                     ec_GunFortDictionary[wearItemController] = null;
