@@ -126,13 +126,13 @@ public class WearItem_HidingBodyController : PlayerWearItemController
             ownerPlayerController.RemoveCharacterEffectStatus(CharacterEffectStatusEnum.隐身);
         }
 
-        // Any use end puts every recorded controller into cooldown, whether or not it was active,
-        // so this also runs on each damage event.
-        if (usingPlayerWearItemList != null && usingPlayerWearItemList.Count > 0)
+        // A use end for the owner puts every recorded controller that is still active into cooldown;
+        // this also runs on each damage event of the owner.
+        if (ownerPlayerController && characterController == ownerPlayerController && usingPlayerWearItemList != null && usingPlayerWearItemList.Count > 0)
         {
             foreach (var item in usingPlayerWearItemList)
             {
-                if (!ReferenceEquals(item, null))
+                if (!ReferenceEquals(item, null) && item.IsActivatingUsing)
                 {
                     var stopPlayerController = item;
                     if (stopPlayerController == null) stopPlayerController = this;
