@@ -86,10 +86,9 @@ public class WearItem_SummonSpellBoarController:PlayerWearItemController
                                           });
                                          if (ToolExpand.GetChildComponent<Animator>(ec_SpellBoar.transform))
                                          {
-                                            // This sets the direction on the helper's animator,
-                                            // not the boar's; it is skipped when the helper had no
-                                            // animator.
-                                            animator_Helper.SetFloat("Direction", Mathf.RoundToInt(createDirectionX));
+                                            // This sets the direction on the boar's animator; it is
+                                            // skipped when the boar has no animator.
+                                            ToolExpand.GetChildComponent<Animator>(ec_SpellBoar.transform).SetFloat("Direction", Mathf.RoundToInt(createDirectionX));
                                          }
 
                                          // Damage and crit are rolled per boar, so each boar can
