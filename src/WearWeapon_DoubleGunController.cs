@@ -273,6 +273,7 @@ public class WearWeapon_DoubleGunController : PlayerWeaponController
                     {
                         //获取变量
                         Transform effectControllerTransform = _effectController.transform;
+                        Rigidbody rb = _effectController.GetComponent<Rigidbody>();
 
                         //特效位置偏移（减少重叠，但仍有微量重叠）//特效穿墙情况
                         if (rb)
