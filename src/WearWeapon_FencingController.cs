@@ -122,15 +122,20 @@ public class WearWeapon_FencingController : PlayerWeaponController
                 effectRotation = ownerPlayerController.BodyDirection.rotation;
                 callBack = delegate (EffectController effectController)
                 {
+                    float secondWindowSpeed = WeaponAttackSpeedMultiple;
+                    if (ownerPlayerController.CharacterData != null && ownerPlayerController.CharacterData.AttackSpeedMultiple > 0f)
+                    {
+                        secondWindowSpeed *= ownerPlayerController.CharacterData.AttackSpeedMultiple;
+                    }
                     //添加事件动作
-                    effectController.AddEventAction(15, delegate () {
+                    effectController.AddEventAction(Mathf.RoundToInt(15 / secondWindowSpeed), delegate () {
                         // Thrust C gets a second hit window from frame 15 to 23 on top of the
-                        // scaled 5 to 14 window. These extra frames are not divided by attack
-                        // speed, so at high speed they drift out of line with the first window.
+                        // scaled 5 to 14 window. These extra frames are divided by attack
+                        // speed too, so they stay in line with the first window.
                         effectController.OpenClosedCollider(isOpen: true, isAttackAddForce: true, attackForce: new Vector3(weaponAttackForceX, weaponAttackForceY), cameraShakeTime: cameraShakeTime,
                         cameraShakeStrength: cameraShakeStrength);
                     });
-                    effectController.AddEventAction(23, delegate () {
+                    effectController.AddEventAction(Mathf.RoundToInt(23 / secondWindowSpeed), delegate () {
                         effectController.OpenClosedCollider(isOpen: false, attackForce: default, cameraShakeTime: 0f, cameraShakeStrength: default);
                         //取消武器攻击力
                         CancelWeaponAttackForce();
