@@ -148,6 +148,8 @@ public class WearWeapon_HammerSickleController : PlayerWeaponController
         // If both frames round to the same key, the dictionary initializer throws. At very high
         // speed, a close frame of 6 becomes 0 and collides with an open frame of 0.
         closedColliderFrame = Mathf.RoundToInt(closedColliderFrame / weaponAttackSpeed);
+        secondOpenColliderFrame = Mathf.RoundToInt(secondOpenColliderFrame / weaponAttackSpeed);
+        secondClosedColliderFrame = Mathf.RoundToInt(secondClosedColliderFrame / weaponAttackSpeed);
 
         ToolExpand.CreateEffect(effectPrefabPath,
             ownerPlayerController, Vector3.negativeInfinity, Quaternion.identity,
@@ -181,8 +183,8 @@ public class WearWeapon_HammerSickleController : PlayerWeaponController
                         CancelWeaponAttackForce();
                     } }
                 });
-                // The second window of AttackC is frames 10–16 and is not scaled by attack speed,
-                // unlike the first window.
+                // The second window of AttackC is frames 10–16 and is scaled by attack speed,
+                // like the first window.
                 if (secondOpenColliderFrame != secondClosedColliderFrame)
                 {
                     effectController.AddEventAction(secondOpenColliderFrame, () =>
