@@ -130,9 +130,10 @@ public class WearWeapon_LaserRifleController : PlayerWeaponController
 
     protected override void IKAnimationAction(int layerIndex, IPlayerWearItemController playerWearItemController = null)
     {
-        // The heavy indices, where (index - 1) % 4 == 0, skip the aim IK. Other indices apply it
-        // only in the start, loop and end clips.
-        if ((ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") - 1) % 4 == 0)
+        // The heavy indices above 1, where (index - 1) % 4 == 0, skip the aim IK. Other indices
+        // apply it only in the start, loop and end clips.
+        if (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1
+            && (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") - 1) % 4 == 0)
             return;
 
         var _stateInfo = ownerPlayerController.CharacterAnimator.GetCurrentAnimatorStateInfo(0);
@@ -170,9 +171,10 @@ public class WearWeapon_LaserRifleController : PlayerWeaponController
         }
         if (!shotPoint) return;
 
-        // Unlike the icon and animation checks, this test has no "> 1" guard, so AttackIndex 1
-        // also counts as heavy here.
-        var _isHeavyAttack = (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") - 1) % 4 == 0;
+        // Like the icon and animation checks, this test needs AttackIndex > 1, so AttackIndex 1
+        // is never heavy here.
+        var _isHeavyAttack = ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1
+                             && (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") - 1) % 4 == 0;
         var shakeTime = _isHeavyAttack ? 0.15f : 0.1f;      //抖动时间
         var shakeStrengthX = _isHeavyAttack ? 15 : 10;      //抖动强度
         //若启用重型射击,则伤害值为40
