@@ -139,10 +139,10 @@ public class WearWeapon_TennisRacketController : PlayerWeaponController
             effectController.SetHurtLevel(PlayerWearItemData.ItemHurtLevel);
             effectController.SetIsCrit(RandomProbability(critProbability));
             effectController.SetHitDizzyTime(defaultHitDizzyTime);
-            // The three frame keys (open, close, ball) must stay distinct after speed scaling, or
-            // the dictionary add throws; close and ball frames are not clamped, unlike the open
-            // frame.
-            effectController.SetEventActionDictionary(new Dictionary<int, UnityAction>()
+            // The open and close frame keys must stay distinct after speed scaling, or the
+            // dictionary add throws; a ball frame equal to either shares that frame's slot.
+            // Close and ball frames are not clamped, unlike the open frame.
+            var eventActionDictionary = new Dictionary<int, UnityAction>()
             {
                 { openColliderFrame,()=>{
                         effectController.OpenClosedCollider(true, true, new Vector3(weaponAttackForceX, weaponAttackForceY), cameraShakeTime,cameraShakeStrength);
@@ -151,7 +151,8 @@ public class WearWeapon_TennisRacketController : PlayerWeaponController
                         effectController.OpenClosedCollider(false);
                         CancelWeaponAttackForce();
                     } },
-                { createTennisFrame, ()=>
+            };
+            UnityAction createTennisAction = ()=>
                     {
                         // This overwrites the captured effectPrefabPath, which is no longer needed
                         // for the swing at this point.
@@ -222,8 +223,9 @@ public class WearWeapon_TennisRacketController : PlayerWeaponController
                                 }
                             });
                         });
-                    } }
-            });
+                    };
+            eventActionDictionary[createTennisFrame] = eventActionDictionary.TryGetValue(createTennisFrame, out var sameFrameAction) ? sameFrameAction + createTennisAction : createTennisAction;
+            effectController.SetEventActionDictionary(eventActionDictionary);
         });
     }
     public override void CreateWearItemSound(int attackIndex, int soundIndex, IPlayerWearItemController playerWearItemController = null)
