@@ -1312,7 +1312,7 @@ public class Enemy_AFinalBossController : EnemyBossController {
                             }
                             // Time.timeScale and the object's own time scale both affect the
                             // interval, so slowing either one slows the firing.
-                            time += Time.deltaTime * Time.timeScale * objectTimeScale;
+                            time += Time.deltaTime * objectTimeScale;
                         });
                     }, false, false );
                 } },

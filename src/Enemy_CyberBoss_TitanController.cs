@@ -1187,7 +1187,7 @@ public class Enemy_CyberBoss_TitanController:EnemyBossController
                             // The fire timer follows both global and per-object time scale, so
                             // slow effects also slow the lasers.
                             countdownTime +=
-                                Time.deltaTime * Time.timeScale * objectTimeScale;
+                                Time.deltaTime * objectTimeScale;
                             // Lasers fire only with a live target and a fire point, once every
                             // intervalTime (1 s).
                             if (targetController
@@ -1284,7 +1284,7 @@ public class Enemy_CyberBoss_TitanController:EnemyBossController
                             }
 
                             countdownTime +=
-                                Time.deltaTime * Time.timeScale * objectTimeScale;
+                                Time.deltaTime * objectTimeScale;
                             if (targetController
                                 && firePoint != null
                                 && countdownTime >= intervalTime)

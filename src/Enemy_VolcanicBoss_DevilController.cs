@@ -1029,7 +1029,7 @@ public class Enemy_VolcanicBoss_DevilController : EnemyBossController
 
                 // The 1-second spawn timer is scaled by both the global time scale and this
                 // object's time scale.
-                time += Time.deltaTime * Time.timeScale * objectTimeScale;
+                time += Time.deltaTime * objectTimeScale;
             });
         });
     }

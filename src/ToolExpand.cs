@@ -944,16 +944,16 @@ public static class ToolExpand
                     switch (timeEnum)
                     {
                         case TimeEnum.fixedDeltaTime:
-                            // Scaled modes multiply by Time.timeScale on top of the delta, so a
-                            // time scale of 0.5 counts at a quarter speed. Unscaled modes ignore
-                            // both scales.
+                            // Scaled modes follow Time.timeScale once: the fixed step is multiplied
+                            // by it, and deltaTime already carries it. Unscaled modes ignore both
+                            // scales.
                             time += Time.fixedDeltaTime * Time.timeScale * objectTimeScale;
                             break;
                         case TimeEnum.fixedUnscaledDeltaTime:
                             time += Time.fixedUnscaledDeltaTime;
                             break;
                         case TimeEnum.deltaTime:
-                            time += Time.deltaTime * Time.timeScale * objectTimeScale;
+                            time += Time.deltaTime * objectTimeScale;
                             break;
                         case TimeEnum.unscaledDeltaTime:
                             time += Time.unscaledDeltaTime;

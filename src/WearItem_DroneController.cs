@@ -197,7 +197,7 @@ public class WearItem_DroneController : PlayerWearItemController
                 // Time is scaled by the global time scale and the owner's own time scale, so slow
                 // or fast effects on the player change the fire rate. One shot fires every 0.5
                 // scaled seconds.
-                countdownTime += Time.deltaTime * Time.timeScale * (ownerPlayerController ? ownerPlayerController.objectTimeScale : 1);
+                countdownTime += Time.deltaTime * (ownerPlayerController ? ownerPlayerController.objectTimeScale : 1);
                 if (targetCollider != null && firePoint && countdownTime >= intervalTime)
                 {
                     // The aim angle toward the target's nearest bounds point is clamped to ±45°

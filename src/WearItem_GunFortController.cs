@@ -160,7 +160,7 @@ public class WearItem_GunFortController : PlayerWearItemController
                                 {
                                     // Scales by the global timeScale and the owner's
                                     // objectTimeScale, falling back to 1 with no owner.
-                                    countdownTime += Time.deltaTime * Time.timeScale * (ownerPlayerController ? ownerPlayerController.objectTimeScale : 1f);
+                                    countdownTime += Time.deltaTime * (ownerPlayerController ? ownerPlayerController.objectTimeScale : 1f);
                                     return;
                                 }
 
