@@ -98,7 +98,7 @@ public class WearWeapon_BazookaController : PlayerWeaponController
         if (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1)
         {
             // 达到武器输入锁定持续时间后取消停顿，继续攻击
-            useWearItemGetKeyTime += Time.fixedDeltaTime * ownerPlayerController.objectTimeScale;
+            useWearItemGetKeyTime += Time.deltaTime * ownerPlayerController.objectTimeScale;
         }
 
         if (useWearItemGetKeyTime >= UseWearItemGetKeyTime)

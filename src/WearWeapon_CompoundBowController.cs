@@ -62,9 +62,9 @@ public class WearWeapon_CompoundBowController : PlayerWeaponController
         // not add to the hold time.
         if (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1)
         {
-            // Time is added per physics step and scaled by the owner's time scale, so slowed
+            // Time is added per frame and scaled by the owner's time scale, so slowed
             // characters need longer real time to chain a shot.
-            useWearItemGetKeyTime += Time.fixedDeltaTime * ownerPlayerController.objectTimeScale;
+            useWearItemGetKeyTime += Time.deltaTime * ownerPlayerController.objectTimeScale;
         }
 
         // Once the hold passes the threshold, every later step calls the key-down action again,

@@ -133,9 +133,9 @@ public class WearWeapon_DoubleGunController : PlayerWeaponController
         if (this.ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1)
         {
             // The hold timer only advances once the looping animation is reached. It uses the
-            // fixed step scaled by the owner's time scale, so at objectTimeScale 0.5 and a 0.02
-            // step it grows by 0.01 per call and needs 25 calls to reach 0.25.
-            useWearItemGetKeyTime += Time.fixedDeltaTime * this.ownerPlayerController.objectTimeScale;
+            // frame time scaled by the owner's time scale, so at objectTimeScale 0.5 and a 0.02
+            // frame it grows by 0.01 per call and needs 25 calls to reach 0.25.
+            useWearItemGetKeyTime += Time.deltaTime * this.ownerPlayerController.objectTimeScale;
         }
 
         //使用道具

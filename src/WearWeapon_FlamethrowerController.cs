@@ -64,10 +64,10 @@ public class WearWeapon_FlamethrowerController : PlayerWeaponController
             return;
         }
         // Time only counts during the looping phase and scales with the owner's time scale, so at
-        // 0.5 speed the 0.25 s threshold takes 0.5 s of real fixed time.
+        // 0.5 speed the 0.25 s threshold takes 0.5 s of real time.
         if (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1)
         {
-            useWearItemGetKeyTime += Time.fixedDeltaTime * ownerPlayerController.objectTimeScale;
+            useWearItemGetKeyTime += Time.deltaTime * ownerPlayerController.objectTimeScale;
         }
         if (useWearItemGetKeyTime >= UseWearItemGetKeyTime)
         {

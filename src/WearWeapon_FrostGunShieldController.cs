@@ -93,8 +93,8 @@ public class WearWeapon_FrostGunShieldController : PlayerWeaponController
         if (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1)
         {
             // Scaled by the owner's objectTimeScale, so slowed time also slows how fast a hold
-            // reaches the repeat threshold; this assumes the method runs once per fixed step.
-            useWearItemGetKeyTime += Time.fixedDeltaTime * ownerPlayerController.objectTimeScale;
+            // reaches the repeat threshold.
+            useWearItemGetKeyTime += Time.deltaTime * ownerPlayerController.objectTimeScale;
         }
         if (useWearItemGetKeyTime >= UseWearItemGetKeyTime)
         {

@@ -104,10 +104,10 @@ public class WearWeapon_GrenadeGunController : PlayerWeaponController
         }
 
         // The timer only advances after the first shot has raised AttackIndex above 1. It uses the
-        // fixed timestep scaled by the owner's time scale, so slow motion lengthens the hold
+        // frame time scaled by the owner's time scale, so slow motion lengthens the hold
         // needed.
         if (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1)
-            useWearItemGetKeyTime += Time.fixedDeltaTime * ownerPlayerController.objectTimeScale;
+            useWearItemGetKeyTime += Time.deltaTime * ownerPlayerController.objectTimeScale;
 
         // The timer is not reset here, so once it passes 0.25 s each later tick re-queues a shot
         // and the base class's key-down logic paces the rate.

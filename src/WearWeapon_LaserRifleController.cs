@@ -112,7 +112,7 @@ public class WearWeapon_LaserRifleController : PlayerWeaponController
         // Hold time only builds once the first shot has started (AttackIndex > 1). Once it passes
         // UseWearItemGetKeyTime (0.25 s), every call fires again, which gives auto-fire.
         if (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1)
-            useWearItemGetKeyTime += Time.fixedDeltaTime * ownerPlayerController.objectTimeScale;
+            useWearItemGetKeyTime += Time.deltaTime * ownerPlayerController.objectTimeScale;
         if (useWearItemGetKeyTime >= UseWearItemGetKeyTime)
             UseWearItemGetKeyDownAction();
     }

@@ -88,7 +88,7 @@ public class WearWeapon_MachineGunController : PlayerWeaponController
         {
             // Hold time only builds during the loop and scales with the owner's time scale, so
             // slowed time fires more slowly.
-            useWearItemGetKeyTime += Time.fixedDeltaTime * ownerPlayerController.objectTimeScale;
+            useWearItemGetKeyTime += Time.deltaTime * ownerPlayerController.objectTimeScale;
         }
 
         if (useWearItemGetKeyTime >= UseWearItemGetKeyTime)

@@ -71,7 +71,7 @@ public class WearWeapon_RifleController : PlayerWeaponController
         if (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1) {
             // Time only builds up once the looping shot is reached. It is scaled by the owner's
             // objectTimeScale so slow motion slows the fire rate too.
-            useWearItemGetKeyTime += Time.fixedDeltaTime * ownerPlayerController.objectTimeScale;
+            useWearItemGetKeyTime += Time.deltaTime * ownerPlayerController.objectTimeScale;
         }
         if (useWearItemGetKeyTime >= UseWearItemGetKeyTime) {
             // Past the threshold, a fresh press is queued every fixed step while the button stays

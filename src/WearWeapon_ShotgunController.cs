@@ -100,7 +100,7 @@ public class WearWeapon_ShotgunController : PlayerWeaponController
 
         //开始准备计时
         if (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1)
-            useWearItemGetKeyTime += Time.fixedDeltaTime * ownerPlayerController.objectTimeScale;
+            useWearItemGetKeyTime += Time.deltaTime * ownerPlayerController.objectTimeScale;
 
         //如果计时完成，开始自动连发
         if (useWearItemGetKeyTime >= UseWearItemGetKeyTime)

@@ -83,9 +83,9 @@ public class WearWeapon_SubmachineGunController : PlayerWeaponController
         // not sped up.
         if (ownerPlayerController.CharacterAnimator.GetInteger("AttackIndex") > 1)
         {
-            // Uses the fixed step scaled by the owner's time scale, so slow motion also slows the
+            // Uses the frame time scaled by the owner's time scale, so slow motion also slows the
             // fire rate.
-            useWearItemGetKeyTime += Time.fixedDeltaTime * ownerPlayerController.objectTimeScale;
+            useWearItemGetKeyTime += Time.deltaTime * ownerPlayerController.objectTimeScale;
         }
         if (useWearItemGetKeyTime >= UseWearItemGetKeyTime)
         {
