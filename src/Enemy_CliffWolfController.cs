@@ -104,7 +104,7 @@ public class Enemy_CliffWolfController : EnemyController
             // keeps falling.
             rb.velocity = new Vector3(0, rb.velocity.y);
 
-            float currentDistance = Mathf.Abs(transform.position.x - targetController.transform.position.x);
+            float currentDistance = targetController ? Mathf.Abs(transform.position.x - targetController.transform.position.x) : float.MaxValue;
 
             // An out-of-range stop means the chase ended without contact, so the attack is closed
             // without animating.
@@ -125,6 +125,10 @@ public class Enemy_CliffWolfController : EnemyController
             }
         }, addEndExecutionConditions: () =>
         {
+            if (!targetController)
+            {
+                return true;
+            }
             float currentDistance = Mathf.Abs(transform.position.x - targetController.transform.position.x);
             //计算当前距离
 

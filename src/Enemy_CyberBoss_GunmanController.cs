@@ -893,7 +893,7 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
                         y = groundHitInfo.point.y;
                     Vector3 targetPosition = new Vector3(x, y + 16);
                     transform.position = targetPosition;
-                    FaceToTarget((Vector2)targetController.transform.position - (Vector2)transform.position, isAttacking);
+                    if (targetController) FaceToTarget((Vector2)targetController.transform.position - (Vector2)transform.position, isAttacking);
 
                     // 创建结传送特效
                     effectPrefabPath = loadResourcesPrefabsPath + "Effect_TeleportAirSurroundShooting_TeleportEnd";

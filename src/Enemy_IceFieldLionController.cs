@@ -88,7 +88,7 @@ public class Enemy_IceFieldLionController : EnemyController
             // kept so gravity still acts.
             rb.velocity = new Vector3(0, rb.velocity.y);
 
-            if (Mathf.Abs(transform.position.x - targetController.transform.position.x) <= CloseAttackDistance)
+            if (targetController && Mathf.Abs(transform.position.x - targetController.transform.position.x) <= CloseAttackDistance)
             {
                 if (CharacterData != null)
                 {
@@ -107,6 +107,10 @@ public class Enemy_IceFieldLionController : EnemyController
 
         }, null, () =>
         {
+            if (!targetController)
+            {
+                return true;
+            }
             //Abs：绝对值
             float distance = Mathf.Abs(transform.position.x - targetController.transform.position.x);
             // Movement stops when in range, when the target is gone or dead, when it is beyond
