@@ -772,10 +772,12 @@ public class Enemy_CastleBoss_PopeController : EnemyBossController
                         MeshFilter _meshFilter = effectController.GetComponent<MeshFilter>();
                         if (!_meshFilter)
                         {
+                            Destroy(_mesh);
                             effectController.PushPool();
                             return;
                         }
                         _meshFilter.mesh = _mesh;
+                        effectController.AddStopCallBackAction(() => { if (_mesh) Destroy(_mesh); });
 
                         //设置渐隐
                         MeshRenderer _meshRenderer = effectController.GetComponent<MeshRenderer>();

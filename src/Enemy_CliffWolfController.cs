@@ -254,10 +254,12 @@ public class Enemy_CliffWolfController : EnemyController
 
                             if (!meshFilter)
                             {
+                                Destroy(curMesh);
                                 effectController.PushPool();
                             }
 
                             meshFilter.mesh = curMesh;
+                            effectController.AddStopCallBackAction(() => { if (curMesh) Destroy(curMesh); });
 
                             var meshRenderer = effectController.GetComponent<UnityEngine.MeshRenderer>();
 
