@@ -117,8 +117,7 @@ public class Enemy_CyberSoldierBlueController : EnemyController
             idleBlendIndex = ToolExpand.RandomProbability(50) ? 1 : 0;
         }
         this.CharacterAnimator.SetFloat("IdleIndex", idleBlendIndex);
-        // The immediately argument is ignored and false is always passed on.
-        base.ResetToIdle(false);
+        base.ResetToIdle(immediately);
     }
 
     /// <summary>
