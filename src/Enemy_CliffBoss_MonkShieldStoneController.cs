@@ -62,12 +62,12 @@ public class Enemy_CliffBoss_MonkShieldStoneController : EnemyController
         characterHurtData.HurtValue -= characterHurtData.HurtValue * (CharacterData.DamageReductionPercentage / 100);
 
         // Shield absorbs first and only the overflow reaches HP. With 20 damage and 15 shield:
-        // shield goes to -5 and HP loses 5. With 20 damage and 30 shield: shield drops to 10 and
-        // HP gains 10, because temp goes negative and is subtracted.
+        // shield goes to 0 and HP loses 5. With 20 damage and 30 shield: shield drops to 10 and
+        // HP loses nothing.
         float temp = characterHurtData.HurtValue;
         float shieldValue = CharacterData.ShieldValue;
         CharacterData.ShieldValue -= temp;
-        temp -= shieldValue;
+        temp = Mathf.Max(temp - shieldValue, 0);
         CharacterData.HP -= temp;
 
         BaseSingleManage<UI_HurtNumberTextManage>.Instance.CreateHurtNumberText(characterHurtData);
