@@ -82,7 +82,6 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
         {
             AttackMethodAction = ArcheryHorizontalAttackMethod,
             InsideDistance = -5, //攻击距离内
-            OutsideDistance = CloseAttackDistance, //攻击距离外
         });
 
         //斜射分裂追踪箭
@@ -90,7 +89,6 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
         {
             AttackMethodAction = ArcheryObliqueSplitTrackingAttackMethod,
             InsideDistance = -5, //攻击距离内
-            OutsideDistance = CloseAttackDistance, //攻击距离外
             ReadyAttackCDTime = 10, //准备攻击CD时间
         });
 
