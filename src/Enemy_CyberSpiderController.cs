@@ -180,9 +180,8 @@ public class Enemy_CyberSpiderController : EnemyController
         // before the effect finishes.
         ToolExpand.CreateEffect(path, null, pos, Quaternion.identity, (effectController) =>
          {
-             // The explosion damage adds the map scaling again on top of AttackPower, which was
-             // already scaled at init.
-             effectController.SetHurtValue(CharacterData.AttackPower + (AtMapIndex - 1) * CharacterData.AttackPower * CharacterData.AdditionalAttackPowerPercentage);
+             // The explosion damage is AttackPower, which was already scaled for the map at init.
+             effectController.SetHurtValue(CharacterData.AttackPower);
              effectController.SetEventActionDictionary(new Dictionary<int, UnityAction>()
              {
                  {25, () =>
