@@ -182,7 +182,8 @@ public class UI_DropdownPanelController : UIController {
             if (tempScrollRect.vertical) {
                 // This assumes about 10 units per row and keeps the row above the active one in
                 // view. Example: activeIndex 5 with 100 units of overflow gives 1 - 40/100 = 0.6.
-                float tempV = 1 - Mathf.Max(activeIndex - 1, 0) * 10 / (content.rect.height - viewport.rect.height);
+                float scrollableHeight = content.rect.height - viewport.rect.height;
+                float tempV = scrollableHeight > 0f ? Mathf.Clamp01(1 - Mathf.Max(activeIndex - 1, 0) * 10 / scrollableHeight) : 1f;
                 tempScrollRect.verticalNormalizedPosition = tempV;
             }
         }
@@ -230,7 +231,8 @@ public class UI_DropdownPanelController : UIController {
             var content = tempScrollRect.content;
 
             if (tempScrollRect.vertical) {
-                float tempV = 1 - Mathf.Max(activeIndex - 1, 0) * 10 / (content.rect.height - viewport.rect.height);
+                float scrollableHeight = content.rect.height - viewport.rect.height;
+                float tempV = scrollableHeight > 0f ? Mathf.Clamp01(1 - Mathf.Max(activeIndex - 1, 0) * 10 / scrollableHeight) : 1f;
                 tempScrollRect.verticalNormalizedPosition = tempV;
             }
         }

@@ -694,7 +694,8 @@ public class UI_SettingControlPanelController : UIController
                 // This scrolls so that the row above the selection stays visible. For example,
                 // with moveIndex 3, content height 600 and viewport height 300, the result is 1 -
                 // 2 * 50 / 300 ≈ 0.667.
-                float tempV = 1 - Mathf.Max(moveIndex - 1, 0) * 50 / (content.rect.height - viewPort.rect.height);
+                float scrollableHeight = content.rect.height - viewPort.rect.height;
+                float tempV = scrollableHeight > 0f ? Mathf.Clamp01(1 - Mathf.Max(moveIndex - 1, 0) * 50 / scrollableHeight) : 1f;
                 settingControlScrollView.verticalNormalizedPosition = tempV;
             }
         }
