@@ -244,6 +244,7 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
             UIIconController.transform.localPosition = Vector3.zero;
             InitialUIIcon();
             IconPanel = iconPanel;
+            if (!IconPanel) return;
             IconPanel.gameObject.SetActive(true);
             // This effect marks the icon as ready and is parented to the icon panel, outside the
             // pool list.
