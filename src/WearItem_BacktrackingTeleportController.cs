@@ -224,7 +224,7 @@ public class WearItem_BacktrackingTeleportController:PlayerWearItemController
 		PlayerWearItemController playerWearItemControllerInstance=playerWearItemController as PlayerWearItemController;
 		// Only an existing marker triggers the stop and the cooldown; with no marker, nothing else
 		// runs.
-		if(ec_PointDictionary[playerWearItemControllerInstance])
+		if(ec_PointDictionary.TryGetValue(playerWearItemControllerInstance,out EffectController ec_Point)&&ec_Point)
 		{
 			playerWearItemControllerInstance.StopEffectiveUsingState();
 			playerWearItemControllerInstance.EnterCDState(playerWearItemControllerInstance.UseWearItemCDTime);
