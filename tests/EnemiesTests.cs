@@ -145,6 +145,17 @@ public class EnemiesTests
         Assert.Equal(0, boar.CharacterData.ShieldValue);
         Assert.Equal(50, boar.CharacterData.HP);
         Assert.Contains(All<Text>(), t => t.name.StartsWith("UI_HurtNumberText") && t.text == "80");
+
+        // a shield larger than the hit takes all of it, and HP does not rise, the enemy's nor the player's
+        boar.CharacterData.ShieldValue = 30;
+        Hit(Slash(player, 10), boar);
+        Assert.Equal(22, boar.CharacterData.ShieldValue);
+        Assert.Equal(50, boar.CharacterData.HP);
+        player.CharacterData.HP = 50;
+        player.CharacterData.ShieldValue = 30;
+        Hit(CreateEffect<EnemyEffectController>("Prefabs/Enemy/Effect_Hit", boar, player.transform.position, e => e.SetHurtValue(10)), player);
+        Assert.Equal(20, player.CharacterData.ShieldValue);
+        Assert.Equal(50, player.CharacterData.HP);
     }
 
     [Fact]

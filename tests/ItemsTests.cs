@@ -10,6 +10,7 @@ public class ItemsTests
     private const string GrenadePath = "Prefabs/Item/Grenade/Item_SceneIcon_Grenade";
     private const string DoubleGunPath = "Prefabs/Item/WeaponItem/DoubleGun/Item_SceneIcon_DoubleGun";
     private const string RiflePath = "Prefabs/Item/WeaponItem/Rifle/Item_SceneIcon_Rifle";
+    private const string HidingBodyPath = "Prefabs/Item/HidingBody/Item_SceneIcon_HidingBody";
 
     [Fact]
     public void WearItemUsedWithItsKeyCoolsDownForTheCataloguedTime()
@@ -29,6 +30,26 @@ public class ItemsTests
         Assert.InRange(grenade.RemainingCDTime, 5.8f, 5.9f);
         Assert.True(Engine.RunUntil(() => grenade.AllowUse, 400));
         Assert.Equal(0f, grenade.RemainingCDTime);
+        Assert.Empty(Harness.Exceptions);
+    }
+
+    [Fact]
+    public void CamouflageEndsOnItsOwnersHurtAndNotOnAnotherCharacters()
+    {
+        PlayerController player = Harness.NewGame();
+        WearItem_HidingBodyController suit = Harness.PickUp<WearItem_HidingBodyController>(player, HidingBodyPath);
+        Enemy_ForestNormalWildBoarController boar = Harness.BuildEnemy<Enemy_ForestNormalWildBoarController>("Forest_NormalWildBoar");
+        BaseSingleManage<EventCenterManage>.Instance.EventTrigger<CharacterController>(EventEnum.角色受伤, boar);
+        Assert.True(suit.AllowUse);
+        // the owner hurt while the suit is not in use: it stays ready
+        BaseSingleManage<EventCenterManage>.Instance.EventTrigger<CharacterController>(EventEnum.角色受伤, player);
+        Assert.True(suit.AllowUse);
+
+        Harness.Keys(KeyCode.Q);
+        Assert.True(player.IsCurrentInCharacterEffectStatus(CharacterEffectStatusEnum.隐身));
+        BaseSingleManage<EventCenterManage>.Instance.EventTrigger<CharacterController>(EventEnum.角色受伤, player);
+        Assert.False(player.IsCurrentInCharacterEffectStatus(CharacterEffectStatusEnum.隐身));
+        Assert.True(suit.RemainingCDTime > 0);
         Assert.Empty(Harness.Exceptions);
     }
 

@@ -302,6 +302,25 @@ public class WorldTests
     }
 
     [Fact]
+    public void LiftLeftBehindMidTripEndsTheTripAndCanBeUsedAgain()
+    {
+        PlayerController player = Harness.NewGame();
+        Transform bottom = new GameObject("Bottom").transform, top = new GameObject("Top").transform;
+        bottom.position = player.transform.position;
+        top.position = player.transform.position + Vector3.up * 10;
+        LiftMovingController lift = Place<LiftMovingController>(player, "Lift", l => (l.MovingSpeed, l.NextMovePoints) = (25, new[] { bottom, top }));
+        Engine.Invoke(lift, "OnTriggerEnter", player.GetComponent<Collider>());
+        Devices.Press(KeyCode.R);
+        Engine.Run(3);
+        Devices.Release(KeyCode.R);
+        Assert.True(lift.IsInteractiveing);
+        player.transform.position += Vector3.right * 400;
+        Engine.Run(2);
+        Assert.False(lift.IsInteractiveing);
+        Assert.Same(bottom, lift.MovingTarget);
+    }
+
+    [Fact]
     public void TrapsHurtThePlayerTheyTouch()
     {
         PlayerController player = Harness.NewGame();
@@ -327,6 +346,17 @@ public class WorldTests
         Engine.Run(2);
         Assert.Equal(65, player.PlayerData.HP);
         Assert.False(shuriken.gameObject.activeSelf);
+
+        // a trap right above the player knocks it to one side
+        Assert.True(Engine.RunUntil(() => !player.IsAfterHurtAvoidBeHurt, 500));
+        GameObject above = new GameObject("Trap");
+        above.AddComponent<Rigidbody>();
+        above.transform.position = player.BodyDirection.position + Vector3.up * 2;
+        SceneTrapController overhead = above.AddComponent<SceneTrapController>();
+        (overhead.PlayerHurtValue, overhead.AttackForce) = (5, new Vector3(10, 10));
+        Engine.Invoke(overhead, "OnTriggerEnter", player.GetComponent<Collider>());
+        Assert.Equal(60, player.PlayerData.HP);
+        Assert.False(float.IsNaN(player.rb.velocity.x));
         Assert.Empty(Harness.Exceptions);
     }
 
