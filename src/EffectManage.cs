@@ -38,9 +38,9 @@ public class EffectManage : BaseSingleManage<EffectManage>
         if (effectSaveFileDataList == null) {
             return;
         }
-        foreach (EffectSaveFileDataClass efsf in effectSaveFileDataList) {
-            if(!string.IsNullOrEmpty(efsf.ResourcePrefabPath))
-                ToolExpand.CreateEffect(efsf.ResourcePrefabPath, null, efsf.EffectTransformPosition, efsf.EffectTransformQuaternion, null, true, false, efsf);
+        foreach (EffectSaveFileDataClass effectSaveFileData in effectSaveFileDataList) {
+            if(!string.IsNullOrEmpty(effectSaveFileData.ResourcePrefabPath))
+                ToolExpand.CreateEffect(effectSaveFileData.ResourcePrefabPath, null, effectSaveFileData.EffectTransformPosition, effectSaveFileData.EffectTransformQuaternion, null, true, false, effectSaveFileData);
         }
     }
 

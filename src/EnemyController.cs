@@ -1281,12 +1281,12 @@ public abstract class EnemyController : CharacterController
         // readiness check.
         if (lastAttackMethod != null && lastAttackMethod.Capacity > 0)
         {
-            int whileI = 25;
+            int remainingTries = 25;
             while (lastAttackMethod.Contains(randomValue) || !attackMethodDates[randomValue].IsReadyAttack)
             {
                 randomValue = Random.Range(0, attackMethodDates.Count);
-                whileI -= 1;
-                if (whileI <= 0)
+                remainingTries -= 1;
+                if (remainingTries <= 0)
                 {
                     if (attackMethodDates[randomValue].IsReadyAttack) { break; }
                     else { lastAttackMethod.Clear(); if (!attackMethodDates.Exists((item) => { return item.IsReadyAttack; })) { break; } }
@@ -1344,9 +1344,9 @@ public abstract class EnemyController : CharacterController
     /// </summary>
     protected virtual void GetWeaponTake()
     {
-        List<Transform> weaponTakeList1 = ToolExpand.FindAllTransformByTag(transform, "WeaponTake_LeftHand");
-        List<Transform> weaponTakeList2 = ToolExpand.FindAllTransformByTag(transform, "WeaponTake_RightHand");
-        WeaponTakeTransform = new WeaponTake() { WeaponTake_LeftHand = weaponTakeList1, WeaponTake_RightHand = weaponTakeList2 };
+        List<Transform> leftHandWeaponTakes = ToolExpand.FindAllTransformByTag(transform, "WeaponTake_LeftHand");
+        List<Transform> rightHandWeaponTakes = ToolExpand.FindAllTransformByTag(transform, "WeaponTake_RightHand");
+        WeaponTakeTransform = new WeaponTake() { WeaponTake_LeftHand = leftHandWeaponTakes, WeaponTake_RightHand = rightHandWeaponTakes };
     }
     #endregion
 
@@ -1387,7 +1387,7 @@ public abstract class EnemyController : CharacterController
         {
             RemoveCharacterEffectStatus(characterEffectStatusData.CharacterEffectStatus, characterEffectStatusData.EffectStatusValue);
         }
-        ToolExpand.TimeExpand.IObjectTimeScaleExpand tekKey = this;
+        ToolExpand.TimeExpand.IObjectTimeScaleExpand timerKey = this;
         string endMethodName = string.Empty;
         UnityAction endMethod = null;
         CharacterEffectStatusData addCharacterEffectStatusData = new CharacterEffectStatusData() { CharacterEffectStatus = characterEffectStatus, EffectStatusValue = effectStatusValue };
@@ -1430,7 +1430,7 @@ public abstract class EnemyController : CharacterController
                 AdditionalEffectController(CharacterEffectStatusEnum.冰冻, "Prefabs/CommonEffect/Effect_Frozen", TopPosition, "Effect_Frozen", durationTime, true);
                 // The frozen timer uses a null key, so the local time stop below does not pause
                 // its own end timer.
-                tekKey = null;
+                timerKey = null;
                 AddMainMeshNewMaterial("NotInstantiate/Materials/FrozenEffectMaterial", false);
                 PartialTimeStop(0);
                 if (ExistCreateEffectList != null)
@@ -1459,9 +1459,9 @@ public abstract class EnemyController : CharacterController
             // A zero duration sets no automatic removal. The status lasts until removed
             // explicitly.
             if (durationTime > 0) { endMethod += () => { RemoveCharacterEffectStatus(characterEffectStatus, effectStatusValue, endCallback); }; }
-            this.StartCountdownTiming(tekKey, endMethodName + "_End", durationTime, 0, endMethod, null, null, null, (time, cycle) => { addCharacterEffectStatusData.DurationTime = time; });
+            this.StartCountdownTiming(timerKey, endMethodName + "_End", durationTime, 0, endMethod, null, null, null, (time, cycle) => { addCharacterEffectStatusData.DurationTime = time; });
             // The repeating tick starts after one full interval.
-            if (effectStayCallback != null) { this.StartCountdownTiming(tekKey, endMethodName + "_Stay", effectStayTimeInterval, -1, effectStayCallback, null, null, null, null, effectStayTimeInterval); }
+            if (effectStayCallback != null) { this.StartCountdownTiming(timerKey, endMethodName + "_Stay", effectStayTimeInterval, -1, effectStayCallback, null, null, null, null, effectStayTimeInterval); }
         }
     }
     public override void RemoveCharacterEffectStatus(CharacterEffectStatusEnum characterEffectStatus, float effectStatusValue = 0, UnityAction endCallback = null)

@@ -180,7 +180,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
 
         // Repeats the "Attack" countdown under one key. The predicate pauses timing while hurt,
         // dead or stunned.
-        TimeExpand.StartCountdownTiming(this, this, "Attack", AttackIntervalTime, 0, A, null, () =>
+        TimeExpand.StartCountdownTiming(this, this, "Attack", AttackIntervalTime, 0, ChooseAttack, null, () =>
         {
             //受伤、死亡、晕眩时不计时
             return AllowAction
@@ -188,24 +188,24 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                 && !IsCurrentInCharacterEffectStatus(new CharacterEffectStatusEnum[] { CharacterEffectStatusEnum.晕眩 });
         }, null, null, defaultAttackTime);
         //攻击
-        void A()
+        void ChooseAttack()
         {
             // Action may have been blocked between scheduling and firing.
             if (!AllowAction)
                 return;
 
             //随机攻击方法
-            WeaponAttackMethodDate une_attackMethodDate = RandomWeaponAttackMethod(attackMethods);
+            WeaponAttackMethodDate attackMethodDate = RandomWeaponAttackMethod(attackMethods);
 
             // Caps rerolls at 25. If none of them fits, the last draw is used anyway, so an attack
             // is always chosen.
             int randomAttackMethodTime = 25;
             //有距离要求或与上次攻击方式一样则随机重新取一次
-            while (une_attackMethodDate.InsideDistance != 0
-                || une_attackMethodDate.OutsideDistance != 0
+            while (attackMethodDate.InsideDistance != 0
+                || attackMethodDate.OutsideDistance != 0
                 || (lastAttackMethodDate != null
-                    && (lastAttackMethodDate.Equals(une_attackMethodDate)
-                    || (lastAttackMethodDate.IsNotAllowContinuous && une_attackMethodDate.IsNotAllowContinuous))))
+                    && (lastAttackMethodDate.Equals(attackMethodDate)
+                    || (lastAttackMethodDate.IsNotAllowContinuous && attackMethodDate.IsNotAllowContinuous))))
             {
                 // Each pass uses up one reroll, even when the next check passes.
                 randomAttackMethodTime--;
@@ -215,10 +215,10 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                 // The same method twice in a row, or two methods both marked not-continuous,
                 // forces a reroll before any distance check.
                 if (lastAttackMethodDate != null
-                && (lastAttackMethodDate.Equals(une_attackMethodDate)
-                    || (lastAttackMethodDate.IsNotAllowContinuous && une_attackMethodDate.IsNotAllowContinuous)))
+                && (lastAttackMethodDate.Equals(attackMethodDate)
+                    || (lastAttackMethodDate.IsNotAllowContinuous && attackMethodDate.IsNotAllowContinuous)))
                 {
-                    une_attackMethodDate = RandomWeaponAttackMethod(attackMethods);
+                    attackMethodDate = RandomWeaponAttackMethod(attackMethods);
                     continue;
                 }
 
@@ -228,27 +228,27 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                 // A negative InsideDistance means the attack steps backward. If a Wall lies within
                 // |InsideDistance| behind the body, it is rerolled. For example, -5 checks 5 units
                 // behind.
-                if (une_attackMethodDate.InsideDistance < 0)
+                if (attackMethodDate.InsideDistance < 0)
                 {
                     if (Physics.Raycast(new Ray(BodyDirection.position, -BodyDirection.right),
-                        out RaycastHit hit, Mathf.Abs(une_attackMethodDate.InsideDistance), LayerMask.GetMask("SceneObjectLayer"))
+                        out RaycastHit hit, Mathf.Abs(attackMethodDate.InsideDistance), LayerMask.GetMask("SceneObjectLayer"))
                         && hit.transform.CompareTag("Wall")) //撞墙
                     {
-                        une_attackMethodDate = RandomWeaponAttackMethod(attackMethods);
+                        attackMethodDate = RandomWeaponAttackMethod(attackMethods);
                         continue;
                     }
                 }
                 //攻击距离在内大于0的距离攻击方式
-                else if (une_attackMethodDate.InsideDistance > 0 && distance > une_attackMethodDate.InsideDistance)
+                else if (attackMethodDate.InsideDistance > 0 && distance > attackMethodDate.InsideDistance)
                 {
-                    une_attackMethodDate = RandomWeaponAttackMethod(attackMethods);
+                    attackMethodDate = RandomWeaponAttackMethod(attackMethods);
                     continue;
                 }
 
                 //攻击距离在外则
-                if (une_attackMethodDate.OutsideDistance > 0 && distance < une_attackMethodDate.OutsideDistance)
+                if (attackMethodDate.OutsideDistance > 0 && distance < attackMethodDate.OutsideDistance)
                 {
-                    une_attackMethodDate = RandomWeaponAttackMethod(attackMethods);
+                    attackMethodDate = RandomWeaponAttackMethod(attackMethods);
                     continue;
                 }
 
@@ -257,7 +257,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
             }
 
             // Stored as last, so the next pick can compare against it.
-            currentAttackMethodDate = une_attackMethodDate;
+            currentAttackMethodDate = attackMethodDate;
             lastAttackMethodDate = currentAttackMethodDate;
 
             if (currentAttackMethodDate == null)
@@ -506,9 +506,9 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
 
                             //角度
                             Vector3 targetControllerPos = targetController.BodyDirection.position + 7.5f * Random.Range(-1f, 1f) * Vector3.right;
-                            Vector3 moveBoMeAngle = new Vector3(posX, posY);
+                            Vector3 spawnPosition = new Vector3(posX, posY);
                             // Rotation around Z that points from the spawn toward the aim point.
-                            Quaternion quaternion = Quaternion.AngleAxis(ToolExpand.ClampAngle(targetControllerPos - moveBoMeAngle, Vector3.right, Vector3.forward), Vector3.forward);
+                            Quaternion quaternion = Quaternion.AngleAxis(ToolExpand.ClampAngle(targetControllerPos - spawnPosition, Vector3.right, Vector3.forward), Vector3.forward);
 
                             effectPrefabPath = loadResourcesPrefabsPath + "Effect_TrackThunderAttack";
                             ToolExpand.CreateEffect(effectPrefabPath, this, new Vector3(posX, posY, 0), quaternion, (EffectController trackThunderAttack_ec) =>
@@ -1106,8 +1106,8 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                                      //避免超出在摄像机图
                                      if (targetControllerPos.x < cameraRange.RangeLeft.x || targetControllerPos.x > cameraRange.RangeRight.x)
                                          targetControllerPos -= 2 * offsetPos;
-                                     Vector3 moveBoMeAngle = new Vector3(cameraPosX, positionY);
-                                     Quaternion quaternion = Quaternion.AngleAxis(ToolExpand.ClampAngle(targetControllerPos - moveBoMeAngle, Vector3.right, Vector3.forward), Vector3.forward);
+                                     Vector3 spawnPosition = new Vector3(cameraPosX, positionY);
+                                     Quaternion quaternion = Quaternion.AngleAxis(ToolExpand.ClampAngle(targetControllerPos - spawnPosition, Vector3.right, Vector3.forward), Vector3.forward);
 
                                      effectPrefabPath = loadResourcesPrefabsPath + "Effect_ThunderSkillAttack";
                                      ToolExpand.CreateEffect(effectPrefabPath, this, new Vector3(cameraPosX, positionY, 0), quaternion, (EffectController ec_trackThunderAttack) =>

@@ -178,10 +178,10 @@ public class Enemy_CliffBoss_MonkShieldStoneController : EnemyController
 
         Vector3 createPosition = BodyDirection ? BodyDirection.position : transform.position;
         Vector3 direction = ((Vector2)createPosition - (Vector2)ownerController.BodyDirection.position).normalized;
-        Quaternion brach = Quaternion.AngleAxis(ToolExpand.ClampAngle(direction, Vector3.right, Vector3.forward), Vector3.forward);
+        Quaternion lineRotation = Quaternion.AngleAxis(ToolExpand.ClampAngle(direction, Vector3.right, Vector3.forward), Vector3.forward);
 
         string effectPreabsPath = loadResourcesPrefabsPath + "Effect_ShieldStonePopcornBallShooting_Line";
-        ToolExpand.CreateEffect(effectPreabsPath, ownerController, ownerController.BodyDirection.position, brach, (EffectController ec_Line) =>
+        ToolExpand.CreateEffect(effectPreabsPath, ownerController, ownerController.BodyDirection.position, lineRotation, (EffectController ec_Line) =>
         {
             ec_Line.SetAllowExistTime(-1);
             ec_Line.SetEventActionDictionary(new Dictionary<int, UnityAction>()

@@ -18,10 +18,10 @@ public class Enemy_UniversalBirdController : EnemyController
         if (BaseSingleManage<GameManage>.IsExistInstance
             && !string.IsNullOrEmpty(BaseSingleManage<GameManage>.Instance.CurrentGameSceneName))
         {
-            var cGSN = BaseSingleManage<GameManage>.Instance.CurrentGameSceneName;
+            var sceneName = BaseSingleManage<GameManage>.Instance.CurrentGameSceneName;
             // The per-scene prefab path is set only when a game manager exists with a scene name;
             // otherwise ResourcePrefabPath keeps whatever value it already had.
-            ResourcePrefabPath = "Prefabs/RandomMap/" + cGSN + "/EnemyPrefabs/" + cGSN + "_Bird";
+            ResourcePrefabPath = "Prefabs/RandomMap/" + sceneName + "/EnemyPrefabs/" + sceneName + "_Bird";
         }
         loadResourcesPrefabsPath = "Prefabs/Enemy/Universal/Bird/";
         soundResourcesPrefabsPath = "Enemy/Universal/Bird/";

@@ -19,8 +19,8 @@ public class Enemy_UniversalSlimeController : EnemyController
         if (BaseSingleManage<GameManage>.IsExistInstance
             && !string.IsNullOrEmpty(BaseSingleManage<GameManage>.Instance.CurrentGameSceneName))
         {
-            var cGSN = BaseSingleManage<GameManage>.Instance.CurrentGameSceneName;
-            ResourcePrefabPath = "Prefabs/RandomMap/" + cGSN + "/EnemyPrefabs/" + cGSN + "_Slime";
+            var sceneName = BaseSingleManage<GameManage>.Instance.CurrentGameSceneName;
+            ResourcePrefabPath = "Prefabs/RandomMap/" + sceneName + "/EnemyPrefabs/" + sceneName + "_Slime";
         }
         loadResourcesPrefabsPath = "Prefabs/Enemy/Universal/Slime/";
         soundResourcesPrefabsPath = "Enemy/Universal/Slime/";

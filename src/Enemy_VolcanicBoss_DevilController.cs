@@ -823,16 +823,16 @@ public class Enemy_VolcanicBoss_DevilController : EnemyBossController
         {
             Vector3 leftCreatePosition = leftHandPoint.position;
             Vector3 rightCreatePosition = rightHandPoint.position;
-            float leftRdTrAngle = ToolExpand.ClampAngle((Vector2)targetController.BodyDirection.position - (Vector2)leftCreatePosition,
+            float leftTargetAngle = ToolExpand.ClampAngle((Vector2)targetController.BodyDirection.position - (Vector2)leftCreatePosition,
                 Vector3.left, Vector3.back);
-            float rightRdTrAngle =
+            float rightTargetAngle =
                 ToolExpand.ClampAngle((Vector2)targetController.BodyDirection.position - (Vector2)rightCreatePosition, Vector3.right,
                     Vector3.forward);
             // The fireball comes from whichever hand gives the larger clamped angle to the target,
             // aimed by that angle.
-            Vector3 createPosition = leftRdTrAngle > rightRdTrAngle ? leftCreatePosition : rightCreatePosition;
-            Quaternion quaternion = leftRdTrAngle > rightRdTrAngle ? 
-                Quaternion.AngleAxis(-180 - leftRdTrAngle, Vector3.forward) : Quaternion.AngleAxis(rightRdTrAngle, Vector3.forward);
+            Vector3 createPosition = leftTargetAngle > rightTargetAngle ? leftCreatePosition : rightCreatePosition;
+            Quaternion quaternion = leftTargetAngle > rightTargetAngle ? 
+                Quaternion.AngleAxis(-180 - leftTargetAngle, Vector3.forward) : Quaternion.AngleAxis(rightTargetAngle, Vector3.forward);
 
             ToolExpand.CreateEffect(effectPrefabPath, this, createPosition, quaternion, (ec_FireBall) =>
             {
@@ -987,14 +987,14 @@ public class Enemy_VolcanicBoss_DevilController : EnemyBossController
                     time = 0;
                     effectPrefabPath = loadResourcesPrefabsPath + "Effect_CollectEnergyExplode_Bullet";
                     int tempAllowBulletCount = Random.Range(4, 9);
-                    float tempSpeedRange = Random.Range(0f, 360f);
+                    float randomStartAngle = Random.Range(0f, 360f);
                     // Bullets are spaced evenly around the camera edge. With 4 to 8 bullets and a
                     // random start angle, 6 bullets means one every 60 degrees. Each bullet aims
                     // at a point 4 units above the left hand.
                     float tempIntervalCreateAngle = 360f / tempAllowBulletCount;
                     for (int i = 0; i < tempAllowBulletCount; i++)
                     {
-                        var tempDetectionAngle = Quaternion.AngleAxis(tempSpeedRange + i * tempIntervalCreateAngle,
+                        var tempDetectionAngle = Quaternion.AngleAxis(randomStartAngle + i * tempIntervalCreateAngle,
                             Vector3.forward);
 
                         Vector3 createPosition = (Vector2)BaseSingleManage<CameraManage>.Instance.CameraTransform.position +
@@ -1014,11 +1014,11 @@ public class Enemy_VolcanicBoss_DevilController : EnemyBossController
                             ec_Bullet.SetUpdateCallBack(() =>
                             {
                                 // C轨迹方向是否指向目标位置
-                                float cTrDr = Vector3.Dot(ec_Bullet.transform.right,
+                                float headingDot = Vector3.Dot(ec_Bullet.transform.right,
                                     (Vector2)endPosition - (Vector2)ec_Bullet.transform.position);
                                 // A bullet is pooled once it has passed the gather point, when its
                                 // heading no longer points toward it.
-                                if (cTrDr <= 0)
+                                if (headingDot <= 0)
                                 {
                                     ec_Bullet.PushPool();
                                 }

@@ -982,9 +982,9 @@ public class PlayerController : CharacterController
 					}
 					// Dodge speed scales with objectTimeScale. A larger-distance attribute adds a
 					// fraction of the base speed: 15 with 0.2 gives 18.
-					var d = totalDodgeSpeed * objectTimeScale;
+					var dodgeSpeed = totalDodgeSpeed * objectTimeScale;
 
-					Vector3 velocity = new Vector3(d * dodgeDirection,
+					Vector3 velocity = new Vector3(dodgeSpeed * dodgeDirection,
 							rb_velocityY);
 
 					if (dodgeValue == 0)
@@ -2060,13 +2060,13 @@ public class PlayerController : CharacterController
 			}
 			else
 			{
-				ToolExpand.IInteractiveItemController icic = collision.transform.GetComponent<ToolExpand.IInteractiveItemController>();
+				ToolExpand.IInteractiveItemController touchedInteractiveItem = collision.transform.GetComponent<ToolExpand.IInteractiveItemController>();
 
 				// Only the current interactive item shows its prompt. Others being touched have
 				// theirs hidden.
-				if (interactiveItemController != icic)
+				if (interactiveItemController != touchedInteractiveItem)
 				{
-					icic.ShowInteractiveUI(false);
+					touchedInteractiveItem.ShowInteractiveUI(false);
 				}
 			}
 		}
@@ -3277,19 +3277,19 @@ public class PlayerController : CharacterController
 
 		#region 增加角色的动画速度
 		//增加角色的动画速度
-		var f = 1f;
+		var animatorSpeedMultiple = 1f;
 		if (currentWeapon)
 		{
-			f *= currentWeapon.WeaponAttackSpeedMultiple;
+			animatorSpeedMultiple *= currentWeapon.WeaponAttackSpeedMultiple;
 			CreatePlayerWeaponAttackSound(1);
 		}
 		if (PlayerData != null)
 		{
-			f *= PlayerData.AttackSpeedMultiple;
+			animatorSpeedMultiple *= PlayerData.AttackSpeedMultiple;
 		}
 		// Animator speed is the time scale times the weapon and player attack speed multipliers.
 		// Example: 1.2 times 1.5 gives 1.8.
-		CharacterAnimator.speed = objectTimeScale * f;
+		CharacterAnimator.speed = objectTimeScale * animatorSpeedMultiple;
 		#endregion
 	}
 
@@ -5403,14 +5403,14 @@ public class PlayerController : CharacterController
 
 		// Swaps the two icon panels in the hierarchy, then reverses the list so index 0 stays the
 		// panel shown first.
-		Transform pf_0 = iconPanelList[0].parent;
-		int sI_0 = iconPanelList[0].GetSiblingIndex();
+		Transform firstPanelParent = iconPanelList[0].parent;
+		int firstPanelSiblingIndex = iconPanelList[0].GetSiblingIndex();
 
 		iconPanelList[0].SetParent(iconPanelList[1].parent, false);
 		iconPanelList[0].SetSiblingIndex(iconPanelList[1].GetSiblingIndex());
 
-		iconPanelList[1].SetParent(pf_0, false);
-		iconPanelList[1].SetSiblingIndex(sI_0);
+		iconPanelList[1].SetParent(firstPanelParent, false);
+		iconPanelList[1].SetSiblingIndex(firstPanelSiblingIndex);
 
 		iconPanelList.Reverse();
 	}

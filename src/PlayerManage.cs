@@ -226,9 +226,9 @@ public class PlayerManage : BaseSingleManage<PlayerManage>
     public void RotationBodyDirection(Vector3 right)
     {
         //计算向量的点积
-        var dotVector3 = Vector3.Dot(Vector3.right, right);
+        var facingDot = Vector3.Dot(Vector3.right, right);
         //与玩家朝向方向向量一致时，不进行旋转角度，正好相反则进行旋转
-        BodyDirection.rotation = dotVector3 >= 0 ? Quaternion.identity : Quaternion.Euler(0, 180, 0);
+        BodyDirection.rotation = facingDot >= 0 ? Quaternion.identity : Quaternion.Euler(0, 180, 0);
         // Applies the new body rotation to the character.
         PlayerControl.ChangeBodyRotation(false, true);
     }

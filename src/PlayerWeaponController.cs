@@ -359,11 +359,11 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
                     ic.InitialItem(PlayerWearItemData);
                 }
                 go.SetActive(true);
-                Rigidbody grb = go.GetComponent<Rigidbody>();
-                if (grb)
+                Rigidbody itemRigidbody = go.GetComponent<Rigidbody>();
+                if (itemRigidbody)
                 {
                     //具有弹射效果
-                    grb.velocity = new Vector3((wearItemIndex % 2 == 0 ? 1 : -1) * 2.5f, 15f);
+                    itemRigidbody.velocity = new Vector3((wearItemIndex % 2 == 0 ? 1 : -1) * 2.5f, 15f);
                 }
             }, isAddPoolList: true);
         }
@@ -492,9 +492,9 @@ public class PlayerWeaponController:MonoBehaviour, IPlayerWearItemController
             // The lean toward the enemy is clamped to ±30 degrees and multiplied by the facing
             // sign, so it mirrors correctly when facing left.
             float clampAngle = ToolExpand.ClampAngle((Vector2)hit.collider.bounds.center - (Vector2)ownerPlayerController.BodyDirection.position, ownerPlayerController.BodyDirection.right, ownerPlayerController.BodyDirection.forward, -30f, 30f);
-            HumanBodyBones hmbb = HumanBodyBones.Chest;
-            Transform chestTransform = ownerPlayerController.CharacterAnimator.GetBoneTransform(hmbb);
-            ownerPlayerController.CharacterAnimator.SetBoneLocalRotation(hmbb, chestTransform.localRotation * Quaternion.AngleAxis(ownerPlayerController.BodyDirection.right.x * clampAngle, ownerPlayerController.BodyDirection.forward));
+            HumanBodyBones chestBone = HumanBodyBones.Chest;
+            Transform chestTransform = ownerPlayerController.CharacterAnimator.GetBoneTransform(chestBone);
+            ownerPlayerController.CharacterAnimator.SetBoneLocalRotation(chestBone, chestTransform.localRotation * Quaternion.AngleAxis(ownerPlayerController.BodyDirection.right.x * clampAngle, ownerPlayerController.BodyDirection.forward));
         }
 
     }

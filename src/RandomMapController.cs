@@ -8,10 +8,10 @@ using UnityEngine.UI;
 public class RandomMapController : MonoBehaviour
 {
     private RandomMapDataClass saveFileRandomMapData;
-    private GameObject[] dr_MapStartingPointPrefabs;
-    private GameObject[] dr_RandomMap_BranchPrefabs;
-    private GameObject[] dr_RandomMap_NormalPrefabs;
-    private List<GameObject[]> dr_MapEndPointPrefabs;
+    private GameObject[] mapStartingPointPrefabs;
+    private GameObject[] randomMap_BranchPrefabs;
+    private GameObject[] randomMap_NormalPrefabs;
+    private List<GameObject[]> mapEndPointPrefabSets;
     private GameObject[] currentMapEndPointPrefabs;
     private GameObject[] enemyCreatePrefabs;
     private Dictionary<GameObject[], string> resourcePrefabsPathDictionary;
@@ -78,45 +78,45 @@ public class RandomMapController : MonoBehaviour
         #region 加载随机地图的预制体
 
         resourcePrefabsPathDictionary = new Dictionary<GameObject[], string>();
-        dr_MapEndPointPrefabs = new List<GameObject[]>();
+        mapEndPointPrefabSets = new List<GameObject[]>();
 
-        dr_MapStartingPointPrefabs = null;
-        dr_RandomMap_BranchPrefabs = null;
-        dr_RandomMap_NormalPrefabs = null;
+        mapStartingPointPrefabs = null;
+        randomMap_BranchPrefabs = null;
+        randomMap_NormalPrefabs = null;
         enemyCreatePrefabs = null;
 
         // An end-point set is added only when it loaded at least one prefab, so any index drawn
-        // from dr_MapEndPointPrefabs is a usable set.
+        // from mapEndPointPrefabSets is a usable set.
         var mapEndPoint_A = BaseSingleManage<ResourceManage>.Instance.LoadAllResource<GameObject>(prefabPath + "MapEndPointWayA");
         if (mapEndPoint_A != null && mapEndPoint_A.Length > 0)
         {
             resourcePrefabsPathDictionary.Add(mapEndPoint_A, prefabPath + "MapEndPointWayA");
-            dr_MapEndPointPrefabs.Add(mapEndPoint_A);
+            mapEndPointPrefabSets.Add(mapEndPoint_A);
         }
 
         var mapEndPoint_B = BaseSingleManage<ResourceManage>.Instance.LoadAllResource<GameObject>(prefabPath + "MapEndPointWayB");
         if (mapEndPoint_B != null && mapEndPoint_B.Length > 0)
         {
             resourcePrefabsPathDictionary.Add(mapEndPoint_B, prefabPath + "MapEndPointWayB");
-            dr_MapEndPointPrefabs.Add(mapEndPoint_B);
+            mapEndPointPrefabSets.Add(mapEndPoint_B);
         }
 
-        dr_MapStartingPointPrefabs = BaseSingleManage<ResourceManage>.Instance.LoadAllResource<GameObject>(prefabPath + "MapStartingPoint");
-        if (dr_MapStartingPointPrefabs != null)
+        mapStartingPointPrefabs = BaseSingleManage<ResourceManage>.Instance.LoadAllResource<GameObject>(prefabPath + "MapStartingPoint");
+        if (mapStartingPointPrefabs != null)
         {
-            resourcePrefabsPathDictionary.Add(dr_MapStartingPointPrefabs, prefabPath + "MapStartingPoint");
+            resourcePrefabsPathDictionary.Add(mapStartingPointPrefabs, prefabPath + "MapStartingPoint");
         }
 
-        dr_RandomMap_BranchPrefabs = BaseSingleManage<ResourceManage>.Instance.LoadAllResource<GameObject>(prefabPath + "RandomMap_Branch");
-        if (dr_RandomMap_BranchPrefabs != null)
+        randomMap_BranchPrefabs = BaseSingleManage<ResourceManage>.Instance.LoadAllResource<GameObject>(prefabPath + "RandomMap_Branch");
+        if (randomMap_BranchPrefabs != null)
         {
-            resourcePrefabsPathDictionary.Add(dr_RandomMap_BranchPrefabs, prefabPath + "RandomMap_Branch");
+            resourcePrefabsPathDictionary.Add(randomMap_BranchPrefabs, prefabPath + "RandomMap_Branch");
         }
 
-        dr_RandomMap_NormalPrefabs = BaseSingleManage<ResourceManage>.Instance.LoadAllResource<GameObject>(prefabPath + "RandomMap_Normal");
-        if (dr_RandomMap_NormalPrefabs != null)
+        randomMap_NormalPrefabs = BaseSingleManage<ResourceManage>.Instance.LoadAllResource<GameObject>(prefabPath + "RandomMap_Normal");
+        if (randomMap_NormalPrefabs != null)
         {
-            resourcePrefabsPathDictionary.Add(dr_RandomMap_NormalPrefabs, prefabPath + "RandomMap_Normal");
+            resourcePrefabsPathDictionary.Add(randomMap_NormalPrefabs, prefabPath + "RandomMap_Normal");
         }
 
         enemyCreatePrefabs = BaseSingleManage<ResourceManage>.Instance.LoadAllResource<GameObject>(prefabPath + "EnemyPrefabs");
@@ -294,8 +294,8 @@ public class RandomMapController : MonoBehaviour
         }
         else
         {
-            if (dr_MapStartingPointPrefabs == null || dr_MapStartingPointPrefabs.Length <= 0) return;
-            GameObject startingPointPrefab = dr_MapStartingPointPrefabs[Random.Range(0, dr_MapStartingPointPrefabs.Length)];
+            if (mapStartingPointPrefabs == null || mapStartingPointPrefabs.Length <= 0) return;
+            GameObject startingPointPrefab = mapStartingPointPrefabs[Random.Range(0, mapStartingPointPrefabs.Length)];
             GameObject startingPintInstance = Instantiate(startingPointPrefab);
             startingPintInstance.name = startingPointPrefab.name;
             startingPintInstance.transform.position = Vector3.zero;
@@ -311,11 +311,11 @@ public class RandomMapController : MonoBehaviour
             Vector3 sizeDelta = rectTransform.sizeDelta;
             Vector3 pos = rectTransform.position - sizeDelta / 2;
             // The save path is the folder path recorded for this set plus the prefab name.
-            randomMapRectClassList.Add(new RandomMapRectClass(resourcePrefabsPathDictionary[dr_MapStartingPointPrefabs] + "/" + startingPointPrefab.name, startingPintInstance, new Rect(pos, sizeDelta), ui_MiniMap_Transform.gameObject));
+            randomMapRectClassList.Add(new RandomMapRectClass(resourcePrefabsPathDictionary[mapStartingPointPrefabs] + "/" + startingPointPrefab.name, startingPintInstance, new Rect(pos, sizeDelta), ui_MiniMap_Transform.gameObject));
 
             int currentRouteMapCount = 0;
             int levelCreateEnemyHealthIncreasedValue = 0;
-            if (dr_RandomMap_NormalPrefabs != null && dr_RandomMap_NormalPrefabs.Length != 0 && dr_MapEndPointPrefabs.Count > 0)
+            if (randomMap_NormalPrefabs != null && randomMap_NormalPrefabs.Length != 0 && mapEndPointPrefabSets.Count > 0)
             {
                 Scene currentScene = SceneManager.GetActiveScene();
                 string sceneName = currentScene.name;
@@ -333,7 +333,7 @@ public class RandomMapController : MonoBehaviour
                 levelCreateEnemyHealthIncreasedValue = totalEnemyTrophyMoneyCount / (totalRouteMapCount - createShopRoomCount);
 
                 branchRandomMapIndex = -1;
-                if (dr_RandomMap_BranchPrefabs != null && dr_RandomMap_BranchPrefabs.Length != 0)
+                if (randomMap_BranchPrefabs != null && randomMap_BranchPrefabs.Length != 0)
                 {
                     // Random.Range with ints excludes the upper bound, so with a total of 7 the
                     // branch step is 1 to 6. Max(2, ...) keeps the range from being empty.
@@ -551,7 +551,7 @@ public class RandomMapController : MonoBehaviour
             // The room at step totalRouteMapCount always comes from one of the end-point sets.
             if (routeMapCount == totalRouteMapCount)
             {
-                randomPrefabArray = dr_MapEndPointPrefabs[Random.Range(0, dr_MapEndPointPrefabs.Count)];
+                randomPrefabArray = mapEndPointPrefabSets[Random.Range(0, mapEndPointPrefabSets.Count)];
                 //防止重复
                 if (randomPrefabArray.Length != 0)
                 {
@@ -572,7 +572,7 @@ public class RandomMapController : MonoBehaviour
                                 return false;
                             }))
                         {
-                            randomPrefabArray = dr_MapEndPointPrefabs[Random.Range(0, dr_MapEndPointPrefabs.Count)];
+                            randomPrefabArray = mapEndPointPrefabSets[Random.Range(0, mapEndPointPrefabSets.Count)];
                         }
                         else
                         {
@@ -583,7 +583,7 @@ public class RandomMapController : MonoBehaviour
             }
             else if (routeMapCount == branchRandomMapIndex)
             {
-                randomPrefabArray = dr_RandomMap_BranchPrefabs;
+                randomPrefabArray = randomMap_BranchPrefabs;
             }
             else if (createShopRoomCount > 0 && ToolExpand.RandomProbability(25f + (routeMapCount - 1) * (75f / (totalRouteMapCount - 2))))
             {
@@ -594,7 +594,7 @@ public class RandomMapController : MonoBehaviour
             //有分叉就做一个终点
             else if (branchRandomMapIndex >= 0 && randomMapRectClassList.Exists(item =>
                 {
-                    foreach (var mapEndPointArray in dr_MapEndPointPrefabs)
+                    foreach (var mapEndPointArray in mapEndPointPrefabSets)
                     {
                         foreach (var item_mapEndPoint in mapEndPointArray)
                         {
@@ -609,7 +609,7 @@ public class RandomMapController : MonoBehaviour
                 }))
             {
                 routeMapCount = totalRouteMapCount - 1;
-                randomPrefabArray = dr_MapEndPointPrefabs[Random.Range(0, dr_MapEndPointPrefabs.Count)];
+                randomPrefabArray = mapEndPointPrefabSets[Random.Range(0, mapEndPointPrefabSets.Count)];
                 //防止重复
                 if (randomPrefabArray.Length != 0)
                 {
@@ -628,7 +628,7 @@ public class RandomMapController : MonoBehaviour
                                 return false;
                             }))
                         {
-                            randomPrefabArray = dr_MapEndPointPrefabs[Random.Range(0, dr_MapEndPointPrefabs.Count)];
+                            randomPrefabArray = mapEndPointPrefabSets[Random.Range(0, mapEndPointPrefabSets.Count)];
                         }
                         else
                         {
@@ -639,7 +639,7 @@ public class RandomMapController : MonoBehaviour
             }
             else
             {
-                randomPrefabArray = dr_RandomMap_NormalPrefabs;
+                randomPrefabArray = randomMap_NormalPrefabs;
             }
 
             // Picks a prefab from the chosen set, redrawing up to 50 times to avoid a name already

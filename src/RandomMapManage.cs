@@ -22,15 +22,15 @@ public class RandomMapManage : BaseSingleManage<RandomMapManage>
             if (_randomMapController == null)
             {
                 // 实例化随机地图管理器
-                GameObject rmcGo = MonoBehaviour.Instantiate(BaseSingleManage<ResourceManage>.Instance.LoadResource<GameObject>("Base/RandomMapController"));
-                _randomMapController = rmcGo.GetComponent<RandomMapController>();
+                GameObject randomMapControllerObject = MonoBehaviour.Instantiate(BaseSingleManage<ResourceManage>.Instance.LoadResource<GameObject>("Base/RandomMapController"));
+                _randomMapController = randomMapControllerObject.GetComponent<RandomMapController>();
                 // The map is initialised before the scene-load listener is added, so
                 // ClearRandomMap can never fire on a controller that has not been set up.
                 _randomMapController.InitializationRandomMap();
                 // 添加事件监听
                 BaseSingleManage<EventCenterManage>.Instance.AddEventListener(EventEnum.场景加载开始, _randomMapController.ClearRandomMap);
                 // 不销毁随机地图管理器物体
-                MonoBehaviour.DontDestroyOnLoad(rmcGo);
+                MonoBehaviour.DontDestroyOnLoad(randomMapControllerObject);
             }
             // After the first access this returns the cached instance; if the object is destroyed,
             // Unity's null check makes the next access build a new one.

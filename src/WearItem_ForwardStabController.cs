@@ -36,12 +36,12 @@ public class WearItem_ForwardStabController : PlayerWearItemController
         if (playerWearItemController == null) { playerWearItemController = this; }
         if (playerWearItemController is PlayerWearItemController)
         {
-            PlayerWearItemController g = playerWearItemController as PlayerWearItemController;
+            PlayerWearItemController wearItemController = playerWearItemController as PlayerWearItemController;
             // Checking and clearing AllowUse before starting the cooldown means a second press
             // during cooldown does nothing.
-            if (g.AllowUse == false) return;
-            g.AllowUse = false;
-            g.EnterCDState(g.UseWearItemCDTime);
+            if (wearItemController.AllowUse == false) return;
+            wearItemController.AllowUse = false;
+            wearItemController.EnterCDState(wearItemController.UseWearItemCDTime);
 
 			//前刺特效
             ToolExpand.CreateEffect(LoadResourcesPrefabsPath + "ForwardStab/Effect_ForwardStab", ownerPlayerController, Vector3.negativeInfinity, default(Quaternion), (effectController) =>

@@ -27,10 +27,10 @@ public class WearItem_FrostGrenadeController : PlayerWearItemController
         if (playerWearItemController == null) { playerWearItemController = this; }
         if (playerWearItemController is PlayerWearItemController)
         {
-            PlayerWearItemController g = playerWearItemController as PlayerWearItemController;
-            if (g.AllowUse == false) return;
-            g.AllowUse = false;
-            g.EnterCDState(g.UseWearItemCDTime);
+            PlayerWearItemController wearItemController = playerWearItemController as PlayerWearItemController;
+            if (wearItemController.AllowUse == false) return;
+            wearItemController.AllowUse = false;
+            wearItemController.EnterCDState(wearItemController.UseWearItemCDTime);
 
 			//爆炸范围特效
             string effectPrefabPath = LoadResourcesPrefabsPath + "FrostGrenade/Effect_FrostGrenade";
