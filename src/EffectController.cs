@@ -62,7 +62,7 @@ public class EffectController : ObjectController
     /// <summary>
     /// 最大存在帧数，250*0.02秒等于5秒
     /// </summary>
-    protected float allowExistTime = 250;
+    protected float allowExistTime = AllowExistTime;
     /// <summary>
     /// 播放速度
     /// </summary>

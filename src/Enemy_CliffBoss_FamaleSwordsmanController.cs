@@ -513,8 +513,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                             effectPrefabPath = loadResourcesPrefabsPath + "Effect_TrackThunderAttack";
                             ToolExpand.CreateEffect(effectPrefabPath, this, new Vector3(posX, posY, 0), quaternion, (EffectController trackThunderAttack_ec) =>
                             {
-                                EffectController ec2 = trackThunderAttack_ec;
-                                ec2.SetEventActionDictionary(new Dictionary<int, UnityAction>()
+                                trackThunderAttack_ec.SetEventActionDictionary(new Dictionary<int, UnityAction>()
                                 {
                                     { 12,delegate ()
                                         {
@@ -545,8 +544,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                                              Vector3 createPos = new Vector3(trackThunderAttack_ec.transform.position.x, other.bounds.max.y);
                                              ToolExpand.CreateEffect(effectPrefabPath, this, createPos, default, (EffectController trackThunderExplosion_ec) =>
                                              {
-                                                 EffectController ec3 = trackThunderExplosion_ec;
-                                                 ec3.SetEventActionDictionary(new Dictionary<int, UnityAction>()
+                                                 trackThunderExplosion_ec.SetEventActionDictionary(new Dictionary<int, UnityAction>()
                                                  {
                                                      { 8,delegate ()
                                                         {
@@ -1040,10 +1038,8 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
             Transform createPoint = BodyDirection.right.x > 0 ? ToolExpand.FindTransformByTag(CharacterAnimator.GetBoneTransform(HumanBodyBones.RightHand), "WeaponTake_RightHand") :
             ToolExpand.FindTransformByTag(CharacterAnimator.GetBoneTransform(HumanBodyBones.LeftHand), "WeaponTake_LeftHand");
 
-            Transform parentTF = createPoint;
-            parentTF = createPoint;
             AddBeHurtHideEffect(effectController); //把被受击隐藏脚本加到特效上
-            effectController.transform.SetParent(parentTF);
+            effectController.transform.SetParent(createPoint);
             effectController.transform.localPosition = Vector3.zero;
             effectController.transform.localRotation = Quaternion.identity; //调整身子
         });
@@ -1119,8 +1115,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                                          });
 
                                          ec_trackThunderAttack.SetHurtValue(20 + (AtMapIndex - 1) * 20 * CharacterData.AdditionalAttackPowerPercentage);
-                                         EffectController ec2 = ec_trackThunderAttack;
-                                         ec2.SetEventActionDictionary(new Dictionary<int, UnityAction>()
+                                         ec_trackThunderAttack.SetEventActionDictionary(new Dictionary<int, UnityAction>()
                                          {
                                              {12, delegate ()
                                                 {
@@ -1150,8 +1145,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                                                  Vector3 createPos = new Vector3(ec_trackThunderAttack.transform.position.x, other.bounds.max.y); //创建位置
                                                  ToolExpand.CreateEffect(effectPrefabPath, this, createPos, default, (EffectController ec_trackThunderExplosion) =>
                                                  {
-                                                     EffectController ec3 = ec_trackThunderExplosion;
-                                                     ec3.SetEventActionDictionary(new Dictionary<int, UnityAction>()
+                                                     ec_trackThunderExplosion.SetEventActionDictionary(new Dictionary<int, UnityAction>()
                                                      {
                                                          {
                                                              8, delegate ()
@@ -1783,8 +1777,7 @@ public class Enemy_CliffBoss_FamaleSwordsmanController : EnemyBossController
                         //传送结束特效
                         ToolExpand.CreateEffect(effectPrefabPath, this, createPos, Quaternion.identity,  (EffectController ec_TeleportEnd) =>
                         {
-                            EffectController ecEnd = ec_TeleportEnd;
-                            ecEnd.SetEventActionDictionary(new Dictionary<int, UnityAction>()
+                            ec_TeleportEnd.SetEventActionDictionary(new Dictionary<int, UnityAction>()
                             {
                                 { 8, delegate()
                                     {

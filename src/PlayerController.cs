@@ -1717,7 +1717,7 @@ public class PlayerController : CharacterController
 			}
 
 			// Ground contact resets gravity to -1. A ceiling hit sets -0.7.
-			gravity = -1f;
+			gravity = Gravity;
 
 			isExitGround = false;
 		}
@@ -1786,7 +1786,7 @@ public class PlayerController : CharacterController
 				if (uponGroundSlope == null) uponGroundSlope = collision.transform;
 			}
 
-			gravity = -1f;
+			gravity = Gravity;
 
 			if (!ToolExpand.IsInEnumParams(CurrentAnimationStatus, CharacterAnimationStatusEnum.爬梯))
 			{

@@ -442,7 +442,7 @@ public class UI_PauseMenuPanelController : UIController
             GameObject getKeyGo = null;
             // Row index Length / 2 is 1 for the three-row grid, the equipment row. Slot i of that
             // row shows PlayerWearItem[i + 1], so index 0 of PlayerWearItem is never shown here.
-            itemRectTransform = playerDataItemArray[(int)playerDataItemArray.Length / 2][i];
+            itemRectTransform = playerDataItemArray[playerDataItemArray.Length / 2][i];
             // Columns 4 and up are weapon bag slots, and each has a "GetKeyPanel" child that shows
             // the take-out key.
             if (i >= 4)
@@ -492,10 +492,10 @@ public class UI_PauseMenuPanelController : UIController
         }
         //设置：玩家属性UI
         int playerAdditionalAttributeUICount = playerControl.PlayerData.MaxAdditionalAttributeCount.CurrentCount;
-        for (int i = 0; i < playerDataItemArray[(int)playerDataItemArray.Length / 2 + 1].Length; i++)
+        for (int i = 0; i < playerDataItemArray[playerDataItemArray.Length / 2 + 1].Length; i++)
         {
             bool isShow = i < playerAdditionalAttributeUICount;
-            RectTransform playerAdditionalAttributeUIRectTransform = playerDataItemArray[(int)playerDataItemArray.Length / 2 + 1][i];
+            RectTransform playerAdditionalAttributeUIRectTransform = playerDataItemArray[playerDataItemArray.Length / 2 + 1][i];
             if (playerAdditionalAttributeUIRectTransform)
             {
                 SetPlayerDataUI(new PlayerDataUIClass()
@@ -518,7 +518,7 @@ public class UI_PauseMenuPanelController : UIController
                 {
                     // Each checked item takes the next attribute slot. More than six checked items
                     // would overrun the row.
-                    RectTransform playerAdditionalAttributeUIRectTransform = playerDataItemArray[(int)playerDataItemArray.Length / 2 + 1][playerAdditionalAttributeItemIndex++];
+                    RectTransform playerAdditionalAttributeUIRectTransform = playerDataItemArray[playerDataItemArray.Length / 2 + 1][playerAdditionalAttributeItemIndex++];
                     PlayerDataUIClass playerDataUI = new PlayerDataUIClass()
                     {
                         UIIconResourcePath = playerAdditionalAttributeItemList[i].AttributeItemIconResourcePath,
