@@ -1,4 +1,4 @@
-// Enemies and bosses (W11) and the damage between them and the player (W12). Enemy, effect and
+// Enemies and bosses and the damage between them and the player. Enemy, effect and
 // room prefabs are level content and not written: each test builds the prefab it needs (the
 // components and child points its scripts look up) and hands it to the game's pool under the
 // prefab's path, where the game then takes it as it would a loaded prefab. Collisions and

@@ -1,4 +1,4 @@
-// The game end (W16): the final interaction (the 互动 key, R, at the guide after the last boss), the
+// The game end: the final interaction (the 互动 key, R, at the guide after the last boss), the
 // ending's effects, the end panel and the next run. The ending's effects are level content and not
 // written: the test hands the game's pool the four prefabs the ending creates; their frame events
 // (the NPC at frame 10 of its arrival, the end at frame 875 of the ending) run in the effects' time.

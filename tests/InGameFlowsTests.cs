@@ -1,4 +1,4 @@
-// In-game flows from the start: pause (W1), death (W16), map (W14), music and camera (W17). A new
+// In-game flows from the start: pause, death, map, music and camera. A new
 // game from the index panel reaches "Forest"; input comes back at frame 10 of the player's arrival
 // effect (a view). Other effects are level content and not written, so a test hands the game's pool
 // the effect prefab its flow needs, built as the level holds it (a GameObject with its controller).

@@ -1,4 +1,4 @@
-// Weapons and wear items (W3, W4, W5): each is put on the player through an item built as its
+// Weapons and wear items: each is put on the player through an item built as its
 // prefab holds it (an ItemController with the wear controller below it), picked up with the
 // interact key, then used with the bound keys; cool-downs, use counts and the exchange of two slots.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The menu and settings jobs M1-M11 from the start, by keys (a click where only the mouse leads),
+// The menu and settings jobs from the start, by keys (a click where only the mouse leads),
 // then the rules they rest on. "Kept and restored": quit as the host does, boot again in the same folder.
 using System.IO;
 using System.Linq;
@@ -62,7 +62,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M1_StartShowsTheIndexWithNewGameOrContinueByTheSlotsFile()
+    public void StartShowsTheIndexWithNewGameOrContinueByTheSlotsFile()
     {
         Harness.Boot();
         Assert.True(Shown("Button_NewGame"));
@@ -79,7 +79,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M2_NewGameResetsTheStoryAndEntersTheForestWithThePlayer()
+    public void NewGameResetsTheStoryAndEntersTheForestWithThePlayer()
     {
         Harness.Boot();
         Game.IsEndTeachingGetKey = true;
@@ -94,7 +94,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M3_ContinueBringsBackTheSavedSceneFlagsAndUnlocks()
+    public void ContinueBringsBackTheSavedSceneFlagsAndUnlocks()
     {
         string dir = Harness.Boot();
         Harness.Keys(KeyCode.Return);
@@ -114,7 +114,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M4_ChoosingAnotherSlotShowsItsNumberAndNewGame()
+    public void ChoosingAnotherSlotShowsItsNumberAndNewGame()
     {
         Harness.Boot(SavedGame());
         Lines(KeyCode.DownArrow, KeyCode.Return); // Save Files (New Game is hidden)
@@ -129,7 +129,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M5_DeletingASlotThroughThePopUpRemovesItsFile()
+    public void DeletingASlotThroughThePopUpRemovesItsFile()
     {
         string dir = SavedGame();
         Harness.Boot(dir);
@@ -147,7 +147,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M6_AGameFileIsKeyIvAndCiphertextThatLoadsBackToTheSameValues()
+    public void AGameFileIsKeyIvAndCiphertextThatLoadsBackToTheSameValues()
     {
         string dir = Harness.Boot();
         Harness.Keys(KeyCode.Return);
@@ -166,7 +166,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M7_SoundSettingsAreAppliedToTheMusicKeptAndRestored()
+    public void SoundSettingsAreAppliedToTheMusicKeptAndRestored()
     {
         string dir = Harness.Boot();
         OpenSettingsPage(3);
@@ -183,7 +183,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M8_VideoSettingsChangeTheScreenAndAreRestored()
+    public void VideoSettingsChangeTheScreenAndAreRestored()
     {
         string dir = Harness.Boot();
         Assert.Equal(FullScreenMode.ExclusiveFullScreen, Screen.fullScreenMode);
@@ -201,7 +201,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M9_AKeyboardRebindIsUsedKeptAndRestoredAndAHeldKeyIsRefused()
+    public void AKeyboardRebindIsUsedKeptAndRestoredAndAHeldKeyIsRefused()
     {
         string dir = Harness.Boot();
         OpenSettingsPage(0);
@@ -225,7 +225,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M10_TheChosenLanguageIsKeptAndRestored()
+    public void TheChosenLanguageIsKeptAndRestored()
     {
         string dir = Harness.Boot();
         Assert.Equal(LanguageTypeEnum.English, Settings.LanguageType);
@@ -240,7 +240,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void M11_QuitFromTheIndexWritesTheBaseDataFileAndEndsTheStart()
+    public void QuitFromTheIndexWritesTheBaseDataFileAndEndsTheStart()
     {
         string dir = Harness.NewDataDir();
         string output = Harness.Host(dir, "DownArrow", "DownArrow", "DownArrow", "Return", "DownArrow"); // Quit Game

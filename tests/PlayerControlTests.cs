@@ -1,4 +1,4 @@
-// Moving (W2): the player reads its bound keys each frame, and its state, facing and velocity
+// Moving: the player reads its bound keys each frame, and its state, facing and velocity
 // change. A jump needs the ground, which only physics finds, so it is engine-bound.
 using UnityEngine;
 using UnityEngine.StandIn;

@@ -1,4 +1,4 @@
-// The player's effect statuses (W12), set as enemies' effects and traps set them: an enemy's blow with
+// The player's effect statuses, set as enemies' effects and traps set them: an enemy's blow with
 // its stun time, the rotating plank, the cyber sickle's swing, the ice fog. The ice knight's strike
 // and the player's own items give theirs by the call those make, AddCharacterEffectStatus, and the
 // test makes it as they do; no enemy or trap burns or imprisons the player, so burn and imprisonment

@@ -1,4 +1,4 @@
-// The random map (issue 14): a new game builds the forest from its rooms, joined access point to
+// The random map: a new game builds the forest from its rooms, joined access point to
 // access point, with a minimap tile for each; quit and Continue build the same map from the save.
 // Rooms are level content and not written, so the test builds them as the level holds them, with
 // just what the map code looks up (rect, AccessPoints, UIMiniMap with its MiniMapAccessPoints a

@@ -1,4 +1,4 @@
-// In the world (W6-W10, W13, W15). Interactives and effects are level content and not written, so
+// In the world. Interactives and effects are level content and not written, so
 // each test builds the object with the components its code looks up, puts it at the player and
 // drives it as the engine would: the trigger message, the 互动 key (R), 确认 (Return) held on a
 // panel, a click on a panel's item, or an animation event sent as a message.
