@@ -285,15 +285,24 @@ public class WorldTests
         Assert.True(player.AllowInputEvent);
     }
 
+    /// <summary>A lift at the player, going from there to 10 units up, with the player on it.</summary>
+    private static LiftMovingController Lift(PlayerController player, out Transform bottom, out Transform top)
+    {
+        bottom = new GameObject("Bottom").transform;
+        top = new GameObject("Top").transform;
+        bottom.position = player.transform.position;
+        top.position = player.transform.position + Vector3.up * 10;
+        Transform[] points = { bottom, top };
+        LiftMovingController lift = Place<LiftMovingController>(player, "Lift", l => (l.MovingSpeed, l.NextMovePoints) = (25, points));
+        Engine.Invoke(lift, "OnTriggerEnter", player.GetComponent<Collider>());
+        return lift;
+    }
+
     [Fact]
     public void LiftCarriesThePlayerToItsNextPoint()
     {
         PlayerController player = Harness.NewGame();
-        Transform bottom = new GameObject("Bottom").transform, top = new GameObject("Top").transform;
-        bottom.position = player.transform.position;
-        top.position = player.transform.position + Vector3.up * 10;
-        LiftMovingController lift = Place<LiftMovingController>(player, "Lift", l => (l.MovingSpeed, l.NextMovePoints) = (25, new[] { bottom, top }));
-        Engine.Invoke(lift, "OnTriggerEnter", player.GetComponent<Collider>());
+        LiftMovingController lift = Lift(player, out Transform bottom, out Transform top);
         Harness.Keys(KeyCode.R);
         Assert.Equal(top.position, lift.transform.position);
         Assert.Equal(top.position.y, player.transform.position.y, 1);
@@ -305,11 +314,7 @@ public class WorldTests
     public void LiftLeftBehindMidTripEndsTheTripAndCanBeUsedAgain()
     {
         PlayerController player = Harness.NewGame();
-        Transform bottom = new GameObject("Bottom").transform, top = new GameObject("Top").transform;
-        bottom.position = player.transform.position;
-        top.position = player.transform.position + Vector3.up * 10;
-        LiftMovingController lift = Place<LiftMovingController>(player, "Lift", l => (l.MovingSpeed, l.NextMovePoints) = (25, new[] { bottom, top }));
-        Engine.Invoke(lift, "OnTriggerEnter", player.GetComponent<Collider>());
+        LiftMovingController lift = Lift(player, out Transform bottom, out Transform top);
         Devices.Press(KeyCode.R);
         Engine.Run(3);
         Devices.Release(KeyCode.R);
