@@ -615,9 +615,9 @@ public class Enemy_CyberBoss_GunmanController : EnemyBossController
             {
                 { 30, ()=>
                 {
-                    // The boss lands 3.5 units inside the arena limit on the side farther from the
-                    // target, and then faces inward. For example, a target near the left edge
-                    // sends the boss to RangeRight.x - 3.5, facing left.
+                    // The boss lands 3.5 units inside the arena limit on the side nearer the
+                    // target, within reach of its bullet fan, and then faces inward. For example,
+                    // a target near the left edge sends the boss to RangeLeft.x + 3.5, facing right.
                     var x = BaseSingleManage<CameraManage>.Instance.LimitRangePosition.RangeLeft.x+3.5f;
                     Vector3 forward = Vector3.right;
                     if ((targetController.transform.position.x - BaseSingleManage<CameraManage>.Instance.LimitRangePosition.RangeLeft.x) > BaseSingleManage<CameraManage>.Instance.LimitRangePosition.RangeRight.x - targetController.transform.position.x)
