@@ -127,30 +127,37 @@ public class LiftMovingController : ObjectController, ToolExpand.IInteractiveIte
             // 距离小于等于0.1f且移动向量与方向一致
             if (Vector2.Distance(transform.position, MovingTarget.position) <= 0.1f || moveDirectionDot <= 0)
             {
-                EndMoving();
-                if (movePositionQueue.Count > 0)
-                {
-                    // The reached point goes to the back of the queue, so the points cycle
-                    // endlessly, for example A, B, C, A.
-                    movePositionQueue.Enqueue(MovingTarget);
-                    GetNextMovingTarget();
-                    // Manual lifts unlock interaction here only when there are more points. With a
-                    // single point, IsInteractiveing stays true after the first trip.
-                    if (IsAutoMoing)
-                    {
-                        StartMoving();
-                    }
-                    else
-                    {
-                        IsInteractiveing = false;
-                    }
-                }
-                ArriveAtDestinationCallBack?.Invoke();
-                // Cleared after each arrival so that subscribers, such as the effect's PushPool,
-                // run only once.
-                ArriveAtDestinationCallBack = null;
+                ArriveAtMovingTarget();
             }
         }
+    }
+    /// <summary>
+    /// 到达移动目标点
+    /// </summary>
+    private void ArriveAtMovingTarget()
+    {
+        EndMoving();
+        if (movePositionQueue.Count > 0)
+        {
+            // The reached point goes to the back of the queue, so the points cycle
+            // endlessly, for example A, B, C, A.
+            movePositionQueue.Enqueue(MovingTarget);
+            GetNextMovingTarget();
+            // Manual lifts unlock interaction here only when there are more points. With a
+            // single point, IsInteractiveing stays true after the first trip.
+            if (IsAutoMoing)
+            {
+                StartMoving();
+            }
+            else
+            {
+                IsInteractiveing = false;
+            }
+        }
+        ArriveAtDestinationCallBack?.Invoke();
+        // Cleared after each arrival so that subscribers, such as the effect's PushPool,
+        // run only once.
+        ArriveAtDestinationCallBack = null;
     }
     /// <summary>
     /// 激活升降机
@@ -171,20 +178,14 @@ public class LiftMovingController : ObjectController, ToolExpand.IInteractiveIte
     /// </summary>
     protected virtual void ResetLift()
     {
-        bool wasMoving = isMoving;
         isActive = false;
-        EndMoving();
-        if (wasMoving && !IsAutoMoing)
+        // A manual lift left behind mid-trip arrives at once, so it can be used again.
+        if (isMoving && !IsAutoMoing)
         {
-            if (movePositionQueue.Count > 0)
-            {
-                movePositionQueue.Enqueue(MovingTarget);
-                GetNextMovingTarget();
-                IsInteractiveing = false;
-            }
-            ArriveAtDestinationCallBack?.Invoke();
-            ArriveAtDestinationCallBack = null;
+            ArriveAtMovingTarget();
+            return;
         }
+        EndMoving();
     }
 
     /// <summary>
