@@ -617,8 +617,8 @@ public abstract class EnemyController : CharacterController
         // The shield absorbs damage before HP. With 80 damage and a shield of 30, the shield takes
         // the hit first and HP then loses the remaining 50.
         float hpHurtValue = characterHurtData.HurtValue, oldShieldValue = CharacterData.ShieldValue;
-        CharacterData.ShieldValue = Mathf.Max(oldShieldValue - hpHurtValue, 0);
-        hpHurtValue = Mathf.Max(hpHurtValue - Mathf.Max(oldShieldValue, 0), 0);
+        CharacterData.ShieldValue -= hpHurtValue;
+        hpHurtValue = Mathf.Max(hpHurtValue - oldShieldValue, 0);
         CharacterData.HP -= hpHurtValue;
         if (IsCurrentInCharacterEffectStatus(CharacterEffectStatusEnum.触电))
         {

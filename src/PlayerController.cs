@@ -2606,17 +2606,17 @@ public class PlayerController : CharacterController
 
 		#region 护盾
 		// The shield takes the hit after the damage-reduction step and the extra hurt percentage
-		// are applied. The shield is lowered by the whole scaled hit, but not below 0, and then
-		// the shield's earlier value is taken off the damage, which does not go below 0. Example:
+		// are applied. The shield is lowered by the whole scaled hit (its setter stops at 0), and
+		// then the shield's earlier value is taken off the damage, which does not go below 0. Example:
 		// hit 20 with 10 percent reduction gives 18; a hurt percentage of 0.5 raises it to 27; a
 		// shield of 5 drops to 0 and the damage becomes 22.
-		float getShieldValue = Mathf.Max(0f, CharacterData.ShieldValue);
+		float getShieldValue = CharacterData.ShieldValue;
 
 		// TotalBeHurtValuePercentage is used as a fraction, so 0.5 means the hit becomes 50
 		// percent larger. DamageReductionPercentage is on a 0 to 100 scale instead.
 		afterHurtValue += afterHurtValue * TotalBeHurtValuePercentage;
 
-		CharacterData.ShieldValue = Mathf.Max(0f, CharacterData.ShieldValue - afterHurtValue);
+		CharacterData.ShieldValue -= afterHurtValue;
 
 		afterHurtValue = Mathf.Max(0f, afterHurtValue - getShieldValue);
 		#endregion
