@@ -228,7 +228,7 @@ public class WearItem_BacktrackingTeleportController:PlayerWearItemController
 		{
 			playerWearItemControllerInstance.StopEffectiveUsingState();
 			playerWearItemControllerInstance.EnterCDState(playerWearItemControllerInstance.UseWearItemCDTime);
-			ec_PointDictionary[playerWearItemControllerInstance].PushPool();
+			ec_Point.PushPool();
 			ec_PointDictionary[playerWearItemControllerInstance]=null;
 		}
 	}

@@ -385,7 +385,7 @@ public class WearItem_GunFortController : PlayerWearItemController
                 // added on first use, so there is nothing to pool for it.
                 if (ec_GunFortDictionary.TryGetValue(wearItemController, out EffectController ecGunFort) && ecGunFort)
                 {
-                    ec_GunFortDictionary[wearItemController].PushPool();
+                    ecGunFort.PushPool();
                     ec_GunFortDictionary[wearItemController] = null;
                 }
             }
