@@ -16,6 +16,11 @@ public class UnlockWearItemInteractiveController : MonoBehaviour, ToolExpand.IIn
 
     private Queue<string> dialogueTextQueue;
 
+    /// <summary>
+    /// 第二次见面的对话
+    /// </summary>
+    private static readonly string[] SecondMeetingDialogue = { "收集到的武器蓝图，可以选择使用水晶来铸造。", "来看看都需要打造哪些装备吧。" };
+
     public Transform AttachedTransform
     {
         get
@@ -37,7 +42,7 @@ public class UnlockWearItemInteractiveController : MonoBehaviour, ToolExpand.IIn
         dialogueTextQueue = BaseSingleManage<GameManage>.Instance.IsEndFirstTimeDialogueSecondNPC
             ? (BaseSingleManage<GameManage>.Instance.IsEndSecondTimeDialogueSecondNPC
                 ? null
-                : new Queue<string>(new List<string>() { "收集到的武器蓝图，可以选择使用水晶来铸造。", "来看看都需要打造哪些装备吧。" }))
+                : new Queue<string>(SecondMeetingDialogue))
             : new Queue<string>(new List<string>()
         {
         "你好，我叫莉莉。",
@@ -154,7 +159,7 @@ public class UnlockWearItemInteractiveController : MonoBehaviour, ToolExpand.IIn
             // Second meeting waits until the player holds at least one crystal.
             if (BaseSingleManage<PlayerManage>.Instance.PlayerData.CrystalCount <= 0) return;
 
-            dialogueTextQueue = new Queue<string>(new List<string>() { "收集到的武器蓝图，可以选择使用水晶来铸造。", "来看看都需要打造哪些装备吧。" });
+            dialogueTextQueue = new Queue<string>(SecondMeetingDialogue);
             BaseSingleManage<GameManage>.Instance.IsEndSecondTimeDialogueSecondNPC = true;
 
             callBack = () =>
