@@ -170,7 +170,7 @@ public class UIController : MonoBehaviour
     /// Cleanup happens in OnDestroy, so the language listener stays registered for the whole life
     /// of the object and not only while it is enabled.
     /// </summary>
-    private void OnDestroy()
+    protected virtual void OnDestroy()
     {
         //移除所有引用该Transform的字典键值对
         ToolExpand.TimeExpand.RemoveDictionaryKey(this);

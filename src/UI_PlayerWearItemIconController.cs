@@ -35,13 +35,23 @@ public class UI_PlayerWearItemIconController : UI_PlayerGetKeyController
     //初始化
     protected override void Awake()
     {
-        // Listeners are added once per instance and removed nowhere in this class; each handler
-        // checks that the event's controller is the one this icon shows.
+        // Listeners are added once per instance and removed in OnDestroy; each handler checks
+        // that the event's controller is the one this icon shows.
         BaseSingleManage<EventCenterManage>.Instance.AddEventListener<ToolExpand.IPlayerWearItemController>(EventEnum.道具进入冷却状态, UpdateWearItemIconCDTime);
         BaseSingleManage<EventCenterManage>.Instance.AddEventListener<ToolExpand.IPlayerWearItemController>(EventEnum.道具进入不可用状态, EnterWearItemIconUnableUse);
         BaseSingleManage<EventCenterManage>.Instance.AddEventListener<ToolExpand.IPlayerWearItemController>(EventEnum.道具解除不可用状态, RemoveWearItemIconUnableUse);
         BaseSingleManage<EventCenterManage>.Instance.AddEventListener<ToolExpand.IPlayerWearItemController>(EventEnum.道具进入持续激活状态, UpdateWearItemIconEffectiveUsing);
         BaseSingleManage<EventCenterManage>.Instance.AddEventListener<ToolExpand.IPlayerWearItemController>(EventEnum.道具重置状态, ResetWearItemIcon);
+    }
+
+    protected override void OnDestroy()
+    {
+        BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener<ToolExpand.IPlayerWearItemController>(EventEnum.道具进入冷却状态, UpdateWearItemIconCDTime);
+        BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener<ToolExpand.IPlayerWearItemController>(EventEnum.道具进入不可用状态, EnterWearItemIconUnableUse);
+        BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener<ToolExpand.IPlayerWearItemController>(EventEnum.道具解除不可用状态, RemoveWearItemIconUnableUse);
+        BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener<ToolExpand.IPlayerWearItemController>(EventEnum.道具进入持续激活状态, UpdateWearItemIconEffectiveUsing);
+        BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener<ToolExpand.IPlayerWearItemController>(EventEnum.道具重置状态, ResetWearItemIcon);
+        base.OnDestroy();
     }
 
     //初始化玩家穿戴物品图标
