@@ -26,6 +26,10 @@ public class CameraController :  ObjectController
     /// </summary>
     public float OrthographicSize = 9f;
     /// <summary>
+    /// 摄像机当前大小（背景按此缩放）
+    /// </summary>
+    private float currentOrthographicSize;
+    /// <summary>
     /// 摄像机摇晃数值
     /// </summary>
     public Vector3 ShakeStrength = Vector3.zero;
@@ -143,6 +147,7 @@ public class CameraController :  ObjectController
         // Collected before SetOrthographicSize, because that method returns without doing anything
         // while allCameras is null.
         allCameras = ToolExpand.GetAllComponents<Camera>(transform);
+        currentOrthographicSize = OrthographicSize;
         SetOrthographicSize(OrthographicSize);
         //初始化跟随目标
         if (FollowTarget)
@@ -330,7 +335,8 @@ public class CameraController :  ObjectController
 
         //设置背景大小
         if (BackGround)
-            BackGround.localScale *= orthographicSize / OrthographicSize;
+            BackGround.localScale *= orthographicSize / currentOrthographicSize;
+        currentOrthographicSize = orthographicSize;
     }
 
     /// <summary>
@@ -350,9 +356,9 @@ public class CameraController :  ObjectController
 
         //设置背景大小
         if (BackGround)
-            BackGround.localScale *= orthographicSize / OrthographicSize;
+            BackGround.localScale *= orthographicSize / currentOrthographicSize;
 
-        OrthographicSize = orthographicSize;
+        OrthographicSize = currentOrthographicSize = orthographicSize;
         for (int i = 0; i < allCameras.Count; i++)
         {
             if (allCameras[i].orthographic)

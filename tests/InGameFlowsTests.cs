@@ -156,4 +156,19 @@ public class InGameFlowsTests
         Assert.Equal(player.transform.position.y + camera.YDistance, camera.transform.position.y, 1);
         Assert.Empty(Harness.Exceptions);
     }
+
+    [Fact]
+    public void CameraZoomsScaleTheBackgroundToTheCameraSizeAndTheResetRestoresIt()
+    {
+        Harness.NewGame();
+        CameraController camera = Camera.main.GetComponent<CameraController>();
+        camera.BackGround = new GameObject("BackGround").transform;
+        // a boss fight's size, then the death zoom, each asked twice
+        BaseSingleManage<CameraManage>.Instance.DoOrthographicSize(12f, 0.5f);
+        BaseSingleManage<CameraManage>.Instance.DoOrthographicSize(8f, 1f);
+        BaseSingleManage<CameraManage>.Instance.DoOrthographicSize(8f, 1f);
+        Assert.Equal(8f / 9f, camera.BackGround.localScale.x, 4);
+        BaseSingleManage<CameraManage>.Instance.DoResetOrthographicSize(1f);
+        Assert.Equal(1f, camera.BackGround.localScale.x, 4);
+    }
 }
