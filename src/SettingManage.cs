@@ -279,11 +279,11 @@ public class SettingManage : BaseSingleManage<SettingManage>
                 Screen.fullScreenMode = FullScreenMode.ExclusiveFullScreen;
 
                 int vSyncCount = 1;
-                // Above 60 Hz vertical sync is turned off so the 60 frame target below governs the
-                // rate; at 60 Hz or less one sync per refresh is kept.
+                // Above 60 Hz vertical sync waits for several refreshes a frame so the rate lands
+                // near 60; at 60 Hz or less one sync per refresh is kept.
                 if (Screen.currentResolution.refreshRate > 60)
                 {
-                    vSyncCount = 0;
+                    vSyncCount = Mathf.Clamp(Screen.currentResolution.refreshRate / 60, 1, 4);
                 }
                 QualitySettings.vSyncCount = vSyncCount;
                 Application.targetFrameRate = 60;
@@ -427,23 +427,22 @@ public class SettingManage : BaseSingleManage<SettingManage>
         Screen.fullScreenMode = SettingVideoData.IsFullScreenMode ? FullScreenMode.ExclusiveFullScreen : FullScreenMode.Windowed;
         // On a 60 Hz screen the flag maps directly: on gives 1, off gives 0.
         int vSyncCount = SettingVideoData.IsVerticalSync ? 1 : 0;
-        // With sync on and a refresh rate above 60, sync is dropped to 0 and the 60 frame target
-        // caps the rate instead.
+        // With sync on and a refresh rate above 60, a divisor keeps the synced rate near 60:
+        // 144 Hz gives 144 / 60 = 2, 240 Hz gives 4, and anything from 300 Hz up is clamped to 4.
+        // Integer division truncates, so 100 Hz gives 1.
         if (SettingVideoData.IsVerticalSync)
         {
             if (Screen.currentResolution.refreshRate > 60)
             {
-                vSyncCount = 0;
+                vSyncCount = Mathf.Clamp(Screen.currentResolution.refreshRate / 60, 1, 4);
             }
         }
         else
         {
-            // With sync off on a fast screen, a divisor is still applied: 144 Hz gives 144 / 60 =
-            // 2, 240 Hz gives 4, and anything from 300 Hz up is clamped to 4. Integer division
-            // truncates, so 100 Hz gives 1.
+            // With sync off the 60 frame target caps the rate instead.
             if (Screen.currentResolution.refreshRate > 60)
             {
-                vSyncCount = Mathf.Clamp(Screen.currentResolution.refreshRate / 60, 1, 4);
+                vSyncCount = 0;
             }
         }
         QualitySettings.vSyncCount = vSyncCount;

@@ -182,11 +182,10 @@ public class UI_SettingVideoPanelController : UIController {
                 // new value.
                 BaseSingleManage<SettingManage>.Instance.SettingVideoData.IsVerticalSync = !BaseSingleManage<SettingManage>.Instance.SettingVideoData.IsVerticalSync;
                 int vSyncCount = BaseSingleManage<SettingManage>.Instance.SettingVideoData.IsVerticalSync ? 1 : 0;
-                // Turning vsync off on a display above 60 Hz still sets a divisor so the rate
-                // lands near 60. For example, a 144 Hz display gives 144/60 = 2, which is within
-                // the 1 to 4 clamp. Turning it on above 60 Hz sets 0 and relies on targetFrameRate
-                // 60.
-                if (!BaseSingleManage<SettingManage>.Instance.SettingVideoData.IsVerticalSync) {
+                // Turning vsync on on a display above 60 Hz sets a divisor so the rate lands near
+                // 60. For example, a 144 Hz display gives 144/60 = 2, which is within the 1 to 4
+                // clamp. Turning it off above 60 Hz sets 0 and relies on targetFrameRate 60.
+                if (BaseSingleManage<SettingManage>.Instance.SettingVideoData.IsVerticalSync) {
                     if (Screen.currentResolution.refreshRate > 60) {
                         vSyncCount = Mathf.Clamp(Screen.currentResolution.refreshRate / 60, 1, 4);
                     }
