@@ -389,9 +389,8 @@ public static class ToolExpand
             computedAngle = (computedAngle > 90) ? 180 - computedAngle : computedAngle < -90 ? -180 - computedAngle : computedAngle;
         }
 
-        // Mathf.Clamp applies both limits as they are, so -1 is a real bound here and not "no
-        // limit".
-        computedAngle = Mathf.Clamp(computedAngle, minAngle, maxAngle);
+        // -1 for either limit leaves that side open.
+        computedAngle = Mathf.Clamp(computedAngle, minAngle == -1 ? float.NegativeInfinity : minAngle, maxAngle == -1 ? float.PositiveInfinity : maxAngle);
 
         return computedAngle;
     }

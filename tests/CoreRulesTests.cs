@@ -19,6 +19,15 @@ public class CoreRulesTests
         Assert.True(second.activeSelf);
     }
 
+    [Fact]
+    public void ClampAngleHoldsTheSignedAngleWithinItsLimitsAndMinusOneLeavesASideOpen()
+    {
+        Vector3 upLeft = new Vector3(-1, 1, 0);
+        Assert.Equal(30f, ToolExpand.ClampAngle(upLeft, Vector3.right, Vector3.forward, -30f, 30f), 3);
+        Assert.Equal(135f, ToolExpand.ClampAngle(upLeft, Vector3.right, Vector3.forward, 0f, -1f), 3);
+        Assert.Equal(-135f, ToolExpand.ClampAngle(new Vector3(-1, -1, 0), Vector3.right, Vector3.forward, -1f, 0f), 3);
+    }
+
     [Theory]
     [InlineData(LanguageTypeEnum.简体中文, "确认")]
     [InlineData(LanguageTypeEnum.繁體中文, "確認")]
