@@ -5036,6 +5036,12 @@ public class PlayerController : CharacterController
 		#endregion
 	}
 
+	protected override void OnDestroy()
+	{
+		BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener<CharacterController>(EventEnum.角色死亡, KillEnemyCallBack);
+		base.OnDestroy();
+	}
+
 	#region 治疗恢复相关
 	/// <summary>
 	/// 更新升级玩家回复生命道具的UI

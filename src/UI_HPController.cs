@@ -48,6 +48,15 @@ public class UI_HPController : UIController
         originalWidth = (HP_Image.transform as RectTransform).sizeDelta.x;
     }
 
+    protected override void OnDestroy()
+    {
+        BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener<CharacterController>(EventEnum.角色受伤, UpdateHP);
+        BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener<CharacterController>(EventEnum.角色HP增加, UpdateHP);
+        BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener<CharacterController>(EventEnum.玩家强化值变化, UpdataHPStrengthenData);
+        BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener<CharacterController>(EventEnum.角色更新韧性值, UpdateToughness);
+        base.OnDestroy();
+    }
+
     protected override void OnEnable()
     {
         if (!changeWidthTransform)

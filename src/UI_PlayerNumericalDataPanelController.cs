@@ -23,6 +23,13 @@ public class UI_PlayerNumericalDataPanelController : UIController
         BaseSingleManage<EventCenterManage>.Instance.AddEventListener(EventEnum.玩家水晶数目变化, UpdateCrystalCount);
     }
 
+    protected override void OnDestroy()
+    {
+        BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener(EventEnum.玩家金钱数目变化, UpdateMoneyCount);
+        BaseSingleManage<EventCenterManage>.Instance.RemoveEventListener(EventEnum.玩家水晶数目变化, UpdateCrystalCount);
+        base.OnDestroy();
+    }
+
     protected override void OnEnable()
     {
         if (!speed_Text)

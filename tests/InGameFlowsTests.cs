@@ -55,6 +55,23 @@ public class InGameFlowsTests
     }
 
     [Fact]
+    public void ObjectsDestroyedWithTheLevelNoLongerListenToGameEvents()
+    {
+        PlayerController player = Harness.NewGame();
+        Harness.PickUp<WearItem_GrenadeController>(player, "Prefabs/Item/Grenade/Item_SceneIcon_Grenade");
+        UI_PlayerWearItemIconController icon = Harness.Find<UI_PlayerWearItemIconController>();
+        Harness.Keys(KeyCode.Escape);
+        Click("ExitToIndex_Button");
+        Assert.True(Engine.RunUntil(() => !icon && !player, 500));
+        var events = (System.Collections.IDictionary)typeof(EventCenterManage).GetField("eventDictionary", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(BaseSingleManage<EventCenterManage>.Instance);
+        foreach (object listeners in events.Values)
+        {
+            System.Delegate chain = (System.Delegate)listeners.GetType().GetField("unityAction").GetValue(listeners);
+            Assert.DoesNotContain(chain?.GetInvocationList() ?? new System.Delegate[0], d => d.Target is Object target && !target);
+        }
+    }
+
+    [Fact]
     public void RestartFromThePauseMenuResetsTheRun()
     {
         PlayerController player = Harness.NewGame();

@@ -34,24 +34,6 @@ public class ItemsTests
     }
 
     [Fact]
-    public void AnItemIconDestroyedWithItsSceneNoLongerListensToItemEvents()
-    {
-        PlayerController player = Harness.NewGame();
-        Harness.PickUp<WearItem_GrenadeController>(player, GrenadePath);
-        UI_PlayerWearItemIconController icon = Harness.Find<UI_PlayerWearItemIconController>();
-        Assert.NotNull(icon);
-        Harness.Keys(KeyCode.Escape);
-        Program.Press("click:ExitToIndex_Button");
-        Assert.True(Engine.RunUntil(() => !icon, 500));
-        var events = (System.Collections.IDictionary)typeof(EventCenterManage).GetField("eventDictionary", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(BaseSingleManage<EventCenterManage>.Instance);
-        foreach (EventEnum item in new[] { EventEnum.道具进入冷却状态, EventEnum.道具进入不可用状态, EventEnum.道具解除不可用状态, EventEnum.道具进入持续激活状态, EventEnum.道具重置状态 })
-        {
-            System.Delegate listeners = ((EventInfo<ToolExpand.IPlayerWearItemController>)events[item]).unityAction;
-            Assert.DoesNotContain(listeners?.GetInvocationList() ?? new System.Delegate[0], d => ReferenceEquals(d.Target, icon));
-        }
-    }
-
-    [Fact]
     public void CamouflageEndsOnItsOwnersHurtAndNotOnAnotherCharacters()
     {
         PlayerController player = Harness.NewGame();
