@@ -180,7 +180,7 @@ public class InGameFlowsTests
         Harness.NewGame();
         CameraController camera = Camera.main.GetComponent<CameraController>();
         camera.BackGround = new GameObject("BackGround").transform;
-        // a boss fight's size, then the death zoom, each asked twice
+        // a boss fight's size, then the death zoom asked twice
         BaseSingleManage<CameraManage>.Instance.DoOrthographicSize(12f, 0.5f);
         BaseSingleManage<CameraManage>.Instance.DoOrthographicSize(8f, 1f);
         BaseSingleManage<CameraManage>.Instance.DoOrthographicSize(8f, 1f);
